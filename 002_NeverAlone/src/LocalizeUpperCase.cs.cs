@@ -1,0 +1,52 @@
+using MIVIRO;
+using System;
+using UnityEngine;
+
+public class LocalizeUpperCase : MonoBehaviour
+{
+	public string m_localizationKey;
+
+	public string m_prefix;
+
+	public bool m_platformize;
+
+	public bool m_uppercase;
+
+	public LocalizeUpperCase()
+	{
+	}
+
+	/// <summary>
+	/// The key and prefix are stored before the UILabel check, so UpdateLanguage can replay them.
+	/// The prefix is platformized on its own and never uppercased.
+	/// </summary>
+	public void Localize(string key, string prefix = "", bool forceGamepad = false)
+	{
+		this.m_localizationKey = key;
+		this.m_prefix = prefix;
+		UILabel component = base.GetComponent<UILabel>();
+		if (component == null)
+		{
+			return;
+		}
+		Localization localization = Game.Acquire<Localization>();
+		string str = localization.GetString(this.m_localizationKey);
+		if (this.m_uppercase)
+		{
+			str = str.ToUpper();
+		}
+		if (this.m_platformize)
+		{
+			str = PlatformUtils.PlatformizeString(str, false, forceGamepad);
+		}
+		component.text = string.Concat(PlatformUtils.PlatformizeString(this.m_prefix, false, forceGamepad), str);
+	}
+
+	/// <summary>
+	/// Replays the stored key but resets the prefix to empty, and the gamepad form is never forced.
+	/// </summary>
+	public void UpdateLanguage()
+	{
+		this.Localize(this.m_localizationKey, string.Empty, false);
+	}
+}

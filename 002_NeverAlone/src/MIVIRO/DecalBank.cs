@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace MIVIRO
+{
+    public class DecalBank : AssetBank<GameObject>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace MIVIRO
+{
+    public class ParticleSystemBank : AssetBank<ParticleSystem>
+    {
+    }
+}

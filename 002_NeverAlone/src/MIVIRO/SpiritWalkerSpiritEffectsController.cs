@@ -1,0 +1,9 @@
+namespace MIVIRO
+{
+	/// <summary>
+	/// Behaves like the base spirit effects controller.
+	/// </summary>
+	public class SpiritWalkerSpiritEffectsController : SpiritEffectsController
+	{
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace NeverAlone.UI
+{
+	public class MobilePlatformLocalizeText : LocalizeText
+	{
+		[SerializeField] private string m_androidLocId;
+		[SerializeField] private string m_iOSLocId;
+
+		protected override void Awake()
+		{
+			base.Awake();
+			// Set after base.Awake so this id replaces whatever the base assigned.
+			LocalizationId = m_androidLocId;
+		}
+	}
+}
