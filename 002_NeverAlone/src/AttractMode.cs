@@ -17,11 +17,11 @@ public class AttractMode : MonoBehaviour {
         GameObject Go=NGUITools.AddChild(panel, m_pressToConfirmPrefab.gameObject);
         m_pressToConfirm = Go.GetComponent<TweenAlpha>();
         var pressToConfirmWidget = m_pressToConfirm.GetComponent<UIWidget>();
-        UIManager.AnchorToParent(pressToConfirmWidget,UIWidget.HorizontalAlignment.Right);
-        // Anchored to the right edge, spanning 75% to 90% of the parent's height.
+        UIManager.AnchorToParent(pressToConfirmWidget);
+        // Anchored to the parent, spanning 75% to 90% of its height.
         pressToConfirmWidget.bottomAnchor.relative = 0.75f;
         pressToConfirmWidget.topAnchor.relative = 0.9f;
-        UIManager.FontType ft = uiManager.DisplayInputInit(false, true);
+        uiManager.DisplayInputInit(false, true);
         UILabel pressToConfirm=Go.GetComponentInChildren<UILabel>();
         pressToConfirm.bitmapFont = uiManager.m_fontUILarge;
         MIVIRO.Localization localization = Game.Acquire<MIVIRO.Localization>();

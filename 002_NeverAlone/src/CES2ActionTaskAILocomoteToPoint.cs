@@ -6,7 +6,7 @@ using System.Collections.Generic;
 ///////////////////////////////////////////////////////////////
 public class CES2ActionTaskAILocomoteToPoint : CESActionTask
 {
-	// Used as the AI subject if the subject type is set to ActionSubjectType.NAMED.
+	// Used as the AI subject if the subject type is set to CESSubjectType.Other.
 	public BaseAI m_otherLocomoteSubject;
 	// The Transform of our destination.
 	public Transform m_locomoteDestination;
@@ -57,7 +57,7 @@ public class CES2ActionTaskAILocomoteToPoint : CESActionTask
 		base.Init(parent);
 		
 		// If named AI object is the subject, use that. Otherwise, just find the AI object on our player.
-		if(m_parent.m_subjectType == ActionSubjectType.NAMED)
+		if(m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_otherLocomoteSubject;
 		}

@@ -38,7 +38,7 @@ public class CES2ActionTaskAllowFidgets : CESActionTask
 		public override void Init(CES2Action parent)
 		{
 				base.Init(parent);
-				if (m_parent.m_subjectType == ActorType.MAX)
+				if (m_parent.m_subjectType == CESSubjectType.Other)
 				{
 						this.m_theSubject = m_otherFidgetObject;
 				}

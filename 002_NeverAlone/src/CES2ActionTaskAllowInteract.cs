@@ -22,7 +22,7 @@ public class CES2ActionTaskAllowInteract : CESActionTask
 	public override void Init(CES2Action parent)
 	{
 		base.Init(parent);
-		if (m_parent.m_subjectType != ActorType.MAX)
+		if (m_parent.m_subjectType != CESSubjectType.Other)
 		{
 			GameObject player = PlayerManager.GetPlayer(m_parent.m_subjectType);
 			if (player != null)

@@ -56,7 +56,7 @@ public class CES2ActionTaskAnimPlayhead : CESActionTask
 		
 		// The legacy path is reachable only with subject type MAX. Player subjects always use
 		// BasicAnimation, even if m_useLegacyAnim is set.
-		if (m_parent.m_subjectType == ActorType.MAX)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			if (m_useLegacyAnim)
 			{

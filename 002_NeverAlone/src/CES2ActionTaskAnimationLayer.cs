@@ -34,7 +34,7 @@ public class CES2ActionTaskAnimationLayer : CESActionTask
 	{
 		base.Init(parent);
 		
-		if (m_parent.m_subjectType == ActorType.MAX)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			this.m_theSubject = this.m_otherAnimLayerSubject;
 		}

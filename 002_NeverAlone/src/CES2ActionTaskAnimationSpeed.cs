@@ -53,7 +53,7 @@ public class CES2ActionTaskAnimationSpeed : CESActionTask
 	{		
 		base.Init(parent);
 		
-		if (m_parent.m_subjectType == ActorType.MAX)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{	
 			if (m_useLegacyAnimSpeed)
 			{

@@ -72,7 +72,7 @@ public class CES2ActionTaskApplyForce : CESActionTask
 		base.Init(parent);
 		m_timer = new Timer();
 		
-		if (m_parent.m_subjectType == ActorType.MAX)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			this.m_theSubject = this.m_applyForceRigidBody;
 		}

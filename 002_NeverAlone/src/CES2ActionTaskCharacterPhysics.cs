@@ -36,7 +36,7 @@ public class CES2ActionTaskCharacterPhysics : CESActionTask
 	{
 		base.Init(parent);
 		
-		if(m_parent.m_subjectType == ActorType.Object)
+		if(m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_otherCharPhysicsSubject;
 		}

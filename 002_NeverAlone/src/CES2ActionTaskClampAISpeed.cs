@@ -57,7 +57,7 @@ public class CES2ActionTaskClampAISpeed : CESActionTask
 	{
 		base.Init(parent);
 
-		if(m_parent.m_subjectType == ActorType.Object)
+		if(m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_otherClampSubject;
 		}

@@ -26,7 +26,7 @@ public class CES2ActionTaskDestroyObject : CESActionTask
 
     public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)
     {
-        m_otherDestroyObject = theObject.ValidateCESMapping<GameObject>("m_otherDestroyObject", m_otherDestroyObject);
+        m_otherDestroyObject = theObject.ValidateCESMapping("m_otherDestroyObject", m_otherDestroyObject);
         if (m_otherDestroyObject)
         {
             referenceList.Add(new CESReferenceObject(m_otherDestroyObject, CESObjectType.Action));

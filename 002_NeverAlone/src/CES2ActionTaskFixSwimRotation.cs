@@ -40,9 +40,9 @@ public class CES2ActionTaskFixSwimRotation : CESActionTask
     public override void Init(CES2Action parent) {
         base.Init(parent);
 
-        // For ActorType.Other the subject is the inspector reference. Otherwise it is looked up
+        // For CESSubjectType.Other the subject is the inspector reference. Otherwise it is looked up
         // from the player of that actor type, and it stays null if no such player exists.
-        if (m_parent.m_subjectType == ActorType.Other) {
+        if (m_parent.m_subjectType == CESSubjectType.Other) {
             m_theSubject = m_otherSwimSubject;
         } else {
             GameObject player = PlayerManager.GetPlayer(m_parent.m_subjectType);

@@ -66,7 +66,7 @@ public class CES2ActionTaskFollowSpline : CESActionTask
     public override void Init(CES2Action parent) {
         base.Init(parent);
 
-        if (m_parent.m_subjectType == ActorType.Other) {
+        if (m_parent.m_subjectType == CESSubjectType.Other) {
             m_theSubject = m_otherSplineObject;
         } 
         else {
@@ -98,7 +98,7 @@ public class CES2ActionTaskFollowSpline : CESActionTask
 
         // Only player subjects are forced into Follow mode with all curve axes used. An Other
         // subject keeps its own authored mode.
-        if (m_parent.m_subjectType != ActorType.Other) {
+        if (m_parent.m_subjectType != CESSubjectType.Other) {
             m_theSubject.MovementMode = PathController.MoveMode.Follow;
             m_theSubject.ignoreCurveX = false;
             m_theSubject.ignoreCurveY = false;

@@ -49,7 +49,7 @@ public class CES2ActionTaskFreezeAI : CESActionTask
 
         // For non-Other subject types, the BaseAI is taken from the player object of that type, if
         // that object has one.
-        if (m_parent.m_subjectType == ActorType.Other)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
             m_theSubject = m_freezeSubject;
         }

@@ -27,7 +27,7 @@ public class CES2ActionTaskPlayerAutomaton : CESActionTask
 	{
 		base.Init(parent);
 
-		if (m_parent.m_subjectType == ActorType.Automaton)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_otherAutomatonObject;
 		}

@@ -25,8 +25,8 @@ public class CES2ActionTaskPlayerDeath : CESActionTask
 	{
 		base.Init(parent);
 
-		// An automaton subject is never resolved, so the action never completes for it.
-		if (m_parent.m_subjectType != ActorType.Automaton)		// Automaton
+		// An Other subject is never resolved, so the action never completes for it.
+		if (m_parent.m_subjectType != CESSubjectType.Other)
 		{
 			//Get the specifically targeted player
 			GameObject player = PlayerManager.GetPlayer(m_parent.m_subjectType);

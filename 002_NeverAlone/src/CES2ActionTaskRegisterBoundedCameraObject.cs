@@ -37,7 +37,7 @@ public class CES2ActionTaskRegisterBoundedCameraObject : CESActionTask
 		base.Init(parent);
 
 		//Figure the subject
-		if (m_parent.m_subjectType == ActorType.Automaton)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_boundToCameraSpace;
 		}

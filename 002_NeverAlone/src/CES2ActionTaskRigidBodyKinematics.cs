@@ -35,7 +35,7 @@ public class CES2ActionTaskRigidBodyKinematics : CESActionTask
 		m_dynamicWaitTimer = new Timer();
 
 		//Get the specifically targeted player
-		if (m_parent.m_subjectType == ActorType.Automaton)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_rigidBody;
 		}

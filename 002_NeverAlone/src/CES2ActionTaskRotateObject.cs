@@ -65,7 +65,7 @@ public class CES2ActionTaskRotateObject : CESActionTask
 		base.Init(parent);
 
 		//Get the specifically targeted player
-		if (m_parent.m_subjectType == ActorType.Automaton)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_objectToRotate;
 		}

@@ -13,9 +13,9 @@ public class CES2ActionTaskTooltipPopup : CESActionTask
     /// L, R and C name the actions whose bound keys are shown as hints; each Val picks the input
     /// value used for the key lookup.
     /// </summary>
-    public InputAction.Action m_tooltipActionL = InputAction.Action.Undefined;
-    public InputAction.Action m_tooltipActionR = InputAction.Action.Undefined;
-    public InputAction.Action m_tooltipActionC = InputAction.Action.Undefined;
+    public InputAction.Action m_tooltipActionL = InputAction.Action.None;
+    public InputAction.Action m_tooltipActionR = InputAction.Action.None;
+    public InputAction.Action m_tooltipActionC = InputAction.Action.None;
     public float m_tooltipActionValL = 1.0f;
     public float m_tooltipActionValR = 1.0f;
     public float m_tooltipActionValC = 1.0f;
@@ -27,7 +27,7 @@ public class CES2ActionTaskTooltipPopup : CESActionTask
     public bool m_showOnce = false;
     public bool m_useSecondaryInputDeviceIfAvailable = false;
     public bool m_pauseGame = false;
-    public InputAction.Action m_unpauseOnInput = InputAction.Action.Undefined;
+    public InputAction.Action m_unpauseOnInput = InputAction.Action.None;
     /// <summary>
     /// Kept on the task, so m_showOnce holds for the life of this task instance.
     /// </summary>

@@ -29,7 +29,7 @@ public class CES2ConditionTaskAIState : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.AI) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AIState);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.AI) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AIState);
 	}
 
 	public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)

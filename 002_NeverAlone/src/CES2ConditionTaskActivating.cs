@@ -27,7 +27,7 @@ public class CES2ConditionTaskActivating : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Gameplay) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.Activating);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Gameplay) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.Activating);
 	}
 
 	/// <summary>

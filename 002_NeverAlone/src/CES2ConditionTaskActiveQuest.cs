@@ -23,7 +23,7 @@ public class CES2ConditionTaskActiveQuest : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Gameplay) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.ActiveQuest);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Gameplay) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.ActiveQuest);
 	}
 
 	/// <summary>

@@ -21,7 +21,7 @@ public class CES2ConditionTaskAlwaysTrue : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Miscellaneous) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AlwaysTrue);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Miscellaneous) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AlwaysTrue);
 	}
 
 	public override void CheckConditions()

@@ -32,7 +32,7 @@ public class CES2ConditionTaskAngle : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Transform) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.Angle);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Transform) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.Angle);
 	}
 
 	public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)

@@ -33,7 +33,7 @@ public class CES2ConditionTaskAnimationClip : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Animation) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AnimationClip);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Animation) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AnimationClip);
 	}
 
 	public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)

@@ -30,7 +30,7 @@ public class CES2ConditionTaskAnimationState : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Animation) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AnimationState);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Animation) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AnimationState);
 	}
 
 	public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)

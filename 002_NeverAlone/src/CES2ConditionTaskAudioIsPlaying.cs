@@ -11,7 +11,7 @@ public class CES2ConditionTaskAudioIsPlaying : CESConditionTask
 	
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Audio) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AudioIsPlaying);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Audio) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.AudioIsPlaying);
 	}
 	
 	public override CESConditionTask.ConditionTaskType GetTaskType()

@@ -14,7 +14,7 @@ public class CES2ConditionTaskBypassCharCtrl : CESConditionTask
 
 	public override CESConditionTask.ConditionTaskType GetTaskType() { return ConditionTaskType.BypassCharacterController; }
 	public override string GetTaskIconPath() { return "Assets/Gizmos/CES/ces_condition_charctrl_bypass.png"; }
-	public static string GetCategorizedType() { return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Physics) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.BypassCharacterController); }
+	public static string GetCategorizedType() { return CES2Object.GetTaskCategoryName(CESTaskCategory.Physics) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.BypassCharacterController); }
 
 	public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)
 	{

@@ -25,7 +25,7 @@ public class CES2ConditionTaskCaptureOccupancy : CESConditionTask
 
 	public static string GetCategorizedType()
 	{
-		return CES2Object.GetTaskCategoryName(CES2Object.CESTaskCategory.Gameplay) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.CaptureOccupancy);
+		return CES2Object.GetTaskCategoryName(CESTaskCategory.Gameplay) + "/" + CES2Condition.GetTaskTypeName(ConditionTaskType.CaptureOccupancy);
 	}
 
 	public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)

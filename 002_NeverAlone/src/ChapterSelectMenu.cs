@@ -127,7 +127,7 @@ public class ChapterSelectMenu : MonoBehaviour
             }
         }
 
-        Localization loc = Game.Acquire<Localization>();
+        MIVIRO.Localization loc = Game.Acquire<MIVIRO.Localization>();
         m_insightLabel.text = insightsUnlocked + " / " + chapterInsights.Count + " " + loc.GetString("UI.CulturalContent.Unlocked").ToUpper();
         m_insightContainer.PlayForward();
     }

@@ -158,7 +158,7 @@ public class DialogManager : GameSystem
 
                 case 2:
                     // this is subtitle itself, trim it
-                    Localization localization = Game.Acquire<Localization>();
+                    MIVIRO.Localization localization = Game.Acquire<MIVIRO.Localization>();
                     string trim_line = lines[idx].Trim();
                     if(localization != null)
                     {

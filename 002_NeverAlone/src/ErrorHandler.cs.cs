@@ -467,7 +467,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                         {
                             break;
                         }
-                        MIVIRO.UserProfile masterProfile = userProfileService.GetMasterProfile();
+                        UserProfile masterProfile = userProfileService.GetMasterProfile();
                         if (masterProfile == null)
                         {
                             break;
@@ -655,7 +655,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         {
             component.m_cancel.Localize(string.Empty, string.Empty, false);
         }
-        UIManager.AnchorToParent(gameObject.GetComponent<UIWidget>(), UIWidget.Pivot.Top);
+        UIManager.AnchorToParent(gameObject.GetComponent<UIWidget>());
         gameObject.GetComponent<TweenAlpha>().PlayForward();
         // Runs before the Push, so Peek still returns the previous dialog, which fades out behind
         // the new one.

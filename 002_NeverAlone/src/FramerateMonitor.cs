@@ -88,7 +88,7 @@ public class FramerateMonitor : GameSystem {
 			if (GameObjectSingleton<GamestateManager>.HasInstance()) {
 				// The title check runs only with vsync off, because a capped rate would never
 				// clear the 70 fps bar.
-				if (GameObjectSingleton<GamestateManager>.Instance.GetGamestate() >= Gamestate.GAME_PLAYING && InputSystem.MasterInputDevice != null && MenuPanel.IsInMainMenu() && QualitySettings.vSyncCount == 0) {
+				if (GameObjectSingleton<GamestateManager>.Instance.GetGamestate() >= GamestateManager.Gamestate.Playing && InputSystem.MasterInputDevice != null && MenuPanel.IsInMainMenu() && QualitySettings.vSyncCount == 0) {
 					if (avgFrameRate > MIN_ACCEPTABLE_TITLE_FPS_1) {
 						// Any frame above the bar restarts the timer, so a warning needs
 						// MIN_TITLE_FPS_DURATION of unbroken low average.

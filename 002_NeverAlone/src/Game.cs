@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using UnityEngine;
 using MIVIRO;
 using NeverAlone;
@@ -36,7 +35,7 @@ public class Game : GameObjectUniqueSingleton<Game>
 	//Special Game State Stuff
 	public static void QuitToMainMenu ()
 	{
-		ZoneManager.Instance.LoadScene (1, true);
+		ZoneManager.Instance.LoadScene (1, true, false);
 	}
 
 	/// <summary>

@@ -7,7 +7,7 @@ public class GameEventManager : GameSystem {
     private OnGameEventFn m_onEvent;
     private Dictionary<GameEvent, OnGameEventFn> m_onEventDB = new Dictionary<GameEvent, OnGameEventFn>();
 
-    private static GameEventArgs m_defaultGameEventArgs = DefaultGameEventArgs;
+    private static GameEventArgs m_defaultGameEventArgs = new GameEventArgs();
     public static GameEventArgs DefaultGameEventArgs {
         get { return m_defaultGameEventArgs; }
     }
@@ -22,7 +22,7 @@ public class GameEventManager : GameSystem {
     /// <param name="evt">Event.</param>
     /// <param name="instigator">Instigator.</param>
     /// <param name="args">Arguments.</param>
-    public void FireEvent(GameEvent evt, GameObject instigator, GameEventArgs args) {
+    public void FireEvent(GameEvent evt, GameObject instigator = null, GameEventArgs args = null) {
 
         // Events fired while no game-state manager exists are dropped, not queued.
         if(!GameObjectSingleton<GamestateManager>.HasInstance()) {

@@ -1,6 +1,19 @@
 using UnityEngine;
 
 
+/// <summary>
+/// Base of the girl's animation states; it finds her controller.
+/// </summary>
+public class GirlAnimState : AnimState
+{
+	protected GirlAnimController m_girlCtrl;
+
+	public GirlAnimState(GameObject obj) : base(obj)
+	{
+		m_girlCtrl = obj.GetComponent<GirlAnimController>();
+	}
+}
+
 public class GirlPickUpState : GirlAnimState
 {
 	public GirlPickUpState(GameObject obj) : base(obj) {}

@@ -29,7 +29,7 @@ public class LocalizeUpperCase : MonoBehaviour
 		{
 			return;
 		}
-		Localization localization = Game.Acquire<Localization>();
+		MIVIRO.Localization localization = Game.Acquire<MIVIRO.Localization>();
 		string str = localization.GetString(this.m_localizationKey);
 		if (this.m_uppercase)
 		{

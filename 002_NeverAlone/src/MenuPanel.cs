@@ -112,6 +112,7 @@ public class MenuPanel : MonoBehaviour
         ReinitializeControl,
         RebindKey,
         CancelRebind,
+        StartGame,
     }
     
     public enum MenuOptionStyle

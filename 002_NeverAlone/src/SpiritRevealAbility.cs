@@ -39,9 +39,9 @@ public class SpiritRevealAbility : Ability
         base.OnReady();
     }
 
-    public override Ability.AbilityType GetAbilityType()
+    public override AbilityType GetAbilityType()
     {
-        return Ability.AbilityType.SpiritReveal;
+        return AbilityType.SpiritReveal;
     }
 
     /// <summary>

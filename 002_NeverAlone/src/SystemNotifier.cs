@@ -48,7 +48,7 @@ public class SystemNotifier : GameSystem
         GetList().Remove(receiver);
     }
 
-    public void Notify(uint notification, uint subnotification, EventArgs args)
+    public void Notify(uint notification, uint subnotification = 0, EventArgs args = null)
     {
         int listenerCount = GetList().Count;
 

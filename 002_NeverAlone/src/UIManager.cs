@@ -253,7 +253,7 @@ public class UIManager : MonoBehaviour, ISystemNotifyReceiver
     {
         // The virtual gamepad is parented to the Game object, not to this UI, so its lifetime
         // follows that object.
-        VirtualGamepad virtualGamepadPrefab = QualityManager.LoadDeviceSpecificResource<VirtualGamepad>(true);
+        VirtualGamepad virtualGamepadPrefab = NeverAlone.QualityManager.LoadDeviceSpecificResource<VirtualGamepad>(true);
         virtualGamepad = Instantiate(virtualGamepadPrefab) as VirtualGamepad;
         virtualGamepad.transform.SetParent(Game.Instance.transform, true);
     }
@@ -1757,7 +1757,7 @@ public class UIManager : MonoBehaviour, ISystemNotifyReceiver
 		{
 			l.trueTypeFont = null;
 
-			if (settings.m_type == FontSettings.FontType.UI)
+			if (settings.m_type == FontSettings.FontType.UILarge)
 			{
 				l.bitmapFont = manager.m_fontUILarge;
 			}

@@ -24,7 +24,7 @@ public class ZoneManagerStateMachine : StatemachineBase<ZoneManagerState>
 			{
 				ZoneManagerState desiredState = zoneManagerState.OnUpdate(m_zoneManager);
 				
-				if (desiredState != m_currentState)
+				if (System.Convert.ToInt32(desiredState) != m_currentState)
 				{
 					ActiveState = desiredState;
 				}

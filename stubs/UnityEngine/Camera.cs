@@ -4,17 +4,35 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    [System.Flags]
+    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
+
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        internal float m_fieldOfView = 60f;
+        internal float m_nearClipPlane = 0.3f;
+        internal float m_farClipPlane = 1000f;
+        internal bool m_orthographic;
+        internal float m_orthographicSize = 5f;
+        internal float m_depth;
+        internal int m_cullingMask = -1;
+        internal Color m_backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+        internal Rect m_rect = new Rect(0f, 0f, 1f, 1f);
+        internal RenderTexture m_targetTexture;
+        internal DepthTextureMode m_depthTextureMode;
+
+        public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
+        public float nearClipPlane { get { return m_nearClipPlane; } set { m_nearClipPlane = value; } }
+        public float farClipPlane { get { return m_farClipPlane; } set { m_farClipPlane = value; } }
+        public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
+        public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
+        public float depth { get { return m_depth; } set { m_depth = value; } }
+        public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
+        public Color backgroundColor { get { return m_backgroundColor; } set { m_backgroundColor = value; } }
+        public Rect rect { get { return m_rect; } set { m_rect = value; } }
+        // The texture the camera renders into instead of the screen.
+        public RenderTexture targetTexture { get { return m_targetTexture; } set { m_targetTexture = value; } }
+        public DepthTextureMode depthTextureMode { get { return m_depthTextureMode; } set { m_depthTextureMode = value; } }
         public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
         public float pixelWidth { get { return pixelRect.width; } }
         public float pixelHeight { get { return pixelRect.height; } }

@@ -92,6 +92,8 @@ namespace UnityEngine
 
         internal Component AddComponentUninitialised(Type type)
         {
+            if (type == typeof(RectTransform) && m_transform != null)
+                return m_transform is RectTransform ? m_transform : (m_transform = RectTransform.Replace(m_transform));
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_gameObject = this;
             m_components.Add(c);

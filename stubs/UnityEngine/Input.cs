@@ -33,8 +33,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return s_touches[index]; }
 
         public static bool GetKey(KeyCode key) { return s_current.Contains(Name(key)); }
-        public static bool GetKeyDown(KeyCode key) { return Down(Name(key)); }
-        public static bool GetKeyUp(KeyCode key) { return Up(Name(key)); }
+        public static bool GetKeyDown(KeyCode keyCode) { return Down(Name(keyCode)); }
+        public static bool GetKeyUp(KeyCode keyCode) { return Up(Name(keyCode)); }
         public static bool GetKey(string name) { return s_current.Contains(Name(KeyFromName(name))); }
         public static bool GetKeyDown(string name) { return Down(Name(KeyFromName(name))); }
         public static bool GetKeyUp(string name) { return Up(Name(KeyFromName(name))); }

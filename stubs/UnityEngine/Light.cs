@@ -3,10 +3,15 @@ namespace UnityEngine
 {
     public class Light : Behaviour
     {
-        public float intensity { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
-        public float range { get; set; } = 10f;
-        public LightType type { get; set; } = LightType.Point;
+        internal float m_intensity = 1f;
+        internal Color m_color = Color.white;
+        internal float m_range = 10f;
+        internal LightType m_type = LightType.Point;
+
+        public float intensity { get { return m_intensity; } set { m_intensity = value; } }
+        public Color color { get { return m_color; } set { m_color = value; } }
+        public float range { get { return m_range; } set { m_range = value; } }
+        public LightType type { get { return m_type; } set { m_type = value; } }
     }
 
     public enum LightType { Spot, Directional, Point, Area }

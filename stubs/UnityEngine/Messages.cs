@@ -38,7 +38,7 @@ namespace UnityEngine
 
         // Calls the message; returns whether the object had it. The result of a coroutine message
         // (an IEnumerator Start, say) is started as a coroutine.
-        public static bool Send(Component c, string name, object arg, bool withArg)
+        public static bool Send(Object c, string name, object arg, bool withArg)
         {
             MethodInfo[] methods = Find(c.GetType(), name);
             if (methods.Length == 0)

@@ -139,6 +139,8 @@ namespace UnityEngine
         {
             GameObject dst = new GameObject(src.name);
             map[src] = dst;
+            if (src.transform is RectTransform)
+                ((RectTransform)dst.AddComponentUninitialised(typeof(RectTransform))).CopyRect((RectTransform)src.transform);
             map[src.transform] = dst.transform;
             dst.layer = src.layer;
             dst.tag = src.tag;
@@ -158,6 +160,7 @@ namespace UnityEngine
             {
                 GameObject cc = CopyTree(child.gameObject, map, pending);
                 cc.transform.SetParent(dst.transform, false);
+                cc.transform.localPosition = child.localPosition;
             }
             return dst;
         }
@@ -166,14 +169,16 @@ namespace UnityEngine
         {
             if (src is Behaviour)
                 ((Behaviour)dst).m_enabled = ((Behaviour)src).m_enabled;
-            for (Type t = src.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+            // The fields of Component, Behaviour and MonoBehaviour are the copy's own life (awoken,
+            // enabled sent, started); `enabled` is copied above.
+            for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
                     if (f.IsInitOnly || f.IsLiteral || !(engineType || IsSerialized(f)))
                         continue;
-                    if (engineType && f.Name.StartsWith("m_") == false)
+                    if (engineType && f.Name.StartsWith("m_") == false && !IsSerialized(f))
                         continue;
                     if (engineType && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform) || f.Name == "m_instanceId"))
                         continue;
@@ -239,9 +244,13 @@ namespace UnityEngine
                 CopyObjectFields(value, boxed, map);
                 return boxed;
             }
-            if (vt.IsDefined(typeof(SerializableAttribute), false) && vt.GetConstructor(Type.EmptyTypes) != null)
+            if (vt.IsDefined(typeof(SerializableAttribute), false))
             {
-                object copy = Activator.CreateInstance(vt);
+                // Like Unity's serializer, a class without a parameterless constructor is made
+                // without running one.
+                object copy = vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(vt, true)
+                    : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
                 CopyObjectFields(value, copy, map);
                 return copy;
             }

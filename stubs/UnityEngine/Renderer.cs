@@ -1,5 +1,6 @@
-// Stand-in for Unity's Renderer, MeshRenderer, MeshFilter and Mesh: a renderer keeps its
-// materials (reading `material` gives the renderer its own copy, as Unity does) and its bounds.
+// Stand-in for Unity's Renderer, MeshRenderer, SkinnedMeshRenderer and MeshFilter: a renderer
+// keeps its materials (reading `material` gives the renderer its own copy, as Unity does), its
+// bounds and its settings; a filter's `mesh` is its own copy of the shared mesh, made on first read.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +10,13 @@ namespace UnityEngine
         Material[] m_sharedMaterials = new Material[0];
         bool m_ownsMaterials;
 
-        public bool enabled { get; set; } = true;
+        internal bool m_enabled = true;
+        internal bool m_castShadows = true;
+        internal bool m_useLightProbes;
+
+        public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+        public bool castShadows { get { return m_castShadows; } set { m_castShadows = value; } }
+        public bool useLightProbes { get { return m_useLightProbes; } set { m_useLightProbes = value; } }
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Material sharedMaterial
         {
@@ -42,15 +49,36 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class MeshFilter : Component
+    // A renderer of a mesh deformed by bones: keeps its mesh, bones and root bone.
+    public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+        internal Mesh m_sharedMesh;
+        internal Transform[] m_bones = new Transform[0];
+        internal Transform m_rootBone;
+
+        public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; } }
+        public Transform[] bones { get { return (Transform[])m_bones.Clone(); } set { m_bones = value ?? new Transform[0]; } }
+        public Transform rootBone { get { return m_rootBone; } set { m_rootBone = value; } }
     }
 
-    public class Mesh : Object
+    public class MeshFilter : Component
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
+        internal Mesh m_sharedMesh;
+        internal bool m_ownsMesh;
+
+        public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; m_ownsMesh = false; } }
+        public Mesh mesh
+        {
+            get
+            {
+                if (!m_ownsMesh)
+                {
+                    m_sharedMesh = m_sharedMesh == null ? new Mesh() : m_sharedMesh.Copy(m_sharedMesh.name + " Instance");
+                    m_ownsMesh = true;
+                }
+                return m_sharedMesh;
+            }
+            set { m_sharedMesh = value; m_ownsMesh = true; }
+        }
     }
 }

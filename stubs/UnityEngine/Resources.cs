@@ -36,7 +36,24 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_isDone = true, m_progress = 1f }; }
         public static void UnloadAsset(Object assetToUnload) { }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
+        // Every object of the type, inactive ones and prefabs included (a typed array).
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            var found = new System.Collections.Generic.List<Object>();
+            foreach (GameObject go in Engine.AllObjects())
+            {
+                if (type.IsInstanceOfType(go))
+                    found.Add(go);
+                foreach (Component c in go.m_components)
+                    if (!c.m_destroyed && type.IsInstanceOfType(c))
+                        found.Add(c);
+            }
+            Array arr = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; ++i)
+                arr.SetValue(found[i], i);
+            return (Object[])arr;
+        }
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return (T[])FindObjectsOfTypeAll(typeof(T)); }
     }
 
     public class TextAsset : Object

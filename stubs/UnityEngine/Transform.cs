@@ -136,6 +136,7 @@ namespace UnityEngine
             Vector3 scale = lossyScale;
             bool wasActive = gameObject.activeInHierarchy;
             bool wasInScene = gameObject.InScene;
+            ParentChanging();
             if (m_parent != null)
                 m_parent.m_children.Remove(this);
             m_parent = ReferenceEquals(p, null) || p.m_destroyed ? null : p;
@@ -148,8 +149,12 @@ namespace UnityEngine
                 Vector3 ps = m_parent == null ? Vector3.one : m_parent.lossyScale;
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
+            ParentChanged(worldPositionStays);
             Engine.ParentChanged(gameObject, wasActive, wasInScene);
         }
+        // A RectTransform keeps its anchoredPosition across a parent change.
+        internal virtual void ParentChanging() { }
+        internal virtual void ParentChanged(bool worldPositionStays) { }
         public void DetachChildren()
         {
             foreach (Transform c in m_children.ToArray())

@@ -226,7 +226,7 @@ namespace NeverAlone
 
             // set the unlocked count label
             string unlockedFormat = "{0} / {1} ";
-            Localization loc = Game.Acquire<Localization>();
+            MIVIRO.Localization loc = Game.Acquire<MIVIRO.Localization>();
             if (loc != null)
             {
                 unlockedFormat += loc.GetString("UI.CulturalContent.Unlocked");

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MIVIRO.UI;
-using Insight;
-using Insight.Services;
+using static Insight;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -11,7 +11,7 @@ namespace NeverAlone.UI
 	/// </summary>
 	public class LanguagePickerItemBehavior : PickerItemBehavior
 	{
-		private Localization m_localization;
+		private MIVIRO.Localization m_localization;
 
 		[SerializeField] private string m_languageLongCode = "enUS";
 

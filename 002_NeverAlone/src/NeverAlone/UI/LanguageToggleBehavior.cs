@@ -57,7 +57,7 @@ namespace NeverAlone.UI
 		{
 			m_toggle.onValueChanged.AddListener(OnToggleChanged);
 
-			Localization localization = Game.Acquire<Localization>();
+			MIVIRO.Localization localization = Game.Acquire<MIVIRO.Localization>();
 			if(localization != null)
 			{
 				// m_language stays null when no Localization service exists.

@@ -53,7 +53,7 @@ namespace NeverAlone.UI
                 }
             }
 
-            Localization localization = Game.Acquire<Localization>();
+            MIVIRO.Localization localization = Game.Acquire<MIVIRO.Localization>();
             string @string = localization.GetString(m_locId);
 
             // A missing or empty translation shows the raw id, so untranslated text stays visible.

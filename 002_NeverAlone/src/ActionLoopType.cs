@@ -1,0 +1,7 @@
+public enum ActionLoopType
+{
+	Once,
+	NoLoop = Once,
+	Loop,
+	PingPong,
+}

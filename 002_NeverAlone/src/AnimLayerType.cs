@@ -1,0 +1,7 @@
+/// <summary>
+/// Animator layers of a character; each value is the Animator layer index.
+/// </summary>
+public enum AnimLayerType
+{
+	Main = 0,
+}

@@ -1,0 +1,7 @@
+public enum AnimStateChangeType
+{
+	Enter,
+	Exit,
+	EnterTransition,
+	ExitTransition,
+}

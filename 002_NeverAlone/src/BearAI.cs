@@ -1,0 +1,6 @@
+/// <summary>
+/// The polar bear; triggers for it test for this AI.
+/// </summary>
+public class BearAI : PredatorAI
+{
+}

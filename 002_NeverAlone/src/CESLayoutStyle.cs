@@ -1,0 +1,5 @@
+public enum CESLayoutStyle
+{
+	Vertical,
+	Horizontal,
+}

@@ -1,0 +1,11 @@
+public enum CESObjectType
+{
+	None,
+	Action,
+	Condition,
+	Event,
+	Terminator,
+	SubSystem,
+	Publisher,
+	Formula,
+}

@@ -1,0 +1,6 @@
+public enum CESPrereqType
+{
+	Prerequisite,
+	Enable,
+	Disable,
+}

@@ -1,0 +1,15 @@
+public enum CESTaskCategory
+{
+	AI,
+	Animation,
+	Audio,
+	Camera,
+	Cinematic,
+	Demo,
+	Effects,
+	Gameplay,
+	Input,
+	Miscellaneous,
+	Physics,
+	Transform,
+}

@@ -1,0 +1,6 @@
+public enum CESTerminatorType
+{
+	Finalize,
+	Reset,
+	DisableSubSustem,
+}

@@ -1,0 +1,6 @@
+public enum CameraState
+{
+	Dynamic,
+	LockedToPosition,
+	LockedToTarget,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Which events a GameEventManager subscription without an event hears.
+/// </summary>
+public enum EventSourceType
+{
+	Any,
+}

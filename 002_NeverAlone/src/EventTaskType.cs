@@ -1,0 +1,6 @@
+public enum EventTaskType
+{
+	AIStateChange,
+	Activation,
+	CinematicSkip,
+}

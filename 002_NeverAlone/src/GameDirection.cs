@@ -1,0 +1,9 @@
+/// <summary>
+/// Direction of travel along the level's X axis that a trigger or region responds to.
+/// </summary>
+public enum GameDirection
+{
+	Both,
+	LeftToRight,
+	RightToLeft,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Something that can say where it is.
+/// </summary>
+public interface IPositionReporter
+{
+	Vector3 ReportPosition();
+}

@@ -1,0 +1,6 @@
+public enum InventoryModificationType
+{
+	Add,
+	Remove,
+	Drop,
+}

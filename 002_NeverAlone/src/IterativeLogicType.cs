@@ -1,0 +1,5 @@
+public enum IterativeLogicType
+{
+	And,
+	Or,
+}

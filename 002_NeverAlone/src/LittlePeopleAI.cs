@@ -1,0 +1,6 @@
+/// <summary>
+/// The little people; triggers for them test for this AI.
+/// </summary>
+public class LittlePeopleAI : NonPlayerAI
+{
+}

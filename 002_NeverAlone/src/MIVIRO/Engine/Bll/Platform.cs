@@ -1,0 +1,1 @@
+namespace Miviro.Engine.Bll.Platform { }

@@ -1,0 +1,8 @@
+namespace MIVIRO
+{
+    public enum SocialNetwork
+    {
+        Twitter,
+        Facebook,
+    }
+}

@@ -1,0 +1,10 @@
+namespace NeverAlone
+{
+    public enum NetworkRequestStatus
+    {
+        IN_PROGRESS,
+        FAILED,
+        SUCCEEDED,
+        CANCELLED,
+    }
+}

@@ -1,0 +1,6 @@
+public enum PublisherUpdateMethod
+{
+	Override,
+	Scaled,
+	Additive,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A spirit platform placed in a level; spirit spheres pulse when they touch it.
+/// </summary>
+public class SpiritPlatform : SpiritPlatformBase
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// How a timeline advances: Play runs it on game time.
+/// </summary>
+public enum TimelineScrollMethod
+{
+	Play,
+}

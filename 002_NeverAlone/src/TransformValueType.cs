@@ -1,0 +1,6 @@
+public enum TransformValueType
+{
+	Position,
+	Rotation,
+	Scale,
+}

@@ -1,0 +1,5 @@
+public enum TraversalType
+{
+	Ladder,
+	Rope,
+}

@@ -1,0 +1,12 @@
+// Stand-in for ClockStone Audio Toolkit's AudioSubItem: one clip of an audio item, with its own
+// volume.
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AudioSubItem
+{
+    public AudioClip Clip;
+    public float Volume = 1f;
+    [NonSerialized] public AudioItem item;
+}

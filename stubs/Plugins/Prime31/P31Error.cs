@@ -1,0 +1,11 @@
+// Stand-in for Prime31's P31Error: the error that a failed Facebook login or reauthorization
+// hands to its handlers.
+namespace Prime31
+{
+    public class P31Error
+    {
+        public string message;
+
+        public P31Error(string message) { this.message = message; }
+    }
+}
