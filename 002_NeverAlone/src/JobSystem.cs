@@ -256,8 +256,8 @@ public class JobThread {
 	} // end function
 
 	public void Terminate() {
-		// Takes effect only after the thread wakes from WaitOne.
 		done = true;
+		m_event.Set();
 	}
 
 	private Thread m_thread;

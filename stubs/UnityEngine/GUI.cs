@@ -1,6 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI and GUILayout: each frame's controls are kept as a list
-// (kind, text, rectangle) that a host can print; a click given by text (GUI.Click) makes the first
-// Button, Toggle, SelectionGrid or Toolbar item with that text answer it in the next OnGUI.
+// (kind, text, rectangle, GUI.color) that a host can print; a click given by text (GUI.Click)
+// makes the first Button, Toggle, SelectionGrid or Toolbar item with that text answer it in the
+// next OnGUI.
 // Windows call their functions at once. GUILayout places its controls in rows of 20 units.
 using System.Collections.Generic;
 
@@ -11,7 +12,8 @@ namespace UnityEngine
         public readonly string Kind;
         public readonly string Text;
         public readonly Rect Rect;
-        public GUIControl(string kind, string text, Rect rect) { Kind = kind; Text = text ?? ""; Rect = rect; }
+        public readonly Color Color;
+        public GUIControl(string kind, string text, Rect rect, Color color) { Kind = kind; Text = text ?? ""; Rect = rect; Color = color; }
         public override string ToString() { return Kind + " \"" + Text + "\" " + Rect; }
     }
 
@@ -69,7 +71,7 @@ namespace UnityEngine
             s_clicks.Clear();
         }
 
-        internal static void Record(string kind, string text, Rect rect) { s_drawing.Add(new GUIControl(kind, text, rect)); }
+        internal static void Record(string kind, string text, Rect rect) { s_drawing.Add(new GUIControl(kind, text, rect, color)); }
 
         internal static bool TakeClick(string text)
         {

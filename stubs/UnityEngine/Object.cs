@@ -116,8 +116,8 @@ namespace UnityEngine
 
             var map = new Dictionary<Object, Object>();
             var pending = new List<KeyValuePair<Component, Component>>();
-            GameObject copy;
-            using (Engine.Defer())
+            GameObject copy = null;
+            using (Engine.Defer(() => copy))
             {
                 copy = CopyTree(srcGo, map, pending);
                 copy.name = srcGo.name + "(Clone)";

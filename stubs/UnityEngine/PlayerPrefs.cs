@@ -64,7 +64,12 @@ namespace UnityEngine
             Values.Clear();
             Save();
         }
-        public static void Save() { File.WriteAllText(s_file, JsonSerializer.Serialize(Values)); }
+        public static void Save()
+        {
+            // Values first: it names the file, also when nothing was read or set yet.
+            string json = JsonSerializer.Serialize(Values);
+            File.WriteAllText(s_file, json);
+        }
 
         internal static void Reset() { s_values = null; }
     }

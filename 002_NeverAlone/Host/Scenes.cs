@@ -1,0 +1,245 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using NeverAlone.Mobile;
+using NeverAlone.UI;
+using MIVIRO.UI;
+
+namespace NeverAlone.Host
+{
+    // The game's build list and what its scenes and prefabs hold, as the editor would have them:
+    // the boot scene (the Game object with its prefabs, the logo screens and the title's zone),
+    // the main menu, the chapters named by menus.txt and zonedefs.txt, and the UIManager prefab
+    // that Game loads from Resources. Only the objects and values that the code looks up are made.
+    public static class Scenes
+    {
+        // Gives the build list and the prefabs; data is the folder for the profile and settings
+        // (persistentDataPath), or null for a fresh one.
+        public static void Register(string data)
+        {
+            if (data != null)
+                Application.persistentDataPath = Directory.CreateDirectory(data).FullName;
+            string[] layers = { "Characters", "Enemies", "Triggers", "AudioListener" };
+            for (int i = 0; i < layers.Length; ++i)
+                Engine.SetLayerName(8 + i, layers[i]);
+            // QualityManager.LoadDeviceSpecificResource names them by the screen: a phone or a
+            // tablet, the virtual gamepad also by the tablet's size.
+            UIManager ui = UIManagerPrefab();
+            VirtualGamepad gamepad = GamepadPrefab();
+            foreach (string device in new[] { "Mobile", "Tablet" })
+                Engine.AddResource("Mobile/UIManager" + device, ui);
+            foreach (string device in new[] { "Mobile", "Tablet_small", "Tablet_medium", "Tablet_large" })
+                Engine.AddResource("Mobile/VirtualGamepad" + device, gamepad);
+
+            // Scene names by build index, as the game reads them: menus.txt gives each chapter's
+            // index and zone, zonedefs.txt each zone's map name; the default zone is the title's.
+            ZoneDefList zones = new ZoneDefList(FilePaths.ZoneDefsFilename);
+            var zoneIds = new SortedDictionary<int, int> { { 0, zones.FindDefaultZone() }, { 1, zones.FindDefaultZone() } };
+            new JSONFile().Load(FilePaths.MenuPath, () => { }, entry =>
+                zoneIds[JSONUtil.GetInt(entry, "INDEX", 0)] = JSONUtil.GetInt(entry, "ID", 0));
+            GameObject[] prefabs = GamePrefabs();
+            TitleMenuUIPage title = TitlePage();
+            int count = zoneIds.Keys.Max() + 1;
+            for (int i = 0; i < count; ++i)
+            {
+                int index = i, zone;
+                zoneIds.TryGetValue(i, out zone);
+                ZoneDef def = zones.FindByID(zone) as ZoneDef;
+                Engine.AddScene(i == 0 ? "Boot" : def != null ? def.Mapname : "Scene" + i, () => Scene(index, zone, prefabs, title));
+            }
+        }
+
+        // Every scene holds a Game (it is not kept over loads) and, but for the indices that the
+        // data names no zone for, its zone; the boot scene and the main menu the title.
+        static void Scene(int index, int zoneId, GameObject[] prefabs, TitleMenuUIPage title)
+        {
+            Set(new GameObject("Game").AddComponent<Game>(), "m_prefabs", prefabs);
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<ColorCorrectionCamera>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            Audio();
+            if (zoneId != 0)
+                new GameObject("Zone").AddComponent<Zone>().m_zoneID = zoneId;
+            if (index <= 1)
+            {
+                Logos(index == 0 ? new[] { "PublisherLogo", "DeveloperLogo", "EngineLogo" } : new string[0]);
+                Set(new GameObject("TitleMenuInitializer").AddComponent<TitleMenuInitializeBehavior>(), "m_titleUIPagePrefab", title);
+            }
+        }
+
+        // The objects that Game instantiates under itself.
+        static GameObject[] GamePrefabs()
+        {
+            GameFramerateStats stats = Prefab<GameFramerateStats>();
+            stats.m_framerateStats = new FramerateStats();
+            return new[]
+            {
+                Prefab<SaveLoadManager>().gameObject, Prefab<GamestateManager>().gameObject,
+                Prefab<PlayerHealthManager>().gameObject, stats.gameObject,
+            };
+        }
+
+        static T Prefab<T>() where T : Component
+        {
+            return Engine.CreatePrefab(typeof(T).Name).AddComponent<T>();
+        }
+
+        static void Audio()
+        {
+            AudioController audio = new GameObject("AudioController").AddComponent<AudioController>();
+            foreach (string name in new[] { "Master", "Master/Title", "Master/Title/Music", "Master/Title/Ambient", "Master/Game",
+                "Master/Game/Sound", "Master/Game/Ambient", "Master/Game/Music", "Master/Game/Voice", "Master/Menu",
+                "Master/Menu/Music", "Master/Menu/Sound" })
+                audio.AudioCategories.Add(new AudioCategory { Name = name });
+            // The menu sounds, in the last category.
+            foreach (string item in new[] { "SFX_Menu_Accept", "SFX_Menu_Cancel", "SFX_Menu_Slider", "SFX_Menu_Highlight" })
+                audio.AudioCategories[audio.AudioCategories.Count - 1].AudioItems.Add(new AudioItem { Name = item });
+        }
+
+        // The logos, each fading in and out over two seconds, over a background that fades in
+        // over the first second and holds until they are done; the main menu has the fade alone,
+        // which takes the game from Loading to Starting.
+        static void Logos(string[] names)
+        {
+            LogoScreens logos = new GameObject("LogoScreens").AddComponent<LogoScreens>();
+            Set(logos, "m_backgroundTexture", Texture("Background"));
+            logos.m_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+            if (names.Length > 0)
+                logos.m_curve.AddKey(2f * names.Length, 1f);
+            var screens = new List<LogoScreens.LogoScreen>();
+            foreach (string name in names)
+                screens.Add(new LogoScreens.LogoScreen
+                {
+                    m_logo = Texture(name),
+                    m_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1.5f, 1f), new Keyframe(2f, 0f)),
+                });
+            Set(logos, "m_logoScreens", screens);
+        }
+
+        static Texture2D Texture(string name)
+        {
+            return new Texture2D(512, 256) { name = name };
+        }
+
+        // The title page that the scene's initializer pushes onto the UIManager's canvas; Play
+        // on it shows the message page before a new game starts.
+        static TitleMenuUIPage TitlePage()
+        {
+            TitleMenuUIPage title = Page<TitleMenuUIPage>("TitleMenu", "UI.Play");
+            Set(title, "m_bestExperiencePrefab", Page<MessageUIPage>("BestExperience", "UI.BestExperience"));
+            return title;
+        }
+
+        // A uGUI page prefab with one localized text.
+        static T Page<T>(string name, string text) where T : MenuUIPage
+        {
+            GameObject page = Engine.CreatePrefab(name);
+            page.AddComponent<CanvasGroup>();
+            T behaviour = page.AddComponent<T>();
+            GameObject label = Child(page, "Text");
+            label.AddComponent<UnityEngine.UI.Text>();
+            Set(label.AddComponent<LocalizeText>(), "m_locId", text);
+            return behaviour;
+        }
+
+        static UIManager UIManagerPrefab()
+        {
+            GameObject go = Engine.CreatePrefab("UIManager");
+            UIManager ui = go.AddComponent<UIManager>();
+            // ErrorHandler.Instance looks for the error handler beside the UIManager.
+            go.AddComponent<ErrorHandler>().m_errors = new ErrorHandler.ErrorDialogDef[0];
+            ui.m_root = Child(go, "Root").transform;
+            ui.m_subtitle = Child(ui.m_root.gameObject, "Subtitle").AddComponent<UILabel>();
+            ui.m_background = Fader(ui.m_root.gameObject, "Background");
+
+            // The NGUI loading screen: the chapter's quote and attribution, or with an insight
+            // its quote, caption and thumbnail; the uGUI loading page goes over it.
+            GameObject loading = Fader(ui.m_root.gameObject, "LoadingScreen").gameObject;
+            ui.m_loadingScreen = loading.GetComponent<UIWidget>();
+            ui.m_loadingNoInsight = Child(loading, "NoInsight").AddComponent<UIWidget>();
+            ui.m_loadingQuoteNoInsight = Label(ui.m_loadingNoInsight.gameObject, "Quote");
+            ui.m_loadingAttr = Label(ui.m_loadingNoInsight.gameObject, "Attribution");
+            ui.m_loadingInsight = Child(loading, "Insight").AddComponent<UIWidget>();
+            ui.m_loadingQuoteInsight = Label(ui.m_loadingInsight.gameObject, "Quote");
+            ui.m_loadingCaption = Label(ui.m_loadingInsight.gameObject, "Caption");
+            ui.m_loadingImage = Child(ui.m_loadingInsight.gameObject, "Thumbnail").AddComponent<UITexture>();
+            LoadingUIPage page = Engine.CreatePrefab("LoadingPage").AddComponent<LoadingUIPage>();
+            page.gameObject.AddComponent<CanvasGroup>();
+            GameObject progress = Child(page.gameObject, "InProgress");
+            progress.AddComponent<UnityEngine.UI.Text>();
+            Set(page, "m_inProgressBehavior", progress.AddComponent<LoadingInProgressBehavior>());
+            GameObject buttons = Child(page.gameObject, "Buttons");
+            buttons.AddComponent<CanvasGroup>();
+            Set(page, "m_buttonGroupFader", buttons.AddComponent<CanvasGroupFadingBehavior>());
+            Set(page, "m_newInsightsIcon", Child(page.gameObject, "NewInsights"));
+            Set(ui, "m_loadingUIPagePrefab", page);
+
+            GameObject canvas = Child(go, "Canvas");
+            canvas.AddComponent<Canvas>();
+            ui.m_canvasRoot = canvas.transform;
+            ui.m_uiStack = canvas.AddComponent<UIStack>();
+            return ui;
+        }
+
+        // An NGUI widget that fades in and out.
+        static TweenAlpha Fader(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<UIWidget>();
+            return go.AddComponent<TweenAlpha>();
+        }
+
+        static UILabel Label(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<LocalizeUpperCase>();
+            return go.AddComponent<UILabel>();
+        }
+
+        // The touch pad: one layout, "Default", with its d-pad (the joystick's panel, nub and
+        // wedge), action buttons and pause panels, under the pad's UI camera.
+        static VirtualGamepad GamepadPrefab()
+        {
+            GameObject go = Engine.CreatePrefab("VirtualGamepad");
+            go.AddComponent<Camera>();
+            go.AddComponent<UICamera>();
+            GameObject layout = Child(go, "Default");
+            VirtualGamepadLayout pads = layout.AddComponent<VirtualGamepadLayout>();
+            pads.m_dpadPanel = Panel(layout, "DPad");
+            pads.m_actionButtonsPanel = Panel(layout, "ActionButtons");
+            pads.m_pause = Panel(layout, "Pause");
+            GameObject stick = Child(layout, "Joystick");
+            pads.m_joystick = stick.AddComponent<VirtualJoystick>();
+            pads.m_joystick.m_layoutWidget = layout.AddComponent<UIWidget>();
+            pads.m_joystick.m_dpad = pads.m_dpadPanel.transform;
+            Panel(stick, "Display");
+            pads.m_joystick.m_nub = Child(stick, "Nub");
+            pads.m_joystick.m_wedge = Child(stick, "Wedge");
+            return go.AddComponent<VirtualGamepad>();
+        }
+
+        static VirtualGamepadPanel Panel(GameObject parent, string name)
+        {
+            GameObject go = Fader(parent, name).gameObject;
+            return go.AddComponent<VirtualGamepadPanel>();
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        // Sets a serialized field that the inspector shows but the code keeps private.
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace NeverAlone.Tests
+{
+    // Starts the game as its host does: a fresh engine and profile folder, the host's build list,
+    // the boot scene; then runs its frames.
+    static class Boot
+    {
+        public const float Dt = 0.02f;
+
+        public static void Start()
+        {
+            Engine.Reset();
+            Engine.EchoLog = false;
+            NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
+            Engine.LoadScene(0);
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; ++i)
+                Engine.Step(Dt);
+        }
+    }
+}
