@@ -14,6 +14,13 @@ namespace UnityEngine
         public static bool autorotateToLandscapeRight { get; set; }
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
+        internal static void Reset()
+        {
+            width = 1280;
+            height = 720;
+            fullScreen = false;
+        }
+
         public static void SetResolution(int w, int h, bool full)
         {
             width = w;
