@@ -26,15 +26,32 @@ public class CauseAndEffectSystem : MonoBehaviour, ISerializable<CauseAndEffectS
 	private Dictionary<string, Timer> m_timers = new Dictionary<string, Timer>();
 	private bool m_initialised;
 
+	private bool m_isComplete;
+
 	public int UpdateFrame { get; set; }
-	public bool IsComplete { get; set; }
 	public bool IsCheckpointed { get; set; }
 	public CESCompletionType CompletionType { get; set; }
+
+	public bool IsComplete
+	{
+		get { return m_isComplete; }
+		set
+		{
+			bool running = IsRunning;
+			m_isComplete = value;
+			NotifyActivation(running);
+		}
+	}
 
 	public bool IsActive
 	{
 		get { return m_isActive; }
-		set { m_isActive = value; }
+		set
+		{
+			bool running = IsRunning;
+			m_isActive = value;
+			NotifyActivation(running);
+		}
 	}
 
 	/// <summary>
@@ -63,6 +80,7 @@ public class CauseAndEffectSystem : MonoBehaviour, ISerializable<CauseAndEffectS
 	void Start()
 	{
 		InitObjects();
+		NotifyActivation(false);
 	}
 
 	void OnEnable()
@@ -340,6 +358,26 @@ public class CauseAndEffectSystem : MonoBehaviour, ISerializable<CauseAndEffectS
 		CauseAndEffectSerializer serializer = new CauseAndEffectSerializer();
 		serializer.Fill(this);
 		return serializer;
+	}
+
+	private bool IsRunning
+	{
+		get { return m_initialised && m_isActive && !m_isComplete; }
+	}
+
+	/// <summary>
+	/// Tells the scheduler's listeners when the system starts running (at its start or when it is
+	/// made active) and when it stops (on completion, with how it completed, or when it is made
+	/// inactive).
+	/// </summary>
+	private void NotifyActivation(bool wasRunning)
+	{
+		if(wasRunning == IsRunning || !Game.HasInstance())
+			return;
+
+		CES2Scheduler scheduler = Game.Acquire<CES2Scheduler>();
+		if(scheduler != null && scheduler.ActivationOccurred != null)
+			scheduler.ActivationOccurred(this, new CESActivationArgs(this, IsRunning, CompletionType));
 	}
 
 	private Timer FindTimer(string timerName)

@@ -399,14 +399,13 @@ public abstract class CES2Object
 		
 		for( int i = 0; i < m_prerequisites.Count; ++i )
 		{
-			// m_cachedPrerequisites only gets entries for IDs that resolve, but the check loops
-			// index it by prerequisite position, so every ID must resolve or the indices shift.
+			// An ID that resolves to nothing is cached as null, so the check loops can index the
+			// cache by prerequisite position.
 			CES2Object obj = m_system.FindObjectByID(m_prerequisites[i]);
+			m_cachedPrerequisites.Add(obj);
 			if(obj != null)
 			{
 				obj.AlarmClock			+= OnWakeUp;
-				
-				m_cachedPrerequisites.Add(obj);
 				
 				// Any Enable or Disable link means this object must keep polling even once active.
 				if( m_prereqTypes[ i ] != CESPrereqType.Prerequisite )
