@@ -257,7 +257,7 @@ public class CauseAndEffectSystem : MonoBehaviour, ISerializable<CauseAndEffectS
 	/// </summary>
 	public CES2Object DuplicateObject(CES2Object obj)
 	{
-		CES2Object copy = obj.CopyObject();
+		CES2Object copy = obj.IsSubSystem ? CopySubSystem(obj as CES2SubSystem) : obj.CopyObject();
 		copy.m_cesID = NextObjectID();
 		copy.System = this;
 		copy.AlarmClock = null;
@@ -289,6 +289,22 @@ public class CauseAndEffectSystem : MonoBehaviour, ISerializable<CauseAndEffectS
 			(obj as CES2SubSystem).DuplicateChildren(copy.m_cesID, this);
 
 		BuildHierarchy();
+		return copy;
+	}
+
+	/// <summary>
+	/// A sub-system is made anew with the source's place and flags, since a memberwise copy would
+	/// share its child and connection lists with the source.
+	/// </summary>
+	private CES2SubSystem CopySubSystem(CES2SubSystem source)
+	{
+		CES2SubSystem copy = new CES2SubSystem(source.m_name + " (copy)", this);
+		copy.m_rc = source.m_rc;
+		copy.m_rcUp = source.m_rcUp;
+		copy.m_layoutStyle = source.m_layoutStyle;
+		copy.m_comment = source.m_comment;
+		copy.m_disabled = source.m_disabled;
+		copy.SubSystemID = source.SubSystemID;
 		return copy;
 	}
 
