@@ -29,8 +29,7 @@ public class CES2ActionTaskLighting : CESActionTask
     private bool m_intensityDone;
 
     /// <summary>
-    /// Bases for the duration subscriptions. Nothing shown assigns them, so they keep their
-    /// serialized values.
+    /// Bases for the duration subscriptions, taken from the durations at Init.
     /// </summary>
     public float m_originalColorDuration;
     public float m_originalIntensityDuration;
@@ -86,6 +85,8 @@ public class CES2ActionTaskLighting : CESActionTask
     public override void Init(CES2Action parent)
     {
         base.Init(parent);
+        m_originalColorDuration = m_lightingColorDuration;
+        m_originalIntensityDuration = m_lightingIntensityDuration;
         m_timerColor = new Timer();
         m_timerIntensity = new Timer();
     }
