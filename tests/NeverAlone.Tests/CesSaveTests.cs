@@ -86,7 +86,6 @@ namespace NeverAlone.Tests
             Assert.True(again.System.IsComplete);
             Assert.False(hide.IsComplete);
             Assert.True(door.activeSelf);
-
         }
     }
 }
