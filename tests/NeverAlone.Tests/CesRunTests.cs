@@ -66,6 +66,29 @@ namespace NeverAlone.Tests
             obj.PrerequisiteTypeList.Add(type);
         }
 
+        // Boots the game and loads the first chapter's scene, whose zone readies the save manager.
+        public static void Level()
+        {
+            Boot.Start();
+            Engine.LoadScene(13);
+            Boot.Frames(2);
+        }
+
+        // A player as its spawner leaves it: an object with the given components, registered with
+        // the player manager.
+        public static GameObject Player(ActorType type, params System.Type[] components)
+        {
+            GameObject player = null;
+            Engine.Build(() =>
+            {
+                player = new GameObject(type.ToString());
+                foreach (System.Type component in components)
+                    player.AddComponent(component);
+            });
+            PlayerManager.RegisterPlayer(type, player);
+            return player;
+        }
+
         // Runs frames until the condition holds, at most the given seconds; true if it held.
         public static bool RunUntil(System.Func<bool> condition, float seconds)
         {

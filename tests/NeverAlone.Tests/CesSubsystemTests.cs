@@ -37,7 +37,7 @@ namespace NeverAlone.Tests
         [Fact]
         public void AFinalizingTerminatorCompletesTheSystemDeletesItAndTakesTheCheckpoint()
         {
-            Boot.Start();
+            CesScript.Level();
             Checkpoint checkpoint = new GameObject("Checkpoint").AddComponent<Checkpoint>();
             checkpoint.m_index = 3;
             checkpoint.m_finalizeObjects = new RestoreSupport[0];
