@@ -62,11 +62,14 @@ public class CES2ActionTaskEnableObject : CESActionTask
                 m_timedAlphaMorpher.FadeComplete += new TimedAlphaMorpher.FadeCompleteHandler(FinishedFadingOut);
             }
 
-            // This dereferences m_theSubject, which for a player subject comes from PlayerManager
-            // rather than m_enableObject.
-            m_actors = m_theSubject.GetComponentsInChildren<ActorController>();
+            // For a player subject m_theSubject comes from PlayerManager rather than m_enableObject,
+            // and is null while that player is not spawned.
+            if (m_theSubject)
+            {
+                m_actors = m_theSubject.GetComponentsInChildren<ActorController>();
 
-            m_alphaBlendObject = m_theSubject.GetComponent<AlphaBlendObject>();
+                m_alphaBlendObject = m_theSubject.GetComponent<AlphaBlendObject>();
+            }
         }
     }
 
@@ -119,7 +122,7 @@ public class CES2ActionTaskEnableObject : CESActionTask
                 // With fade requested but no morpher, it falls back to an instant toggle.
                 if (!m_doEnable && m_theSubject.IsLive())
                 {
-                    GameEventManager.Instance.FireEvent(GameEvent.ObjectDisabled, m_enableObject, GameEventManager.DefaultGameEventArgs);
+                    GameEventManager.Instance.FireEvent(GameEvent.ObjectDisabled, m_theSubject, GameEventManager.DefaultGameEventArgs);
                 }
                 m_theSubject.SetActive(m_doEnable);
                 m_parent.ActionCompleted = true;
@@ -131,7 +134,7 @@ public class CES2ActionTaskEnableObject : CESActionTask
             // SetActive(false) so listeners still see it active.
             if (!m_doEnable && m_theSubject.IsLive())
             {
-                GameEventManager.Instance.FireEvent(GameEvent.ObjectDisabled, m_enableObject, GameEventManager.DefaultGameEventArgs);
+                GameEventManager.Instance.FireEvent(GameEvent.ObjectDisabled, m_theSubject, GameEventManager.DefaultGameEventArgs);
             }
             m_theSubject.SetActive(m_doEnable);
             m_parent.ActionCompleted = true;
