@@ -89,6 +89,12 @@ namespace NeverAlone.Tests
             return player;
         }
 
+        // Sets a field as the inspector would, a serialized private one included.
+        public static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Public).SetValue(target, value);
+        }
+
         // Runs frames until the condition holds, at most the given seconds; true if it held.
         public static bool RunUntil(System.Func<bool> condition, float seconds)
         {
