@@ -84,9 +84,22 @@ namespace NeverAlone.Tests
                 player = new GameObject(type.ToString());
                 foreach (System.Type component in components)
                     player.AddComponent(component);
+                if (player.GetComponent<Animator>() != null)
+                    player.GetComponent<Animator>().runtimeAnimatorController = Controller();
             });
             PlayerManager.RegisterPlayer(type, player);
             return player;
+        }
+
+        // An animator controller with a base and an upper body layer, each idle.
+        public static RuntimeAnimatorController Controller()
+        {
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            controller.AddLayer("Base Layer", 1f);
+            controller.AddState(0, "Idle", new AnimationClip());
+            controller.AddLayer("Upper Body", 0f);
+            controller.AddState(1, "Idle", new AnimationClip());
+            return controller;
         }
 
         // Sets a field as the inspector would, a serialized private one included.
