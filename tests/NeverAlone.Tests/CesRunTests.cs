@@ -91,12 +91,13 @@ namespace NeverAlone.Tests
             return player;
         }
 
-        // An animator controller with a base and an upper body layer, each idle.
+        // An animator controller with a base layer, idle or in a dialog, and an upper body layer.
         public static RuntimeAnimatorController Controller()
         {
             RuntimeAnimatorController controller = new RuntimeAnimatorController();
             controller.AddLayer("Base Layer", 1f);
             controller.AddState(0, "Idle", new AnimationClip());
+            controller.AddState(0, "Dialog1", new AnimationClip());
             controller.AddLayer("Upper Body", 0f);
             controller.AddState(1, "Idle", new AnimationClip());
             return controller;
