@@ -62,9 +62,6 @@ public class CES2ActionTaskWaypointSystem : CESActionTask
 		}
 	}
 
-	/// <summary>
-	/// The action never marks itself completed here.
-	/// </summary>
 	public override void DoWork()
 	{
         if (m_theSubject == null)
@@ -75,5 +72,6 @@ public class CES2ActionTaskWaypointSystem : CESActionTask
         // Destinations are reset after the swap so the AI drops targets from the old system.
         m_theSubject.SetWaypoints(m_waypointSystem);
         m_theSubject.ResetDestinations();
+        m_parent.ActionCompleted = true;
 	}
 }
