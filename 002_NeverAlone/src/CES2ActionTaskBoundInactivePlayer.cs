@@ -86,14 +86,8 @@ public class CES2ActionTaskBoundInactivePlayer : CESActionTask
 			return;
 		}
 
-		// When neither flag differs from the camera's current state, there is nothing to change.
-		if(m_boundGirlToCamera != m_dynamicCamera.m_boundGirlPlayer && m_boundCompanionToCamera != m_dynamicCamera.m_boundCompanionPlayer)
-		{
-			m_parent.ActionCompleted = true;
-			return;
-		}
-		
-		// Only one player changes per run, and the girl takes priority. The subject type on the
+		// Only one player changes per run, and the girl takes priority; when neither flag differs
+		// from the camera's current state, there is nothing to change. The subject type on the
 		// parent is overwritten here.
 		if(m_boundGirlToCamera != m_dynamicCamera.m_boundGirlPlayer)
 		{
