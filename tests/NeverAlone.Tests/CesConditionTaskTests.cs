@@ -23,11 +23,12 @@ namespace NeverAlone.Tests
             m_gate = m_script.Condition(gate);
         }
 
-        T Condition<T>(CESSubjectType subject) where T : CESConditionTask
+        T Condition<T>(CESSubjectType subject, ComparisonType compare = ComparisonType.Equals) where T : CESConditionTask
         {
             T task = m_script.Task<T>();
             CES2Condition condition = m_script.Condition(task);
             condition.m_subjectType = subject;
+            condition.m_varCompType = compare;
             m_conditions.Add(condition);
             return task;
         }
@@ -134,9 +135,8 @@ namespace NeverAlone.Tests
             Boot.Frames(1);
 
             Script();
-            CES2ConditionTaskAnimPlayhead playhead = Condition<CES2ConditionTaskAnimPlayhead>(CESSubjectType.Girl);
+            CES2ConditionTaskAnimPlayhead playhead = Condition<CES2ConditionTaskAnimPlayhead>(CESSubjectType.Girl, ComparisonType.GreaterThan);
             playhead.m_normalizedTime = 0.4f;
-            m_conditions[m_conditions.Count - 1].m_varCompType = ComparisonType.GreaterThan;
             Action<CES2ActionTaskAnimPlayhead>(CESSubjectType.Girl).m_normalizedTime = 0.5f;
             Condition<CES2ConditionTaskAnimationState>(CESSubjectType.Girl).m_animStateName = "Base Layer.Dialog1";
             CES2ConditionTaskAnimationClip clip = Condition<CES2ConditionTaskAnimationClip>(CESSubjectType.Other);
@@ -166,34 +166,31 @@ namespace NeverAlone.Tests
 
             Script();
             CESSubjectType O = CESSubjectType.Other;
-            CES2ConditionTaskAngle angle = Condition<CES2ConditionTaskAngle>(O);
+            CES2ConditionTaskAngle angle = Condition<CES2ConditionTaskAngle>(O, ComparisonType.LessThan);
             angle.m_otherAngleObject = door;
             angle.m_angleAxis = MathUtils.AxisDirection.Z_Axis;
             angle.m_angleRefAxis = MathUtils.AxisDirection.X_Axis;
             angle.m_angleCompareValue = 1f;
-            m_conditions[m_conditions.Count - 1].m_varCompType = ComparisonType.LessThan;
             CES2ActionTaskRotateObject turn = Action<CES2ActionTaskRotateObject>(O);
             turn.m_objectToRotate = door;
             turn.m_rotateAxis = MathUtils.AxisDirection.Y_Axis;
             turn.m_rotateAngle = 90f;
             // Between 4 and 6 metres up.
-            CES2ConditionTaskTransformValue height = Condition<CES2ConditionTaskTransformValue>(O);
+            CES2ConditionTaskTransformValue height = Condition<CES2ConditionTaskTransformValue>(O, ComparisonType.GreaterThan);
             height.m_otherTransformObject = crate;
             height.m_compareAxis = MathUtils.AxisDirection.Y_Axis;
             height.m_compareToRange = true;
             height.m_compareValue = 4f;
             height.m_varCompType2 = ComparisonType.LessThan;
             height.m_compareValue2 = 6f;
-            m_conditions[m_conditions.Count - 1].m_varCompType = ComparisonType.GreaterThan;
             CES2ActionTaskTeleportObject lift = Action<CES2ActionTaskTeleportObject>(O);
             lift.m_otherObjectToTeleport = crate;
             lift.m_teleportDestinationType = O;
             lift.m_teleportDestination = high;
             // Rolling forward faster than 2 m/s.
-            CES2ConditionTaskVelocity speed = Condition<CES2ConditionTaskVelocity>(O);
+            CES2ConditionTaskVelocity speed = Condition<CES2ConditionTaskVelocity>(O, ComparisonType.GreaterThan);
             speed.m_otherVelocitySubject = ball.gameObject;
             speed.m_velocityComparisonValue = 2f;
-            m_conditions[m_conditions.Count - 1].m_varCompType = ComparisonType.GreaterThan;
             CES2ActionTaskApplyForce push = Action<CES2ActionTaskApplyForce>(O);
             push.m_applyForceRigidBody = ball;
             push.m_appliedForce = new Vector3(3f, 0f, 0f);

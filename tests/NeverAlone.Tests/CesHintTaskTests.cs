@@ -9,7 +9,7 @@ namespace NeverAlone.Tests
         {
             GameObject go = new GameObject(name);
             go.transform.parent = parent;
-            if (typeof(T) != typeof(UIWidget) && go.GetComponent<UIWidget>() == null && !typeof(UIWidget).IsAssignableFrom(typeof(T)))
+            if (!typeof(UIWidget).IsAssignableFrom(typeof(T)))
                 go.AddComponent<UIWidget>();
             return go.AddComponent<T>();
         }
