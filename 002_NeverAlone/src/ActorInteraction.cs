@@ -114,9 +114,9 @@ public class ActorInteraction : MonoBehaviour
 				
 				validObjs.Sort(comparer);
 
-                // When started by a held button, the nearest object can refuse, and then no
-                // farther object is tried instead.
-                InteractiveBehavior testBehavior = validObjs.First().GetComponent<InteractiveBehavior>();
+                // When started by a held button, the nearest object's behavior can refuse, and
+                // then no farther object is tried instead.
+                InteractiveBehavior testBehavior = m_behaviors[(int)validObjs.First().GetComponentInChildren<InteractionTrigger>().m_interactionType];
                 if (testBehavior != null)
                 {
                     if (onButtonHold == true && testBehavior.m_buttonHoldCanInitiate == false)

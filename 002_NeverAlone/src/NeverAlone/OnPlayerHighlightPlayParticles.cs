@@ -472,7 +472,7 @@ public abstract class PositionedInteractiveBehavior : InteractiveBehavior
                     Ray downRay = new Ray(pos, Vector3.down);
                     // Raycasting down from the locator places the target on the ground below it,
                     // so uneven floors are handled; with no hit the locator itself is used.
-                    if( Physics.Raycast(downRay, out hit, PhysicsUtils.IgnoreCharactersMask ))
+                    if( Physics.Raycast(downRay, out hit, Mathf.Infinity, PhysicsUtils.IgnoreCharactersMask ))
                     {
                         m_finalPos = hit.point;
                     }
