@@ -1,5 +1,5 @@
-// Stand-in for Unity's legacy Animation, AnimationState and AnimationClip: an Animation holds one
-// state per clip added to it; playing states advance their time each frame (FrameStep), a clip
+// Stand-in for Unity's legacy Animation, AnimationState, AnimationClip and AnimationEvent: an
+// Animation holds one state per clip added to it; playing states advance their time each frame (FrameStep), a clip
 // that plays once stops at its end, a looping one keeps counting, and a cross-fade moves the
 // states' weights over the fade time. Curves are not held, so nothing is posed.
 using System.Collections;
@@ -12,6 +12,18 @@ namespace UnityEngine
         // The clip's length in seconds; Unity takes it from the curves, here the host sets it.
         public float length { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
+        internal readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+
+        // An event that the clip sends to its object when its state's time passes the event's.
+        public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
+    }
+
+    // A message by name, with its string parameter, at a time (seconds) of a clip.
+    public sealed class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public string stringParameter { get; set; }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }

@@ -2,8 +2,9 @@
 // the controller's layers, each in one state whose normalized time advances each frame (FrameStep)
 // by the state's length and the Animator's speed; Play switches a layer's state, CrossFade moves to
 // it through a transition of that share of the current state's length. It keeps the parameters
-// and layer weights that the scripts set. The controller's own transitions are not run, and no
-// pose is computed.
+// and layer weights that the scripts set. The events of a state's clip (or of the state it moves
+// to) are sent to the Animator's object as its time passes them. The controller's own transitions
+// are not run, and no pose is computed.
 using System.Collections.Generic;
 using System.Text;
 
@@ -37,6 +38,7 @@ namespace UnityEngine
         internal int m_nameHash;
         internal float m_normalizedTime;
         internal float m_length;
+        internal AnimationClip m_clip;
 
         // The hash of the state's full name, "Layer.State" (Unity 4).
         public int nameHash { get { return m_nameHash; } }
@@ -102,7 +104,8 @@ namespace UnityEngine
             return new AnimatorStateInfo
             {
                 m_nameHash = StringToHash(m_controller.m_layerNames[layer] + "." + state.Key),
-                m_length = state.Value != null ? state.Value.length : 0f
+                m_length = state.Value != null ? state.Value.length : 0f,
+                m_clip = state.Value
             };
         }
 
@@ -220,10 +223,20 @@ namespace UnityEngine
             }
         }
 
-        static void Tick(ref AnimatorStateInfo s, float dt)
+        void Tick(ref AnimatorStateInfo s, float dt)
         {
-            if (s.m_length > 0f)
-                s.m_normalizedTime += dt / s.m_length;
+            if (s.m_length <= 0f)
+                return;
+            float from = s.m_normalizedTime;
+            s.m_normalizedTime += dt / s.m_length;
+            if (s.m_clip == null)
+                return;
+            // A looping clip passes its events again in each loop.
+            bool loop = s.m_clip.wrapMode == WrapMode.Loop;
+            foreach (AnimationEvent e in s.m_clip.m_events.ToArray())
+                for (float k = loop ? Mathf.Floor(from) : 0f; k + e.time / s.m_length <= s.m_normalizedTime && (loop || k == 0f); k += 1f)
+                    if (k + e.time / s.m_length > from)
+                        gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

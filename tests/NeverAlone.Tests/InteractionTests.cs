@@ -9,7 +9,7 @@ namespace NeverAlone.Tests
     {
         // The girl as a level holds her: on the ground, facing +X, with her capsule, her
         // controllers and the interaction behaviours.
-        internal static GirlAnimController Girl(Vector3 at)
+        internal static GirlAnimController Girl(Vector3 at, RuntimeAnimatorController controller = null)
         {
             GirlAnimController girl = null;
             Engine.Build(() =>
@@ -28,6 +28,8 @@ namespace NeverAlone.Tests
                 capsule.radius = 0.3f;
                 go.AddComponent<Rigidbody>().isKinematic = true;
                 go.AddComponent<ActorController>();
+                if (controller != null)
+                    go.AddComponent<Animator>().runtimeAnimatorController = controller;
                 girl = go.AddComponent<GirlAnimController>();
                 go.AddComponent<ActorInteraction>();
                 go.AddComponent<ActivateBehavior>();

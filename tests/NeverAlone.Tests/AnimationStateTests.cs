@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace NeverAlone.Tests
+{
+    // The transitions of an Animator controller, as its graph in the editor would hold them: a
+    // raised flag moves the base layer from the first state to its state, and a state that is not the first one goes
+    // on at its end to the state that follows it, or back to the first one.
+    class Transitions : MonoBehaviour
+    {
+        public Dictionary<string, string> m_flags = new Dictionary<string, string>();
+        public Dictionary<string, string> m_then = new Dictionary<string, string>();
+        public string m_idle = "Idle";
+
+        void Update()
+        {
+            Animator anim = GetComponent<Animator>();
+            if (anim.IsInTransition(0))
+                return;
+            AnimatorStateInfo info = anim.GetCurrentAnimatorStateInfo(0);
+            if (info.nameHash == Animator.StringToHash("Base Layer." + m_idle))
+            {
+                foreach (var flag in m_flags)
+                    if (anim.GetBool(flag.Key))
+                    {
+                        anim.CrossFade(flag.Value, 0.25f, 0);
+                        return;
+                    }
+                return;
+            }
+            if (info.normalizedTime < 1f)
+                return;
+            string next = m_idle;
+            foreach (var then in m_then)
+                if (info.nameHash == Animator.StringToHash("Base Layer." + then.Key))
+                    next = then.Value;
+            anim.CrossFade(next, 0.25f, 0);
+        }
+    }
+
+    public class AnimationStateTests
+    {
+        // A controller with a base layer holding a looping Idle and these one-second states, each
+        // "State" or "State:Event" (an event halfway through its clip), and a second layer.
+        internal static RuntimeAnimatorController Controller(params string[] states)
+        {
+            var controller = new RuntimeAnimatorController();
+            controller.AddLayer("Base Layer", 1f);
+            controller.AddState(0, "Idle", new AnimationClip { wrapMode = WrapMode.Loop });
+            foreach (string state in states)
+            {
+                string[] parts = state.Split(':');
+                var clip = new AnimationClip();
+                if (parts.Length > 1)
+                    clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "OnAnimationEventFired", stringParameter = parts[1] });
+                controller.AddState(0, parts[0], clip);
+            }
+            controller.AddLayer("Upper Body", 0f);
+            controller.AddState(1, "Idle", new AnimationClip { wrapMode = WrapMode.Loop });
+            return controller;
+        }
+
+        static string Name(int hash, params string[] states)
+        {
+            string name = states.FirstOrDefault(s => Animator.StringToHash("Base Layer." + s) == hash);
+            return name ?? hash.ToString();
+        }
+
+        [Fact]
+        public void TheGirlsPickUpAndPutDownStatesFollowTheAnimatorCarryOnTheClipEventAndReportTheirChanges()
+        {
+            Boot.Start();
+            InteractionTests.Pad();
+            GirlAnimController girl = InteractionTests.Girl(Vector3.zero, Controller("PickUp:ShouldCarry", "PutDown:ShouldCarry"));
+            girl.gameObject.AddComponent<LiftCarryBehavior>();
+            Transitions graph = girl.gameObject.AddComponent<Transitions>();
+            graph.m_flags.Add("PickUp", "PickUp");
+            graph.m_flags.Add("PutDown", "PutDown");
+            InteractionTrigger pot = InteractionTests.Interactive("Pot", new Vector3(0.8f, 0.5f, 0f), InteractionType.LiftCarry);
+            Animator anim = girl.GetComponent<Animator>();
+            var changes = new List<string>();
+            girl.AnimStateChanged += (a, e) => changes.Add(e.m_changeType + " " + Name(e.m_animHash, "Idle", "PickUp", "PutDown"));
+            var events = new List<string>();
+            girl.AnimEventFired += (a, e) => events.Add(e.m_param);
+
+            Boot.Frames(2);
+            Assert.Equal(1f, anim.GetLayerWeight(1));
+            InteractionTests.Press(InputAction.Action.Interact);
+            Boot.Frames(10);
+            // The state took the flag as its transition began; she holds the pot only at the
+            // clip's event.
+            Assert.False(anim.GetBool("PickUp"));
+            Assert.False(girl.IsCarrying);
+            Boot.Frames(30);
+            Assert.True(girl.IsCarrying);
+            Assert.Equal(2f, pot.transform.position.y, 3);
+
+            Boot.Frames(40);
+            InteractionTests.Press(InputAction.Action.Interact);
+            Boot.Frames(45);
+            Assert.False(girl.IsCarrying);
+            Assert.Equal(LiftCarryBehavior.EventType.Dropped, girl.LiftCarryEventType);
+            Assert.Equal(0.75f, pot.transform.position.x, 2);
+            Assert.Equal(0f, pot.transform.position.y, 2);
+            Assert.False(girl.GetComponent<ActorInteraction>().IsInteracting());
+
+            Assert.Equal(new[] { "ShouldCarry", "ShouldCarry" }, events);
+            Assert.Equal(new[]
+            {
+                "EnterTransition Idle", "ExitTransition Idle", "EnterTransition PickUp", "Enter PickUp", "Exit PickUp",
+                "ExitTransition Idle", "EnterTransition PutDown", "Enter PutDown"
+            }, changes);
+        }
+
+        [Fact]
+        public void LeftIdleTheGirlFidgetsSurprisedAloneAndPetsTheCompanionNearHer()
+        {
+            foreach (bool near in new[] { false, true })
+            {
+                Boot.Start();
+                InteractionTests.Pad();
+                GirlAnimController girl = InteractionTests.Girl(Vector3.zero, Controller("FidgetSurprise", "FidgetWaiting", "FidgetPetting", "FidgetPettingBeckon"));
+                girl.m_fidgetDelay = 0.5f;
+                Transitions graph = girl.gameObject.AddComponent<Transitions>();
+                graph.m_flags.Add("FidgetSurprise", "FidgetSurprise");
+                graph.m_flags.Add("Pet", "FidgetPetting");
+                graph.m_then.Add("FidgetSurprise", "FidgetWaiting");
+                graph.m_then.Add("FidgetPetting", "FidgetPettingBeckon");
+                Animator anim = girl.GetComponent<Animator>();
+                GameObject fox = new GameObject("Fox");
+                fox.transform.position = new Vector3(near ? 1f : 3f, 0f, 0f);
+                PlayerManager.RegisterPlayer(ActorType.Companion, fox);
+                int surprises = 0, pettings = 0;
+                girl.SupriseRequestOccurred += (g, a) => ++surprises;
+                girl.PettingOccurred += (g, a) => ++pettings;
+
+                // Idle for the delay, the fidget's flag is raised; its state takes it as it begins.
+                string state = near ? GirlAnimController.STATE_FIDGET_PETTING : GirlAnimController.STATE_FIDGET_SURPRISE;
+                Boot.Frames(30);
+                Assert.Equal(Animator.StringToHash(state), anim.GetNextAnimatorStateInfo(0).nameHash);
+                Assert.False(anim.GetBool(near ? "Pet" : "FidgetSurprise"));
+                // The surprise is followed by waiting, which asks for the companion's surprise;
+                // petting ends with the beckon, which tells of the petting.
+                Boot.Frames(60);
+                Assert.Equal(near ? 0 : 1, surprises);
+                Assert.Equal(0, pettings);
+                Boot.Frames(70);
+                Assert.Equal(near ? 1 : 0, pettings);
+            }
+        }
+    }
+}
