@@ -43,7 +43,8 @@ namespace NeverAlone.Tests
     public class AnimationStateTests
     {
         // A controller with a base layer holding a looping Idle and these one-second states, each
-        // "State" or "State:Event" (an event halfway through its clip), and a second layer.
+        // "State" or "State:Event:Event..." (events spread evenly over its clip), and a second
+        // layer.
         internal static RuntimeAnimatorController Controller(params string[] states)
         {
             var controller = new RuntimeAnimatorController();
@@ -53,8 +54,8 @@ namespace NeverAlone.Tests
             {
                 string[] parts = state.Split(':');
                 var clip = new AnimationClip();
-                if (parts.Length > 1)
-                    clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = "OnAnimationEventFired", stringParameter = parts[1] });
+                for (int i = 1; i < parts.Length; ++i)
+                    clip.AddEvent(new AnimationEvent { time = i / (float)parts.Length, functionName = "OnAnimationEventFired", stringParameter = parts[i] });
                 controller.AddState(0, parts[0], clip);
             }
             controller.AddLayer("Upper Body", 0f);
@@ -149,6 +150,61 @@ namespace NeverAlone.Tests
                 Boot.Frames(70);
                 Assert.Equal(near ? 1 : 0, pettings);
             }
+        }
+
+        // A character of that controller type, facing +X, driven by its AI (standing still).
+        static T Creature<T>(string name, RuntimeAnimatorController controller, params string[] flags) where T : CharacterAnimBase
+        {
+            T creature = null;
+            Engine.Build(() =>
+            {
+                GameObject go = new GameObject(name);
+                go.AddComponent<Animator>().runtimeAnimatorController = controller;
+                creature = go.AddComponent<T>();
+                Transitions graph = go.AddComponent<Transitions>();
+                foreach (string flag in flags)
+                    graph.m_flags.Add(flag, flag);
+            });
+            creature.InitializeDirection(CurrentDirection.DirForward);
+            creature.EnableAIInputProxy(true);
+            return creature;
+        }
+
+        [Fact]
+        public void TheWolfHowlsAndRecoilsTurningAroundAndTheBlizzardManTurnsOnEverySecondToolTurn()
+        {
+            Boot.Start();
+            WolfAnimController wolf = Creature<WolfAnimController>("Wolf", Controller("Howl:HowlSound", "RecoilHeavy:RecoilTranslation:RecoilRotation"), "Howl", "RecoilHeavy");
+            BlizzardManAnimController man = Creature<BlizzardManAnimController>("BlizzardMan", Controller("Tool:ToolTurn:ToolTurn"), "Tool");
+            int howls = 0;
+            GameEventManager.Instance.Subscribe((e, s, a) => ++howls, GameEvent.WolfHowl);
+            Boot.Frames(2);
+
+            wolf.SetAnimFlag("Howl", true);
+            man.SetAnimFlag("Tool", true);
+            // The first tool turn, at a third of his clip, starts his turn.
+            Boot.Frames(20);
+            Assert.False(wolf.GetAnimFlag("Howl"));
+            Assert.Equal(0, howls);
+            Assert.True(man.DoToolTurn);
+            Assert.True(man.IsForwardDirection);
+            Boot.Frames(10);
+            Assert.Equal(1, howls);
+            // The second ends it, facing back.
+            Boot.Frames(6);
+            Assert.False(man.DoToolTurn);
+            Assert.False(man.IsForwardDirection);
+
+            // Hit heavily, the wolf slides back and turns until the clip's events stop each.
+            Boot.Frames(40);
+            wolf.SetAnimFlag("RecoilHeavy", true);
+            Boot.Frames(12);
+            Assert.True(wolf.DoRecoilRotation && wolf.DoRecoilTranslation);
+            Boot.Frames(40);
+            Assert.False(wolf.DoRecoilRotation || wolf.DoRecoilTranslation);
+            Assert.False(wolf.IsForwardDirection);
+            Assert.Equal(-1f, wolf.transform.forward.x, 3);
+            Assert.InRange(wolf.transform.position.x, -1f, -0.2f);
         }
     }
 }
