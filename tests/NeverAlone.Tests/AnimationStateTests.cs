@@ -206,5 +206,52 @@ namespace NeverAlone.Tests
             Assert.Equal(-1f, wolf.transform.forward.x, 3);
             Assert.InRange(wolf.transform.position.x, -1f, -0.2f);
         }
+
+        [Fact]
+        public void KnockedBackTheGirlPutsHerBolaAwayAndLetsGoOfTheLadderThenAThrowFiresAtTheClipsEvent()
+        {
+            Boot.Start();
+            InteractionTests.Pad();
+            GameObject bolaPrefab = Engine.CreatePrefab("Bola");
+            bolaPrefab.AddComponent<Rigidbody>();
+            bolaPrefab.AddComponent<BolaProjectile>();
+            GirlAnimController girl = InteractionTests.Girl(Vector3.zero, Controller("Knockback", "BolaThrow:BolaFire"),
+                go => go.AddComponent<BolaAttack>().m_bolaPrefab = bolaPrefab);
+            girl.gameObject.AddComponent<Transitions>().m_flags.Add("BolaThrow", "BolaThrow");
+            BolaAttack bola = girl.GetComponent<BolaAttack>();
+            Animator anim = girl.GetComponent<Animator>();
+            var launches = new List<BolaEventArgs>();
+            GameEventManager.Instance.Subscribe((e, s, a) => launches.Add((BolaEventArgs)a), GameEvent.BolaAttack);
+            Boot.Frames(2);
+
+            // Aiming on a ladder, she is knocked back.
+            InteractionTests.Hold(InputAction.Action.Special, true);
+            Boot.Frames(2);
+            Assert.True(girl.BolaAimMode && bola.IsDeployed && anim.GetBool("BolaDeploy"));
+            girl.LadderMountObject = new GameObject("Ladder").transform;
+            anim.CrossFade("Knockback", 0.25f, 0);
+            Boot.Frames(2);
+            Assert.False(girl.BolaAimMode || bola.IsDeployed || anim.GetBool("BolaDeploy"));
+            Assert.False(girl.IsOnLadder);
+            Assert.True(girl.ShouldAdjustQuadrupedRotation);
+            Boot.Frames(70);
+
+            // Aiming again and letting go: the throw begins, and the bola flies at the clip's event.
+            InteractionTests.Hold(InputAction.Action.Special, false);
+            Boot.Frames(1);
+            InteractionTests.Hold(InputAction.Action.Special, true);
+            Boot.Frames(2);
+            InteractionTests.Hold(InputAction.Action.Special, false);
+            Boot.Frames(10);
+            Assert.False(anim.GetBool("BolaThrow"));
+            Assert.False(bola.IsSpinning);
+            Assert.True(girl.BolaAimMode);
+            Assert.Empty(launches);
+            Boot.Frames(20);
+            Assert.False(girl.BolaAimMode);
+            BolaProjectile thrown = Object.FindObjectOfType<BolaProjectile>();
+            Assert.Same(bola, thrown.Hunter);
+            Assert.Equal(BolaEventArgs.BolaEventTypes.ATTACK_LAUNCHED, Assert.Single(launches).m_type);
+        }
     }
 }

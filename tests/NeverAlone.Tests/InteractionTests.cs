@@ -9,7 +9,7 @@ namespace NeverAlone.Tests
     {
         // The girl as a level holds her: on the ground, facing +X, with her capsule, her
         // controllers and the interaction behaviours.
-        internal static GirlAnimController Girl(Vector3 at, RuntimeAnimatorController controller = null)
+        internal static GirlAnimController Girl(Vector3 at, RuntimeAnimatorController controller = null, System.Action<GameObject> more = null)
         {
             GirlAnimController girl = null;
             Engine.Build(() =>
@@ -30,6 +30,8 @@ namespace NeverAlone.Tests
                 go.AddComponent<ActorController>();
                 if (controller != null)
                     go.AddComponent<Animator>().runtimeAnimatorController = controller;
+                if (more != null)
+                    more(go);
                 girl = go.AddComponent<GirlAnimController>();
                 go.AddComponent<ActorInteraction>();
                 go.AddComponent<ActivateBehavior>();
