@@ -149,10 +149,9 @@ public class AutoparentCharacter : TriggerBase
 		if (!m_ignoreRigidBodies) {
 			Rigidbody m_rigidBody = other.GetComponent<Rigidbody>();
 			
-			// The entry stays in the dictionary after exit, so a later re-entry is not reparented
-			// again.
 			if (m_rigidBody != null && m_originalParents.ContainsKey(m_rigidBody)) {
 				other.transform.parent = m_originalParents[m_rigidBody];
+				m_originalParents.Remove(m_rigidBody);
 				return;
 			}
 		}
