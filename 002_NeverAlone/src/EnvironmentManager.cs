@@ -55,6 +55,24 @@ public class EnvironmentManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Once the zone's objects are awake, the ones that follow its time (IEnvironmentTimeSupport)
+	/// hear that the zone has loaded, so they snap to the time of day and follow its events.
+	/// </summary>
+	void Start()
+	{
+		Zone zone = GetComponentInParent<Zone>();
+		ZoneEventArgs args = new ZoneEventArgs(true, (zone != null) ? zone.ZoneID : -1);
+		foreach (Object obj in FindObjectsOfType(typeof(MonoBehaviour)))
+		{
+			IEnvironmentTimeSupport follower = obj as IEnvironmentTimeSupport;
+			if (follower != null)
+			{
+				follower.HandleZoneEvent(args);
+			}
+		}
+	}
+
 	void Update()
 	{
 		if (!m_autoTimePassage || m_dayLength <= 0.0f)

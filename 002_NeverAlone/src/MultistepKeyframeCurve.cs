@@ -134,9 +134,7 @@ public abstract class MultistepKeyframeCurve<T> : MonoBehaviour, IMultistepKeyfr
         }
 
         int i = GetKeyframeIndex(x);
-        // Operator precedence makes this i + (1 % Count), which is i + 1 whenever Count is above
-        // 1, so the last index gives j == Count and reaches the Blend(1f) branch below.
-        int j = i + 1 % m_dataObjects.Count;
+        int j = (i + 1) % m_dataObjects.Count;
         if (m_currKeyframeIndex != i)
         {
             // k is the entry after the current one and l the entry before it, both wrapped; k
@@ -156,7 +154,7 @@ public abstract class MultistepKeyframeCurve<T> : MonoBehaviour, IMultistepKeyfr
                 m_gameObject.SetPrevObject(m_dataObjects[l]);
             }
             m_currKeyframeIndex = i;
-            j = i + 1 % m_dataObjects.Count;
+            j = (i + 1) % m_dataObjects.Count;
         }
 
         // The curve's value at the current flat key is the blend origin: with key values 0 and 1

@@ -1,0 +1,202 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace NeverAlone.Tests
+{
+    public class MorphTests
+    {
+        static T Part<T>(string name, Transform parent) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent;
+            return go.AddComponent<T>();
+        }
+
+        static Mesh Triangle(float height)
+        {
+            Mesh mesh = new Mesh();
+            mesh.vertices = new[] { Vector3.zero, Vector3.right, new Vector3(0f, height, 0f) };
+            mesh.triangles = new[] { 0, 1, 2 };
+            return mesh;
+        }
+
+        [Fact]
+        public void AMorphGroupDrivesEachOfItsMorphersByItsValue()
+        {
+            Boot.Start();
+            AnimationCurve linear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            MorphGroup group = null;
+            GameObject crust = null;
+            Transform pile = null;
+            Renderer ground = null, water = null;
+            SkinnedMeshRenderer drift = null;
+            Animator driftAnim = null;
+            Engine.Build(() =>
+            {
+                group = new GameObject("Snowdrift").AddComponent<MorphGroup>();
+                group.m_SliderCurve = linear;
+                Transform root = group.transform;
+
+                ActivationMorpher activation = Part<ActivationMorpher>("Crust", root);
+                activation.m_activationCurve = linear;
+                crust = activation.gameObject;
+
+                PositionMorpher position = Part<PositionMorpher>("Pile", root);
+                position.m_motionCurve = linear;
+                position.m_morphPosition = new Vector3(0f, -1f, 0f);
+                pile = position.transform;
+
+                ground = Part<MeshRenderer>("Ground", root);
+                ground.material = new Material((Shader)null);
+                SlopeDirectionMorpher slope = ground.gameObject.AddComponent<SlopeDirectionMorpher>();
+                slope.m_morphCurve = linear;
+                VertColorMorpher tint = ground.gameObject.AddComponent<VertColorMorpher>();
+                tint.m_morphCurve = AnimationCurve.Linear(0f, -0.5f, 1f, 0.5f);
+
+                water = Part<MeshRenderer>("Water", root);
+                water.sharedMaterial = new Material((Shader)null);
+                water.gameObject.AddComponent<WaterEx>().m_waveSpeed = 2f;
+                WaterMorpher waves = water.gameObject.AddComponent<WaterMorpher>();
+                waves.m_morphCurve = linear;
+
+                drift = Part<SkinnedMeshRenderer>("Drift", root);
+                drift.sharedMesh = Triangle(1f);
+                drift.gameObject.AddComponent<MeshFilter>();
+                var controller = new RuntimeAnimatorController();
+                controller.AddLayer("Flat", 1f);
+                controller.AddLayer("Piled", 0f);
+                driftAnim = drift.gameObject.AddComponent<Animator>();
+                driftAnim.runtimeAnimatorController = controller;
+                SkeletalMeshMorpher skeletal = drift.gameObject.AddComponent<SkeletalMeshMorpher>();
+                skeletal.m_Meshes = new[] { Triangle(1f), Triangle(3f) };
+                skeletal.m_morphCurve = linear;
+                skeletal.m_animator = driftAnim;
+
+                group.m_Sliders.AddRange(new Morpher[] { activation, position, slope, tint, waves, skeletal });
+            });
+
+            Boot.Frames(2);
+            Assert.False(crust.activeSelf);
+
+            // Dug three quarters of the way (as a dig sets it), every morpher follows.
+            group.SetValue(0.75f);
+            Boot.Frames(2);
+            Assert.True(crust.activeSelf);
+            Assert.Equal(-0.75f, pile.localPosition.y, 3);
+            Assert.Equal(3.75f, ground.material.GetVector("_SlopeDirection").y, 3);
+            Assert.Equal(0.75f, ground.material.GetFloat("_VertexColorFactor"), 3);
+            Assert.Equal(0f, ground.material.GetFloat("_VertexColorAdd"));
+            Assert.Equal(1.5f, water.sharedMaterial.GetFloat("_WaveSpeed"), 3);
+            Assert.Equal(2.5f, drift.sharedMesh.vertices[2].y, 3);
+            Assert.Equal(0.25f, driftAnim.GetLayerWeight(0), 3);
+            Assert.Equal(0.75f, driftAnim.GetLayerWeight(1), 3);
+
+            // Back to a quarter: the crust goes, the tint adds instead of scaling.
+            group.SetValue(0.25f);
+            Boot.Frames(2);
+            Assert.False(crust.activeSelf);
+            Assert.Equal(-0.25f, pile.localPosition.y, 3);
+            Assert.Equal(1f, ground.material.GetFloat("_VertexColorFactor"));
+            Assert.Equal(0.25f, ground.material.GetFloat("_VertexColorAdd"), 3);
+            Assert.Equal(1.5f, drift.sharedMesh.vertices[2].y, 3);
+        }
+
+        static Renderer Painted(string name, Transform parent)
+        {
+            Renderer r = Part<MeshRenderer>(name, parent);
+            r.material = new Material((Shader)null);
+            r.material.color = Color.white;
+            return r;
+        }
+
+        [Fact]
+        public void TheZonesSkyFogSnowBeamsAndFlagsFollowTheTimeOfDayTheWindAndRealTime()
+        {
+            Boot.Start();
+            Zone zone = ZoneManager.Instance.ActiveZoneObject;
+            Texture2D dawn = new Texture2D(1, 1), day = new Texture2D(1, 1), dusk = new Texture2D(1, 1);
+            Renderer sky = null, fog = null;
+            ParticleSystem snow = null;
+            Transform beam = null;
+            Animation flag = null;
+            Engine.Build(() =>
+            {
+                // An hour of the zone's day lasts a tenth of a second.
+                EnvironmentManager clock = Part<EnvironmentManager>("Environment", zone.transform);
+                clock.m_dayLength = 2.4f;
+                clock.m_timeOfDay = 9f;
+
+                sky = Painted("Sky", zone.transform);
+                BackgroundTransitionObject backdrop = sky.gameObject.AddComponent<BackgroundTransitionObject>();
+                backdrop.m_transitionSource = TransitionSource.EnvironmentTime;
+                backdrop.m_dataObjects = new List<Texture2D> { dawn, day, dusk };
+                backdrop.m_transitionsCurve = new AnimationCurve(new Keyframe(6f, 0f), new Keyframe(12f, 1f), new Keyframe(18f, 2f));
+
+                fog = Painted("Fog", zone.transform);
+                AlphaBlendObject fogAlpha = fog.gameObject.AddComponent<AlphaBlendObject>();
+                fogAlpha.m_transitionSource = TransitionSource.EnvironmentTime;
+                fogAlpha.m_strengthToAlphaCurve = AnimationCurve.Linear(0f, 0f, 24f, 1f);
+
+                WeatherManager weather = Part<WeatherManager>("Weather", zone.transform);
+                BoatTests.Set(weather, "m_particleAngleCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+                Transform pivot = new GameObject("SnowPivot").transform;
+                pivot.parent = weather.transform;
+                snow = Part<ParticleSystem>("Snow", pivot);
+                snow.emissionRate = 100f;
+                snow.Play();
+                ParticleWindProperties wind = snow.gameObject.AddComponent<ParticleWindProperties>();
+                wind.m_transitionSource = TransitionSource.WindStrength;
+                wind.m_strengthToEmissionRateCurve = AnimationCurve.Linear(0f, 0f, 1f, 2f);
+
+                LightbeamPulsate beams = new GameObject("Beams").AddComponent<LightbeamPulsate>();
+                beam = Painted("Beam", beams.transform).transform;
+
+                flag = new GameObject("Flag").AddComponent<Animation>();
+                flag.AddClip(new AnimationClip { length = 2f }, "Flutter");
+                flag.gameObject.AddComponent<AnimationOffset>().m_offsetPercentage = 0.25f;
+            });
+            WeatherManager.WindIntensity = 0.3f;
+            try
+            {
+                Boot.Frames(2);
+                // At nine the sky is half way from dawn to day; the fog is as thick as the hour.
+                Material sm = sky.material;
+                Assert.Same(dawn, sm.GetTexture("_MainTex"));
+                Assert.Same(day, sm.GetTexture("_SecondTex"));
+                Assert.InRange(sm.GetFloat("_Percentage"), 0.5f, 0.6f);
+                Assert.InRange(fog.material.color.a, 9.2f / 24f, 9.6f / 24f);
+                // The snow falls more thickly and slants with the wind.
+                Assert.Equal(60f, snow.emissionRate, 3);
+                Assert.Equal(Mathf.Lerp(-70f, 70f, 0.65f), snow.transform.parent.localEulerAngles.z, 2);
+                foreach (AnimationState flutter in flag)
+                    Assert.Equal(0.5f, flutter.time);
+                float width = beam.GetComponent<Renderer>().material.GetFloat("_Width");
+                Assert.InRange(width, 2f, 7f);
+
+                // At noon the day shows, turning to dusk; through the evening the dusk stays.
+                Boot.Frames(15);
+                Assert.Same(day, sm.GetTexture("_MainTex"));
+                Assert.Same(dusk, sm.GetTexture("_SecondTex"));
+                Assert.InRange(sm.GetFloat("_Percentage"), 0f, 0.1f);
+                Assert.NotEqual(width, beam.GetComponent<Renderer>().material.GetFloat("_Width"));
+                Boot.Frames(45);
+                Assert.Same(dusk, SkyShows(sm));
+
+                // Past the next dawn the dawn shows, turning to day.
+                Boot.Frames(50);
+                Assert.Same(dawn, sm.GetTexture("_MainTex"));
+                Assert.Same(day, sm.GetTexture("_SecondTex"));
+            }
+            finally
+            {
+                WeatherManager.WindIntensity = 0f;
+            }
+        }
+
+        static Texture SkyShows(Material sky)
+        {
+            return sky.GetFloat("_Percentage") < 0.5f ? sky.GetTexture("_MainTex") : sky.GetTexture("_SecondTex");
+        }
+    }
+}
