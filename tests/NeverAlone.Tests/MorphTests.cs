@@ -194,6 +194,102 @@ namespace NeverAlone.Tests
             }
         }
 
+        [Fact]
+        public void AGroupRampsItselfOnEnableAndATimedFaderFadesAndTurnsBackWhereItWas()
+        {
+            Boot.Start();
+            Renderer ghost = null, spirit = null;
+            MorphGroup group = null;
+            TimedAlphaMorpher fader = null;
+            Engine.Build(() =>
+            {
+                group = new GameObject("Reveal").AddComponent<MorphGroup>();
+                group.m_SliderCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                group.m_startAutomatically = true;
+                group.m_automaticTime = 0.5f;
+                ghost = Painted("Ghost", group.transform);
+                group.m_Sliders.Add(ghost.gameObject.AddComponent<AlphaMorpher>());
+
+                spirit = Painted("Spirit", null);
+                fader = spirit.gameObject.AddComponent<TimedAlphaMorpher>();
+                fader.m_fadeDuration = 0.4f;
+            });
+            var completed = new List<string>();
+            fader.FadeComplete += (f, args) => completed.Add((args.m_fadeIn ? "in " : "out ") + args.m_finalized);
+
+            Boot.Frames(12);
+            Assert.InRange(ghost.material.color.a, 0.4f, 0.6f);
+            fader.FadeIn();
+            Boot.Frames(14);
+            Assert.Equal(1f, ghost.material.color.a);
+            Assert.Empty(completed);
+            Assert.InRange(spirit.material.color.a, 0.6f, 0.8f);
+
+            // Turned back part way, it goes out from where it was.
+            fader.FadeOut();
+            Assert.Equal(new[] { "in False" }, completed);
+            Boot.Frames(2);
+            Assert.InRange(spirit.material.color.a, 0.55f, 0.75f);
+
+            Boot.Frames(20);
+            Assert.Equal(0f, spirit.material.color.a);
+            Assert.Equal(new[] { "in False", "out True" }, completed);
+        }
+
+        [Fact]
+        public void FurGrowsItsShellsOutAlongTheNormalsWhereTheDeviceCanDrawIt()
+        {
+            foreach (int shaderLevel in new[] { 50, 20 })
+            {
+                Boot.Start();
+                // An Android device draws fur only with shader model 3.
+                Application.platform = RuntimePlatform.Android;
+                SystemInfo.graphicsShaderLevel = shaderLevel;
+                FurGenerator fur = null;
+                Engine.Build(() =>
+                {
+                    GameObject seal = new GameObject("Seal");
+                    Mesh skin = new Mesh();
+                    skin.vertices = new[] { Vector3.zero, Vector3.right, Vector3.forward };
+                    skin.normals = new[] { Vector3.up, Vector3.up, Vector3.up };
+                    skin.triangles = new[] { 0, 2, 1 };
+                    seal.AddComponent<MeshFilter>().sharedMesh = skin;
+                    seal.AddComponent<MeshRenderer>();
+                    fur = seal.AddComponent<FurGenerator>();
+                    fur.layers = 3;
+                    fur.length = 0.3f;
+                    fur.furMaterial = new Material((Shader)null);
+                });
+                Boot.Frames(2);
+
+                if (shaderLevel < 30)
+                {
+                    Assert.Empty(fur.furShells);
+                    continue;
+                }
+                Assert.Equal(3, fur.furShells.Count);
+                GameObject outer = fur.furShells[2];
+                Assert.Same(fur.transform, outer.transform.parent);
+                Mesh shell = outer.GetComponent<MeshFilter>().sharedMesh;
+                Assert.Equal(0.3f, shell.vertices[1].y, 4);
+                Assert.Equal(1f, shell.colors[0].r, 4);
+                Assert.Equal(1f / 3f, fur.furShells[0].GetComponent<MeshFilter>().sharedMesh.colors[0].r, 4);
+                Assert.Equal(3012, outer.GetComponent<Renderer>().material.renderQueue);
+            }
+        }
+
+        [Fact]
+        public void ACharactersAbilityControllerTicksItsSpiritRevealWhichStaysReadyAndOff()
+        {
+            Boot.Start();
+            AbilityController abilities = new GameObject("Nuna").AddComponent<AbilityController>();
+            Boot.Frames(20);
+            Ability reveal = Assert.Single(abilities.abilities);
+            Assert.Equal(AbilityType.SpiritReveal, reveal.GetAbilityType());
+            Assert.True(abilities.CanUseAbility(AbilityType.SpiritReveal));
+            Assert.False(reveal.IsActive());
+        }
+
         static Texture SkyShows(Material sky)
         {
             return sky.GetFloat("_Percentage") < 0.5f ? sky.GetTexture("_MainTex") : sky.GetTexture("_SecondTex");
