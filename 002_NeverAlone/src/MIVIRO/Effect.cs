@@ -68,8 +68,7 @@ namespace MIVIRO
 				instance.transform.localRotation	= rot;
 			}
             
-            // A null id also passes this check.
-            if (m_audioItemId != string.Empty)
+            if (!string.IsNullOrEmpty(m_audioItemId))
             {
                 AudioController.Play(m_audioItemId, effectGO.transform);
             }
@@ -93,7 +92,7 @@ namespace MIVIRO
 			GameObject effectGO = ObjectPoolController.Instantiate(m_effectControllerPf.gameObject, position, rotation);
 			effectGO.transform.parent   = parent;
 
-			if (m_audioItemId != string.Empty)
+			if (!string.IsNullOrEmpty(m_audioItemId))
 			{
 				AudioController.Play(m_audioItemId, effectGO.transform);
 			}
