@@ -1,4 +1,5 @@
-// Stand-in for Unity's ParticleSystem (Unity 4 settings): while playing it emits emissionRate
+// Stand-in for Unity's ParticleSystem (Unity 4 settings): one set to play on awake starts playing
+// as its object first wakes in the scene; while playing it emits emissionRate
 // particles a second (FrameStep), each leaving the system's position along its forward axis at
 // startSpeed and living startLifetime seconds, never more than maxParticles; Emit adds particles
 // at once, Pause freezes them, Stop ends the emission and lets the living ones run out.
@@ -30,6 +31,7 @@ namespace UnityEngine
         public float startSpeed { get { return m_startSpeed; } set { m_startSpeed = value; } }
         public int maxParticles { get { return m_maxParticles; } set { m_maxParticles = value; } }
         public bool isPlaying { get { return m_isPlaying && !m_isPaused; } }
+        public bool playOnAwake { get; set; } = true;
 
         public void Play()
         {

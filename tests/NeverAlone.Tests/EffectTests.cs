@@ -125,5 +125,270 @@ namespace NeverAlone.Tests
             Assert.Null(Bank<DecalBank, GameObject>(AssetBankSelectMode.Random).SelectNext());
             Assert.Same(decals[1], Bank<DecalBank, GameObject>(AssetBankSelectMode.Random, decals[1]).SelectNext());
         }
+
+        static EffectController Playing(string effect)
+        {
+            return Object.FindObjectsOfType<EffectController>().SingleOrDefault(c => c.name == "Effect (" + effect + ")");
+        }
+
+        [Fact]
+        public void ASpiritPlatformShowsIdlesAndHidesWithItsEffectsFollowingItAndARollingHeadWakesAndSleeps()
+        {
+            Boot.Start();
+            SpiritObject platform = null, head = null;
+            Engine.Build(() =>
+            {
+                platform = new GameObject("SpiritPlatform").AddComponent<SpiritObject>();
+                platform.m_transitionDuration = 0.2f;
+                SpiritEffectsController effects = platform.gameObject.AddComponent<SpiritEffectsController>();
+                BoatTests.Set(effects, "m_showEffect", MakeEffect("Show", 10f, null));
+                BoatTests.Set(effects, "m_idleEffect", MakeEffect("Idle", 10f, null));
+                BoatTests.Set(effects, "m_hideEffect", MakeEffect("Hide", 10f, null));
+
+                head = new GameObject("RollingHead").AddComponent<SpiritObject>();
+                head.transform.position = new Vector3(5f, 0f, 0f);
+                head.m_transitionDuration = 0.2f;
+                RollingHeadEffectsController rolling = head.gameObject.AddComponent<RollingHeadEffectsController>();
+                BoatTests.Set(rolling, "m_awakeEffect", MakeEffect("Awake", 10f, null));
+                BoatTests.Set(rolling, "m_rollEffect", MakeEffect("Roll", 10f, null));
+                BoatTests.Set(rolling, "m_sleepEffect", MakeEffect("Sleep", 10f, null));
+            });
+            Boot.Frames(1);
+            Assert.NotNull(Playing("Roll"));
+
+            // Appearing: the show effect plays among the dynamic objects and follows the platform.
+            platform.ActivatePlatform();
+            head.ActivatePlatform();
+            EffectController show = Playing("Show");
+            Assert.Same(GamestateManager.Instance.DynamicObjectsContainer.transform, show.transform.parent);
+            platform.transform.position = new Vector3(0f, 1f, 0f);
+            Boot.Frames(1);
+            Assert.Equal(new Vector3(0f, 1f, 0f), show.transform.position);
+
+            // Appeared: the show fades as the idle effect plays; the head wakes.
+            Boot.Frames(10);
+            Assert.NotNull(Playing("Idle"));
+            Assert.NotNull(Playing("Awake"));
+            Assert.InRange(show.Intensity, 0.5f, 1f);
+            Boot.Frames(55);
+            Assert.True(show == null);
+
+            // Disappearing: the idle fades as the hide effect plays; the head goes to sleep.
+            platform.DeactivatePlatform();
+            head.DeactivatePlatform();
+            Assert.NotNull(Playing("Hide"));
+            Assert.NotNull(Playing("Sleep"));
+            Boot.Frames(55);
+            Assert.Null(Playing("Idle"));
+        }
+
+        [Fact]
+        public void MovementEffectsFollowTheSpeedOfABranchARollingHeadAndASpiritWalkerInAndUnderWater()
+        {
+            Boot.Start();
+            Transform bone = null;
+            SpiritObject head = null;
+            GameObject walker = null;
+            Engine.Build(() =>
+            {
+                GameObject branch = new GameObject("SpiritBranch");
+                branch.AddComponent<SpiritObject>();
+                bone = new GameObject("Tip").transform;
+                bone.parent = branch.transform;
+                SpiritBranchEffectsController creak = branch.AddComponent<SpiritBranchEffectsController>();
+                BoatTests.Set(creak, "m_showEffect", MakeEffect("Show", 10f, null));
+                BoatTests.Set(creak, "m_idleEffect", MakeEffect("Idle", 10f, null));
+                BoatTests.Set(creak, "m_hideEffect", MakeEffect("Hide", 10f, null));
+                BoatTests.Set(creak, "m_sourceBone", bone);
+                BoatTests.Set(creak, "m_creakEffect", MakeEffect("Creak", 10f, null));
+
+                head = new GameObject("RollingHead").AddComponent<SpiritObject>();
+                RollingHeadEffectsController rolling = head.gameObject.AddComponent<RollingHeadEffectsController>();
+                BoatTests.Set(rolling, "m_awakeEffect", MakeEffect("Awake", 10f, null));
+                BoatTests.Set(rolling, "m_rollEffect", MakeEffect("Roll", 10f, null));
+                BoatTests.Set(rolling, "m_sleepEffect", MakeEffect("Sleep", 10f, null));
+                BoatTests.Set(rolling, "m_rollMaxSpeedHint", 2f);
+
+                GameObject water = new GameObject("Lake");
+                water.transform.position = new Vector3(20f, -5f, 0f);
+                BoxCollider lake = water.AddComponent<BoxCollider>();
+                lake.isTrigger = true;
+                lake.size = new Vector3(10f, 10f, 4f);
+                water.AddComponent<SwimTrigger>();
+                walker = new GameObject("SpiritWalker");
+                walker.transform.position = new Vector3(20f, -2.5f, 0f);
+                walker.AddComponent<SphereCollider>();
+                walker.AddComponent<Rigidbody>().isKinematic = true;
+                walker.AddComponent<WaterDetectionController>();
+                walker.AddComponent<VelocityAggregate>();
+                SpiritWalkerAnimationEffectsController wading = walker.AddComponent<SpiritWalkerAnimationEffectsController>();
+                BoatTests.Set(wading, "m_aboveWaterMovementEffect", MakeEffect("Above", 10f, null));
+                BoatTests.Set(wading, "m_belowWaterMovementEffect", MakeEffect("Below", 10f, null));
+            });
+            Boot.Frames(2);
+            Assert.Equal(0f, Playing("Creak").Intensity);
+            Assert.Equal(0f, Playing("Above").Intensity);
+
+            // The branch tip sways at 1.5 m/s, the head rolls at 1 m/s, the walker wades at 1.5 m/s
+            // half way down the lake's 5 m.
+            for (int i = 0; i < 10; ++i)
+            {
+                bone.position += new Vector3(1.5f * Boot.Dt, 0f, 0f);
+                head.transform.position += new Vector3(Boot.Dt, 0f, 0f);
+                walker.transform.position += new Vector3(1.5f * Boot.Dt, 0f, 0f);
+                Boot.Frames(1);
+            }
+            Assert.Equal(0.5f, Playing("Creak").Intensity, 2);
+            Assert.Equal(0.5f, Playing("Roll").Intensity, 2);
+            Assert.Equal(0.5f, Playing("Above").Intensity, 2);
+            Assert.Equal(0.5f, Playing("Below").Intensity, 2);
+        }
+
+        [Fact]
+        public void AFootLandingOnSnowOrOnTheIcyCellOfAMeshPlaysThatSurfacesEffectWhereItLands()
+        {
+            Boot.Start();
+            SurfaceEffectTable table = ScriptableObject.CreateInstance<SurfaceEffectTable>();
+            BoatTests.Set(table, "mSurfaceEffectSnow", MakeEffect("SnowHit", 10f, null));
+            BoatTests.Set(table, "mSurfaceEffectIce", MakeEffect("IceHit", 10f, null));
+            GameObject snowbank = new GameObject("Snowbank");
+            snowbank.transform.position = new Vector3(0f, -0.5f, 0f);
+            snowbank.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
+            BoatTests.Set(snowbank.AddComponent<SurfaceEffectReceiver>(), "m_surface", SurfaceEffectTable.SurfaceType.Snow);
+            // A 4 m square of lake, its texture a 4 by 4 atlas of surfaces.
+            GameObject lake = new GameObject("Lake");
+            Mesh quad = new Mesh();
+            quad.vertices = new[] { new Vector3(10f, 0f, 0f), new Vector3(10f, 0f, 4f), new Vector3(14f, 0f, 4f), new Vector3(14f, 0f, 0f) };
+            quad.uv = new[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) };
+            quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+            lake.AddComponent<MeshCollider>().sharedMesh = quad;
+            BoatTests.Set(lake.AddComponent<SurfaceEffectReceiver>(), "m_overrideSurfaceSample", false);
+            foreach (Vector3 at in new[] { new Vector3(0f, 1f, 0f), new Vector3(11.2f, 1f, 1.2f) })
+            {
+                Engine.Build(() =>
+                {
+                    GameObject stone = new GameObject("Foot");
+                    stone.layer = LayerMask.NameToLayer("Characters");
+                    stone.transform.position = at;
+                    stone.AddComponent<SphereCollider>().radius = 0.2f;
+                    stone.AddComponent<Rigidbody>();
+                    BoatTests.Set(stone.AddComponent<SurfaceEffectSender>(), "m_surfaceEffects", table);
+                });
+            }
+
+            Boot.Frames(30);
+            EffectController snow = Playing("SnowHit");
+            Assert.Same(snowbank.transform, snow.transform.parent);
+            Assert.InRange(snow.transform.position.y, -0.05f, 0.05f);
+            Assert.InRange(snow.transform.position.x, -0.1f, 0.1f);
+            EffectController ice = Playing("IceHit");
+            Assert.Same(lake.transform, ice.transform.parent);
+            Assert.InRange(ice.transform.position.x, 11.1f, 11.3f);
+        }
+
+        [Fact]
+        public void AClipBankConfiguresEachSourceItMakesWithinItsRangesAndAPidControllerClosesOnItsTarget()
+        {
+            Boot.Start();
+            AudioClip crunch1 = new AudioClip { name = "Crunch1" }, crunch2 = new AudioClip { name = "Crunch2" };
+            AudioClipBank bank = Bank<AudioClipBank, AudioClip>(AssetBankSelectMode.Linear, crunch1, crunch2);
+            BoatTests.Set(bank, "m_volumeMin", 0.5f);
+            BoatTests.Set(bank, "m_volumeMax", 0.8f);
+            BoatTests.Set(bank, "m_pitchMin", 0.9f);
+            BoatTests.Set(bank, "m_pitchMax", 1.1f);
+            BoatTests.Set(bank, "m_dopplerMax", 1f);
+            for (int i = 0; i < 4; ++i)
+            {
+                AudioSource source = bank.InstantiateAndConfigureAudioSource();
+                Assert.Same(i % 2 == 0 ? crunch1 : crunch2, source.clip);
+                Assert.Equal(source.clip.name, source.gameObject.name);
+                Assert.InRange(source.volume, 0.5f, 0.8f);
+                Assert.InRange(source.pitch, 0.9f, 1.1f);
+                Assert.InRange(source.dopplerLevel, 0f, 1f);
+            }
+
+            var pid = new PidControllerFloat(1f, 0.5f, 0.2f, 0.01f);
+            float value = 0f;
+            value = pid.Step(value, 10f, 0.1f);
+            Assert.Equal(0.5f * 10f + 0.2f * 1f + 0.01f * 100f, value, 3);
+            for (int i = 0; i < 100; ++i)
+                value = pid.Step(value, 10f, 0.1f);
+            Assert.Equal(10f, value, 1);
+        }
+
+        // A player as a level holds it: its outline glow and the particles its highlight shows.
+        static GameObject Player(string name, Vector3 at, ParticleSystem particles)
+        {
+            GameObject player = null;
+            Engine.Build(() =>
+            {
+                player = new GameObject(name);
+                player.transform.position = at;
+                GameObject glow = new GameObject("Glow");
+                glow.transform.parent = player.transform;
+                glow.AddComponent<OutlineGlowRenderer>().enabled = false;
+                NeverAlone.OnPlayerHighlightPlayParticles highlight = player.AddComponent<NeverAlone.OnPlayerHighlightPlayParticles>();
+                highlight.m_particlesPrefab = particles;
+            });
+            return player;
+        }
+
+        [Fact]
+        public void SwappingPlayersHighlightsTheNewOneWithItsGlowOrItsParticlesAndSoundsTheSwap()
+        {
+            foreach (bool glowing in new[] { true, false })
+            {
+                Boot.Start();
+                Sound("SwapToNuna");
+                Sound("SwapToFox");
+                GameObject sparkles = Engine.CreatePrefab("Sparkles");
+                ParticleSystem particles = sparkles.AddComponent<ParticleSystem>();
+                GameObject girl = Player("Nuna", Vector3.zero, particles);
+                GameObject fox = Player("Fox", new Vector3(2f, 1f, 0f), particles);
+                PlayerManager.RegisterPlayer(ActorType.Girl, girl);
+                PlayerManager.RegisterPlayer(ActorType.Companion, fox);
+                Camera.main.transform.position = new Vector3(0f, 1f, -10f);
+                OutlineGlowEffectScript outline = null;
+                Engine.Build(() =>
+                {
+                    GameObject camera = new GameObject("ZoneCamera");
+                    camera.AddComponent<Camera>();
+                    camera.AddComponent<ZoneCamera>();
+                    outline = camera.AddComponent<OutlineGlowEffectScript>();
+                    AnimationCurve glow = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(0.4f, 0f));
+                    PlayerSwap swap = new GameObject("PlayerSwap").AddComponent<PlayerSwap>();
+                    swap.m_playerSwapGlow = glow;
+                    if (glowing)
+                        swap.gameObject.AddComponent<NeverAlone.PlayerSwapOutlineGlowController>().m_playerSwapGlow = glow;
+                    else
+                        swap.highlightController = swap.gameObject.AddComponent<NeverAlone.PlayerSwapMessageController>();
+                });
+                Boot.Frames(2);
+                Assert.Null(Object.FindObjectOfType<AudioObject>());
+
+                GamestateManager.Instance.SetActivePlayer(ActorType.Companion);
+                Boot.Frames(5);
+                Assert.Equal("AudioObject:SwapToFox", Assert.Single(Object.FindObjectsOfType<AudioObject>()).name);
+                if (glowing)
+                {
+                    Assert.True(fox.GetComponentInChildren<OutlineGlowRenderer>().enabled);
+                    Assert.False(girl.GetComponentInChildren<OutlineGlowRenderer>().enabled);
+                    Assert.InRange(outline.OutlineStrength, 0.3f, 0.7f);
+                    Boot.Frames(20);
+                    Assert.False(fox.GetComponentInChildren<OutlineGlowRenderer>().enabled);
+                    continue;
+                }
+                // The fox's sparkles play 2 m from him toward the camera; the girl shows none.
+                ParticleSystem shown = fox.GetComponentInChildren<ParticleSystem>();
+                Assert.True(shown.isPlaying);
+                Vector3 toCamera = (Camera.main.transform.position - fox.transform.position).normalized;
+                Assert.True(Vector3.Distance(fox.transform.position + toCamera * 2f, shown.transform.position) < 0.001f);
+                Assert.Null(girl.GetComponentInChildren<ParticleSystem>());
+
+                // Back from a pause, the active player is shown again.
+                SystemNotifier.Instance.Notify((uint)SystemNotification.SystemReady, (uint)SystemReadyCommands.Resume);
+                Assert.Equal(2, Object.FindObjectsOfType<AudioObject>().Length);
+            }
+        }
     }
 }
