@@ -166,5 +166,69 @@ namespace NeverAlone.Tests
             Assert.False(interaction.IsInteracting());
             Assert.False(girl.GetComponent<PushPullBehavior>().enabled);
         }
+
+        [Fact]
+        public void TheGirlDigsConsumesCollectsAndHoldsOnAgainstTheWindAsEachObjectAsks()
+        {
+            Boot.Start();
+            Pad();
+            GirlAnimController girl = Girl(Vector3.zero, null, go =>
+            {
+                go.AddComponent<Inventory>();
+                go.AddComponent<DigBehavior>();
+                go.AddComponent<ConsumableBehavior>().m_consumeDuration = 0.2f;
+                go.AddComponent<CollectibleBehavior>();
+                go.AddComponent<WindGrabBehavior>();
+            });
+            ActorInteraction interaction = girl.GetComponent<ActorInteraction>();
+            InteractionTrigger drift = Interactive("Snowdrift", new Vector3(0.8f, 0.5f, 0f), InteractionType.Dig);
+            MorphGroup dug = drift.gameObject.AddComponent<MorphGroup>();
+            dug.m_SliderCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            InteractionTrigger berry = Interactive("Berries", new Vector3(10.8f, 0.5f, 0f), InteractionType.Consumable);
+            InteractionTrigger charm = Interactive("Charm", new Vector3(20.8f, 0.5f, 0f), InteractionType.Collectible);
+            InteractionTrigger post = Interactive("Post", new Vector3(30.8f, 0.5f, 0f), InteractionType.WindGrab);
+            Boot.Frames(2);
+
+            // Digging lasts while interact is held, at half the drift a second.
+            Hold(InputAction.Action.Interact, true);
+            Boot.Frames(51);
+            Hold(InputAction.Action.Interact, false);
+            Assert.InRange(dug.GetValue(), 0.45f, 0.5f);
+            Boot.Frames(1);
+            Assert.False(interaction.IsInteracting());
+
+            // The berries are eaten up after a while.
+            girl.transform.position = new Vector3(10f, 0f, 0f);
+            Boot.Frames(2);
+            Press(InputAction.Action.Interact);
+            Boot.Frames(5);
+            Assert.True(interaction.IsInteracting());
+            Boot.Frames(10);
+            Assert.True(berry == null);
+            Assert.False(interaction.IsInteracting());
+
+            // The charm goes into her inventory and her hand at once.
+            girl.transform.position = new Vector3(20f, 0f, 0f);
+            Boot.Frames(2);
+            Press(InputAction.Action.Interact);
+            Boot.Frames(1);
+            Assert.Same(charm.gameObject, girl.GetComponent<Inventory>().GetItem());
+            Assert.Same(girl.transform, charm.transform.parent);
+            Assert.False(interaction.IsInteracting());
+
+            // Holding the post, the wind does not move her; letting go it may again.
+            girl.transform.position = new Vector3(30f, 0f, 0f);
+            Boot.Frames(2);
+            Hold(InputAction.Action.Interact, true);
+            Boot.Frames(2);
+            Assert.False(girl.AllowWindDrift);
+            girl.transform.position += new Vector3(0.5f, 0f, 0f);
+            Boot.Frames(1);
+            Assert.Equal(30f, girl.transform.position.x, 3);
+            Hold(InputAction.Action.Interact, false);
+            Boot.Frames(1);
+            Assert.True(girl.AllowWindDrift);
+            Assert.False(interaction.IsInteracting());
+        }
     }
 }
