@@ -184,5 +184,24 @@ namespace NeverAlone.Tests
             Boot.Frames(40);
             Assert.True(rabbit == null);
         }
+
+        [Fact]
+        public void TheZoneManagersEnumStateMachineHoldsALevelLoadUntilItIsReadyThenLetsItIn()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            AsyncOperation load = Application.LoadLevelAsync(1);
+            load.allowSceneActivation = false;
+            ZoneManager.Instance.LevelLoadProgress = load;
+
+            // Idle sees the load and asks for Loading, which takes over on the next update.
+            Boot.Frames(1);
+            Assert.Equal(0, Application.loadedLevel);
+            Assert.False(load.allowSceneActivation);
+            Boot.Frames(1);
+            Assert.True(load.allowSceneActivation);
+            Assert.Null(ZoneManager.Instance.LevelLoadProgress);
+            Assert.Equal(1, Application.loadedLevel);
+        }
     }
 }
