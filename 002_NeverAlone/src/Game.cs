@@ -174,13 +174,21 @@ public class Game : GameObjectUniqueSingleton<Game>
 		m_supervisor.Add(new TimerManager());
 		m_supervisor.Add(new SessionManager());
 		m_supervisor.Add(new GameEventManager());
+		// Analytics takes each checkpoint's frames before the stats service, which records them
+		// when no analytics tracker is present.
+		m_supervisor.Add(new GoogleAnalyticsService());
+		m_supervisor.Add(new FPSStatsService());
+		m_supervisor.Add(new CloudSaveStatsService());
 		m_supervisor.Add(new InputSystem());
 		m_supervisor.Add(new JobManager()); 
 
 		m_supervisor.Add (SystemServicesFactory.CreateSystemServices());
 
 		m_supervisor.Add(new SystemNotifier());
-		m_supervisor.Add(new VariableDatabase());
+		VariableDatabase variableDatabase = new VariableDatabase();
+		m_supervisor.Add(variableDatabase);
+		Singleton<QuestSystem>.Instance.Load();
+		variableDatabase.VariableChanged += Singleton<QuestSystem>.Instance.OnVariableChanged;
 
 		m_supervisor.Add(new RumbleSystem ());
 		m_supervisor.Add(new PointOfInterestSystem());

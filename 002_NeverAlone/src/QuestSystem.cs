@@ -25,7 +25,7 @@ public class QuestSystem : Singleton<QuestSystem>
 		m_activeQuestID = m_activeQuestIDBackup;
 	}
 
-	private void OnVariableChanged(VarChangedEvent args)
+	public void OnVariableChanged(VarChangedEvent args)
 	{
 		// -1 means no active quest.
 		if (m_activeQuestID < 0)

@@ -18,12 +18,11 @@ public class Variable {
 
     public Variable() { }
 
-    /// <summary>
-    /// Copies the type and values only.
-    /// </summary>
     public Variable(Variable srcVar)
     {
         m_type = srcVar.Type;
+        m_flag = srcVar.Flag;
+        m_editTimeVariable = srcVar.EditTimeVar;
         m_valInt = srcVar.Integer;
         m_valFloat = srcVar.Float;
         m_valString = srcVar.String;

@@ -126,7 +126,7 @@ public class VariableDatabase : GameSystem
             return;
         }
 
-        Variable var = m_dictionaryUncommitted[key] as Variable;
+        Variable var = new Variable(m_dictionaryUncommitted[key] as Variable);
         if (m_dictionary.Contains(key)) {
             m_dictionary[ key ] = var;
         } else {

@@ -14,10 +14,24 @@ namespace NeverAlone.Tests
 
         public static void Start()
         {
+            Start(NewDataFolder());
+        }
+
+        // Starts the game on that profile folder (a second start on the same folder is the
+        // player's next run); setup may first set the platform or add resources.
+        public static void Start(string data, System.Action setup = null)
+        {
             Engine.Reset();
             Engine.EchoLog = false;
-            NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
+            NeverAlone.Host.Scenes.Register(data);
+            if (setup != null)
+                setup();
             Engine.LoadScene(0);
+        }
+
+        public static string NewDataFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N"));
         }
 
         public static void Frames(int count)
