@@ -52,8 +52,9 @@ namespace NeverAlone.Host
             }
         }
 
-        // Every scene holds a Game (it is not kept over loads) and, but for the indices that the
-        // data names no zone for, its zone; the boot scene and the main menu the title.
+        // Every scene holds a Game (the first is kept over loads, the later copies remove
+        // themselves) and, but for the indices that the data names no zone for, its zone; the
+        // boot scene and the main menu the title.
         static void Scene(int index, int zoneId, GameObject[] prefabs, TitleMenuUIPage title)
         {
             Set(new GameObject("Game").AddComponent<Game>(), "m_prefabs", prefabs);

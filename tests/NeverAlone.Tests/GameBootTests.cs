@@ -77,7 +77,7 @@ namespace NeverAlone.Tests
         }
 
         [Fact]
-        public void QuitToMainMenuLoadsSceneOneWithAFreshGame()
+        public void QuitToMainMenuLoadsSceneOneKeepingTheGame()
         {
             Boot.Start();
             Game boot = Game.Instance;
@@ -86,7 +86,7 @@ namespace NeverAlone.Tests
             Game.QuitToMainMenu();
             Boot.Frames(5);
             Assert.True(1 == Application.loadedLevel, string.Join("\n", Engine.Log));
-            Assert.NotSame(boot, Game.Instance);
+            Assert.Same(boot, Game.Instance);
             Assert.Equal(ZoneManager.Instance.Zonelist.FindDefaultZone(), ZoneManager.Instance.ActiveZone);
         }
 
