@@ -565,7 +565,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 		m_gamestateSerializer.Save("VariableDatabase_" + newIndex, variableDB.ToJSON());
 		
 		// Save playTime and flag it as complete
-		m_gamestateSerializer.Save(TIME_PLAYED, m_playTimer.GetElapsed());
+		SavePlayTime();
 
 		m_gamestateSerializer.Save(SAVESLOT_INDEX + unusedIndex, newIndex);
 		m_gamestateSerializer.Save(MAX_SAVESLOT_ID, newIndex);
@@ -1302,7 +1302,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 	{
 		if (m_gamestateSerializer != null)
 		{
-			m_gamestateSerializer.Save (TIME_PLAYED, m_playTimer.GetElapsed ());
+			SavePlayTime();
 			m_gamestateSerializer.Commit ();
 		}
 	}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using NeverAlone.UI;
+
+namespace NeverAlone.Tests
+{
+    public class SaveTests
+    {
+        const int Chapter1 = 13;
+        const int Chapter1Zone = 1756512083;
+        const string Vardb = @"{ ""entry"": { ""key"": ""Fish.Caught"", ""value"": ""0"", ""type"": ""Integer"" } }";
+
+        // Starts the game on a profile folder, with one variable in its data, and waits for the
+        // profile.
+        static SaveLoadManager Start(string data)
+        {
+            Boot.Start(data, () => Engine.AddResource("vardb", new TextAsset(Vardb)));
+            Boot.Frames(2);
+            return Game.AcquireComponent<SaveLoadManager>();
+        }
+
+        // Runs frames until the scene is in, touching the loading page's button once it offers
+        // it, then gives the chapter what its level holds: the camera rig, the girl's spawner, two
+        // checkpoints and the fade that starts play. Play starts and the level's girl spawns.
+        internal static Zone Enter(string scene)
+        {
+            for (int i = 0; i < 300 && Application.loadedLevelName != scene; ++i)
+            {
+                LoadingUIPage page = UnityEngine.Object.FindObjectOfType<LoadingUIPage>();
+                if (page != null)
+                    page.LaunchScene();
+                Engine.Step(Boot.Dt);
+            }
+            Assert.Equal(scene, Application.loadedLevelName);
+            Zone zone = UnityEngine.Object.FindObjectOfType<Zone>();
+            Engine.Build(() =>
+            {
+                GameObject camera = Child(zone.gameObject, "GameCamera");
+                camera.AddComponent<Camera>();
+                camera.AddComponent<DynamicCamera>();
+                GameObject letterbox = Child(camera, "Letterbox");
+                letterbox.AddComponent<Camera>().orthographic = true;
+                camera.AddComponent<AspectRatio>().m_orthoCamera = letterbox.GetComponent<Camera>();
+                camera.AddComponent<CameraTransitionController>();
+                camera.AddComponent<ZoneCamera>();
+
+                GameObject girl = Engine.CreatePrefab("Girl");
+                girl.AddComponent<CharacterAnimBase>();
+                GameObject spawner = Child(zone.gameObject, "GirlSpawner");
+                spawner.transform.position = new Vector3(1f, 0f, 0f);
+                spawner.AddComponent<PlayerSpawner>().m_playerPrefab = girl;
+                for (int index = 1; index <= 2; ++index)
+                {
+                    Checkpoint checkpoint = Child(zone.gameObject, "Checkpoint" + index).AddComponent<Checkpoint>();
+                    checkpoint.transform.position = new Vector3(10f * index, 0f, 0f);
+                    checkpoint.m_index = index;
+                    checkpoint.m_finalizeObjects = new RestoreSupport[0];
+                    checkpoint.m_markAsDeleteOnRespawn = new UniqueObject[0];
+                    checkpoint.m_updatedCES = new CauseAndEffectSystem[0];
+                }
+                LogoScreens fade = Child(zone.gameObject, "Fade").AddComponent<LogoScreens>();
+                fade.m_curve = new AnimationCurve(new Keyframe(0f, 1f));
+            });
+            Boot.Frames(5);
+            Assert.True(GamestateManager.Instance.IsGamePlaying());
+            UnityEngine.Object.FindObjectOfType<PlayerSpawner>().Spawn();
+            return zone;
+        }
+
+        internal static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        internal static Checkpoint Checkpoint(Zone zone, int index)
+        {
+            return zone.transform.Find("Checkpoint" + index).GetComponent<Checkpoint>();
+        }
+
+        [Fact]
+        public void AChapterIsSavedAtItsStartAndCheckpointAndTheNextRunLoadsItWithItsProgress()
+        {
+            string data = Boot.NewDataFolder();
+            SaveLoadManager slm = Start(data);
+            ZoneManager.Instance.LoadScene(Chapter1, true, false);
+            Zone zone = Enter("Chapter1");
+            slm = Game.AcquireComponent<SaveLoadManager>();
+            SaveGame save = slm.GetSavedGames()[0];
+            Assert.Equal(Chapter1Zone, save.m_zoneId);
+            Assert.Equal(0, save.m_checkpointIndex);
+            Assert.True(slm.IsChapterUnlocked(Chapter1Zone.ToString()));
+
+            Game.Acquire<VariableDatabase>().SetInt("Fish.Caught", 2);
+            Checkpoint checkpoint = Checkpoint(zone, 2);
+            checkpoint.m_hardSave = true;
+            checkpoint.DoCheckpoint(PlayerManager.GetPlayer(ActorType.Girl));
+            Boot.Frames(1);
+            slm.InsightViewed("1", 0.5f);
+            Boot.Frames(50);
+            float played = slm.GetPlayTime() + 1f;
+            Engine.Quit();
+
+            slm = Start(data);
+            save = slm.GetSavedGames()[0];
+            Assert.Equal(Chapter1Zone, save.m_zoneId);
+            Assert.Equal(2, save.m_checkpointIndex);
+            Assert.InRange(slm.GetPlayTime(), played - 0.1f, played + 0.1f);
+            Insight.UnlockedInsight insight = slm.GetUnlockedInsightsDictionary()["1"];
+            Assert.Equal(0.5f, insight.m_amountViewed);
+            Assert.True(insight.m_unlockedOn > 0);
+
+            Assert.True(slm.HardLoad(save.m_slot));
+            zone = Enter("Chapter1");
+            Assert.Equal(2, Game.Acquire<VariableDatabase>().GetIntValue("Fish.Caught"));
+            Assert.Equal(new Vector3(20f, 0f, 0f), PlayerManager.GetPlayer(ActorType.Girl).transform.position);
+        }
+
+        [Fact]
+        public void PlayTimeAddsUpOverRuns()
+        {
+            string data = Boot.NewDataFolder();
+            Start(data);
+            Boot.Frames(100);
+            Engine.Quit();
+            Start(data);
+            Boot.Frames(50);
+            Engine.Quit();
+            SaveLoadManager slm = Start(data);
+            Assert.InRange(slm.GetPlayTime(), 2.9f, 3.1f);
+        }
+    }
+}
