@@ -113,12 +113,17 @@ public class Game : GameObjectUniqueSingleton<Game>
 
 	void Awake()
 	{
-		// Only the first Game builds the supervisor and services; a duplicate skips initialization
-		// entirely.
+		// Only the first Game builds the supervisor and services, and it is kept over scene loads;
+		// a duplicate (the next scene's copy) skips initialization entirely and removes itself.
 		if (SetInstance(this))
 		{
+			DontDestroyOnLoad(gameObject);
 			m_supervisor = new Supervisor<IAgent>();
 			Initialize();
+		}
+		else
+		{
+			DestroyImmediate(gameObject);
 		}
 	}
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of a component of which one instance leads: the first that calls SetInstance wins and is
-/// kept over scene loads; a later one (the copy that the next scene holds) is told so and removed.
+/// Base of a component of which one instance leads: the first that calls SetInstance wins, and
+/// later ones are told so and keep out of the way.
 /// </summary>
 public class GameObjectUniqueSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -26,12 +26,10 @@ public class GameObjectUniqueSingleton<T> : MonoBehaviour where T : MonoBehaviou
 	{
 		if (s_instance != null && !object.ReferenceEquals(s_instance, instance))
 		{
-			DestroyImmediate(instance.gameObject);
 			return false;
 		}
 
 		s_instance = instance;
-		DontDestroyOnLoad(instance.gameObject);
 		return true;
 	}
 }
