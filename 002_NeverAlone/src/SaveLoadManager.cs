@@ -1000,6 +1000,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 			// The current variables become the revert point for SoftReset.
 			variableDB.Commit();
 		}
+		GamestateManager.Instance.QuestSystem.Commit();
 
 		// The loop runs backward so RemoveAt does not skip entries. Destroyed or non-live systems
 		// are dropped.

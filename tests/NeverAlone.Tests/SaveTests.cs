@@ -11,13 +11,21 @@ namespace NeverAlone.Tests
     {
         const int Chapter1 = 13;
         const int Chapter1Zone = 1756512083;
-        const string Vardb = @"{ ""entry"": { ""key"": ""Fish.Caught"", ""value"": ""0"", ""type"": ""Integer"" } }";
+        const string Vardb = @"{
+	""entry"": { ""key"": ""Fish.Caught"", ""value"": ""0"", ""type"": ""Integer"" },
+	""entry"": { ""key"": ""Fish.Needed"", ""value"": ""3"", ""type"": ""Integer"" }
+}";
+        const string Quests = @"{ ""quest"": { ""id"": ""4"", ""title"": ""Fishing"", ""currentValue"": ""Fish.Caught"", ""maxValue"": ""Fish.Needed"", ""hasMax"": ""True"" } }";
 
-        // Starts the game on a profile folder, with one variable in its data, and waits for the
-        // profile.
+        // Starts the game on a profile folder, with a quest and its variables in its data, and
+        // waits for the profile.
         static SaveLoadManager Start(string data)
         {
-            Boot.Start(data, () => Engine.AddResource("vardb", new TextAsset(Vardb)));
+            Boot.Start(data, () =>
+            {
+                Engine.AddResource("vardb", new TextAsset(Vardb));
+                Engine.AddResource("quests", new TextAsset(Quests));
+            });
             Boot.Frames(2);
             return Game.AcquireComponent<SaveLoadManager>();
         }
@@ -61,6 +69,11 @@ namespace NeverAlone.Tests
                     checkpoint.m_markAsDeleteOnRespawn = new UniqueObject[0];
                     checkpoint.m_updatedCES = new CauseAndEffectSystem[0];
                 }
+                GameObject block = Child(zone.gameObject, "Block");
+                block.transform.position = new Vector3(5f, 0f, 0f);
+                RestoreSupport restore = block.AddComponent<RestoreSupport>();
+                restore.m_relatedRestorableObjects = new UniqueObject[0];
+                restore.m_rememberToDestroyIfReparented = new UniqueObject[0];
                 LogoScreens fade = Child(zone.gameObject, "Fade").AddComponent<LogoScreens>();
                 fade.m_curve = new AnimationCurve(new Keyframe(0f, 1f));
             });
@@ -132,6 +145,86 @@ namespace NeverAlone.Tests
             Engine.Quit();
             SaveLoadManager slm = Start(data);
             Assert.InRange(slm.GetPlayTime(), 2.9f, 3.1f);
+        }
+
+        [Fact]
+        public void ClearedSavesAndResetDataAreGoneInTheNextRun()
+        {
+            string data = Boot.NewDataFolder();
+            SaveLoadManager slm = Start(data);
+            slm.HardSave();
+            Assert.Equal(1, slm.GetSavedGames().FindAll(s => s.m_zoneId != 0).Count);
+            slm.ClearSavedGames();
+            Assert.Equal("Save Game 1: Empty", slm.GetSavedGames()[0].m_name);
+            Assert.False(slm.HardLoad(1));
+
+            slm.UnlockAllChapters();
+            slm.UnlockAllInsights();
+            Assert.True(slm.HasSaveGame());
+            slm.ResetAllSavedData();
+            Engine.Quit();
+
+            slm = Start(data);
+            Assert.False(slm.HasSaveGame());
+            Assert.Empty(slm.GetUnlockedChapterIds());
+            Assert.Equal(new[] { "2", "1" }, slm.GetUnlockedInsightIds());
+        }
+
+        [Fact]
+        public void AfterADeathTheGirlRespawnsAtTheLastCheckpointWithTheVariablesQuestAndWorldAsTheyWereThere()
+        {
+            Start(Boot.NewDataFolder());
+            ZoneManager.Instance.LoadScene(Chapter1, true, false);
+            Zone zone = Enter("Chapter1");
+            SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
+            VariableDatabase vars = Game.Acquire<VariableDatabase>();
+            QuestSystem quests = GamestateManager.Instance.QuestSystem;
+            GameObject girl = PlayerManager.GetPlayer(ActorType.Girl);
+
+            vars.SetInt("Fish.Caught", 1);
+            quests.ActiveQuestID = 4;
+            Checkpoint(zone, 2).DoCheckpoint(girl);
+            // Checkpoints only move forward.
+            Checkpoint(zone, 1).DoCheckpoint(girl);
+            Assert.Same(Checkpoint(zone, 2), slm.m_checkpoint);
+            vars.SetInt("Fish.Caught", 2);
+            quests.ClearActiveQuest();
+            zone.transform.Find("Block").position = new Vector3(7f, 0f, 0f);
+
+            DamageDef death = (DamageDef)Game.AcquireDatabase<DamageDefDB>().Defs.FindByName("Death");
+            Game.AcquireComponent<PlayerHealthManager>().TakeDamage(girl, death, 100f);
+            Assert.Equal(GamestateManager.Gamestate.Dying, GamestateManager.Instance.GetGamestate());
+            Assert.Equal(1, vars.GetIntValue("Fish.Caught"));
+            Assert.Equal(4, quests.ActiveQuestID);
+            Boot.Frames(200);
+            Assert.True(GamestateManager.Instance.IsGamePlaying());
+            GameObject respawned = PlayerManager.GetPlayer(ActorType.Girl);
+            Assert.True(girl == null);
+            Assert.Equal(new Vector3(20f, 0f, 0f), respawned.transform.position);
+            Assert.Equal(new Vector3(5f, 0f, 0f), zone.transform.Find("Block (Reset)").position);
+        }
+
+        [Fact]
+        public void ACheckpointReachedWithNoEnduranceLeftIsNotCommitted()
+        {
+            Start(Boot.NewDataFolder());
+            ZoneManager.Instance.LoadScene(Chapter1, true, false);
+            Zone zone = Enter("Chapter1");
+            EnduranceManager endurance = Child(zone.gameObject, "Endurance").AddComponent<EnduranceManager>();
+            Boot.Frames(1);
+            Game.Acquire<VariableDatabase>().SetInt("Fish.Caught", 2);
+            endurance.ApplyDamage(endurance.m_enduranceMax);
+            int announced = 0;
+            Checkpoint checkpoint = Checkpoint(zone, 2);
+            checkpoint.CheckpointOccurred += c => ++announced;
+            checkpoint.DoCheckpoint(PlayerManager.GetPlayer(ActorType.Girl));
+            Assert.Equal(0, announced);
+
+            // The girl dies of it in the next frame, and comes back at that checkpoint with the variables as before.
+            Boot.Frames(200);
+            Assert.True(GamestateManager.Instance.IsGamePlaying());
+            Assert.Equal(new Vector3(20f, 0f, 0f), PlayerManager.GetPlayer(ActorType.Girl).transform.position);
+            Assert.Equal(0, Game.Acquire<VariableDatabase>().GetIntValue("Fish.Caught"));
         }
     }
 }
