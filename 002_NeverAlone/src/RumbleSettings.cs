@@ -46,5 +46,6 @@ public class RumbleSettings : MonoBehaviour
         SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();        
         // The setting is saved right away on every change, through the shared settings serializer.
         Game.OnSaveSetttings(slm.GetSerializer());    
+        slm.GetSerializer().Commit();
     }
 }
