@@ -8,10 +8,6 @@ using Miviro.Engine.Bll.Platform;
 /// </summary>
 public class FPLDLCAndroidService : DlcService
 {
-	protected override void ConstructRecords(string manifestFilePath)
-	{
-	}
-
 	public override bool GetDlcOwned(int dlcId)
 	{
 		return false;

@@ -228,7 +228,11 @@ namespace Miviro.Engine.Bll
         private IEnumerator MountDlcRoutine(int dlcId, string filePath, SetDlcMountedCompletionHandler handler)
         {
             WWW download = new WWW(filePath);
-            yield return download;
+            // OnUpdate steps this routine by hand, so it waits for the download itself.
+            while (!download.isDone)
+            {
+                yield return null;
+            }
 
             if (string.IsNullOrEmpty(download.error))
             {
