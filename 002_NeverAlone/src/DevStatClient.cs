@@ -127,7 +127,7 @@ public class DevStatClient
                 // Five ports, 36000 through 36004.
                 for (int i = 0; i < 5; ++i)
                 {
-                    netCxt.client.Send(msg.ToJSON(), new IPEndPoint(IPAddress.Broadcast, 36000 + i));
+                    netCxt.client.Send(msg.ToJSON(), new IPEndPoint(s_browseAddress, 36000 + i));
                 }
             }
             return ProgramState.Browsing;
@@ -173,6 +173,12 @@ public class DevStatClient
         }
     }
 
+
+    /// <summary>
+    /// Where Browse goes: by default every machine on the network; a host or test may point it at
+    /// one machine.
+    /// </summary>
+    public static IPAddress s_browseAddress = IPAddress.Broadcast;
 
     private bool connected = false;
     private bool running = false;

@@ -19,7 +19,7 @@ namespace NeverAlone.Tests
 
         // Starts the game on a profile folder, with a quest and its variables in its data, and
         // waits for the profile.
-        static SaveLoadManager Start(string data)
+        internal static SaveLoadManager Start(string data)
         {
             Boot.Start(data, () =>
             {
