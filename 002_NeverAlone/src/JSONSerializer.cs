@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using System.Text.Json;
 
 /// <summary>
 /// Keeps the profile in a JSON file whose text is XORed with s_encryptKey and written as ASCII, as
@@ -16,7 +17,8 @@ public class JSONSerializer : GamestateSerializer
 	}
 
 	/// <summary>
-	/// A missing file gives an empty profile; a file that does not decode to JSON throws.
+	/// A missing file gives an empty profile; a file that does not decode to JSON gives an empty
+	/// one too and is reported as corrupt, so that the player may delete it.
 	/// </summary>
 	public override void Load(string path)
 	{
@@ -30,7 +32,14 @@ public class JSONSerializer : GamestateSerializer
 		string text = Encoding.ASCII.GetString(File.ReadAllBytes(path));
 		if (text.Length > 0)
 		{
-			ReadJSON(StringUtils.TransformXor(text, s_encryptKey));
+			try
+			{
+				ReadJSON(StringUtils.TransformXor(text, s_encryptKey));
+			}
+			catch (JsonException)
+			{
+				SystemNotifier.Instance.Notify(SystemConstants.ProfileLoadFailedCorrupt, 0, null);
+			}
 		}
 	}
 

@@ -86,5 +86,22 @@ namespace NeverAlone.Tests
             string stored = Encoding.ASCII.GetString(File.ReadAllBytes(profile.ProfilePath));
             Assert.Equal("{\"TEST_KEY\":\"7\"}", StringUtils.TransformXor(stored, JSONSerializer.s_encryptKey));
         }
+
+        [Fact]
+        public void AProfileThatDoesNotReadBackIsReportedCorruptAndCanBeDeleted()
+        {
+            string data = Boot.NewDataFolder();
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "profile.dat"), "not a profile");
+            Boot.Start(data);
+            Receiver receiver = Listen();
+            Engine.Step(Boot.Dt);
+            Assert.Equal(new uint[] { SystemConstants.ProfileLoading, SystemConstants.ProfileLoadFailedCorrupt, SystemConstants.ProfileLoaded }, receiver.m_heard);
+            Assert.True(Game.Acquire<NeverAlone.GameSettingsService>().GameplayHintsActive);
+
+            Assert.True(Master().RequestDelete());
+            Engine.Step(Boot.Dt);
+            Assert.False(File.Exists(Path.Combine(data, "profile.dat")));
+        }
     }
 }
