@@ -144,6 +144,7 @@ namespace NeverAlone.Tests
             settings.ApplyVoiceVolumeSetting(0.75f);
             settings.ApplyLanguageSetting(french);
             settings.ApplyJoystickSensitivitySetting(VirtualGamepad.JoystickSensitivity.Low);
+            settings.ApplyGamepadLayoutSetting(VirtualGamepad.Layout.Alternate);
             Assert.Equal(0.25f, AudioController.GetCategoryVolume("Master/Menu/Music"));
             Assert.Equal(0.5f, AudioController.GetCategoryVolume("Master/Game/Sound"));
             Assert.Equal(0.75f, AudioController.GetCategoryVolume("Master/Game/Voice"));
@@ -160,6 +161,7 @@ namespace NeverAlone.Tests
             Assert.Equal(0.75f, AudioController.GetCategoryVolume("Master/Game/Voice"));
             Assert.Equal("frFR", settings.Language.m_longcode);
             Assert.Equal(VirtualGamepad.JoystickSensitivity.Low, settings.JoystickSensitivity);
+            Assert.Equal(VirtualGamepad.Layout.Alternate, settings.GamepadLayout);
         }
     }
 }
