@@ -565,7 +565,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 		m_gamestateSerializer.Save("VariableDatabase_" + newIndex, variableDB.ToJSON());
 		
 		// Save playTime and flag it as complete
-		m_gamestateSerializer.Save(TIME_PLAYED, m_playTimer.GetElapsed());
+		SavePlayTime();
 
 		m_gamestateSerializer.Save(SAVESLOT_INDEX + unusedIndex, newIndex);
 		m_gamestateSerializer.Save(MAX_SAVESLOT_ID, newIndex);
@@ -1000,6 +1000,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 			// The current variables become the revert point for SoftReset.
 			variableDB.Commit();
 		}
+		GamestateManager.Instance.QuestSystem.Commit();
 
 		// The loop runs backward so RemoveAt does not skip entries. Destroyed or non-live systems
 		// are dropped.
@@ -1302,7 +1303,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 	{
 		if (m_gamestateSerializer != null)
 		{
-			m_gamestateSerializer.Save (TIME_PLAYED, m_playTimer.GetElapsed ());
+			SavePlayTime();
 			m_gamestateSerializer.Commit ();
 		}
 	}
