@@ -110,6 +110,8 @@ public class DamageTrigger : TriggerBase
 
     override protected void OnTriggerExit(Collider c)
     {
+        base.OnTriggerExit(c);
+
         if (m_isSticky && c.GetComponent<Rigidbody>() != null && m_stuck.Contains(c.GetComponent<Rigidbody>()))
         {
             m_stuck.Remove(c.GetComponent<Rigidbody>());

@@ -32,6 +32,7 @@ public class WeightDamageTrigger : TriggerBase
 	{  // default values
 		m_shape = TriggerShape.Box;
 		m_triggerColor = new Color(1.0f, 0.8f, 0.3f, 0.4f);
+		m_trackActors = true;
 	}
 
 	protected override void OnTriggerStay(Collider other)
