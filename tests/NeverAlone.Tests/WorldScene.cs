@@ -9,6 +9,51 @@ namespace NeverAlone.Tests
     // collider, a kinematic Rigidbody that the test moves, Health), registered as its spawner does.
     static class WorldScene
     {
+        public const int Chapter1 = 13, Chapter1Zone = 1756512083;
+
+        // The game started and in chapter 1's (or that) scene (its zone active), its main camera the zone's
+        // camera (with the components given), playing, as the chapter's first checkpoint leaves
+        // it.
+        public static Zone Chapter(params System.Type[] cameraComponents)
+        {
+            return Chapter(Chapter1, cameraComponents);
+        }
+
+        public static Zone Chapter(int scene, params System.Type[] cameraComponents)
+        {
+            Boot.Start();
+            Engine.LoadScene(scene);
+            ZoneCamera(cameraComponents);
+            GamestateManager.Instance.SetGamestate(GamestateManager.Gamestate.Playing);
+            return ZoneManager.Instance.ActiveZoneObject;
+        }
+
+        // The scene's main camera becomes the zone's camera, the master camera, with the rig that
+        // a level gives it: the dynamic and locked cameras, the transition controller, the shake,
+        // depth of field, and under it the orthographic GUI camera that keeps the aspect ratio
+        // (and any other components given).
+        public static GameObject ZoneCamera(params System.Type[] components)
+        {
+            GameObject go = UnityEngine.Camera.main.gameObject;
+            Engine.Build(() =>
+            {
+                go.AddComponent<DynamicCamera>();
+                go.AddComponent<LockedCamera>();
+                go.AddComponent<CameraTransitionController>();
+                go.AddComponent<CameraShake>();
+                go.AddComponent<DepthOfField34>();
+                GameObject gui = new GameObject("GUICamera");
+                gui.transform.SetParent(go.transform, false);
+                UnityEngine.Camera ortho = gui.AddComponent<UnityEngine.Camera>();
+                ortho.orthographic = true;
+                gui.AddComponent<AspectRatio>().m_orthoCamera = ortho;
+                foreach (System.Type t in components)
+                    go.AddComponent(t);
+                go.AddComponent<ZoneCamera>();
+            });
+            return go;
+        }
+
         public static GameObject Player(ActorType type, Vector3 position, params System.Type[] components)
         {
             GameObject go = Actor(type.ToString(), position);
