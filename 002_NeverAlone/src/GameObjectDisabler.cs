@@ -566,7 +566,7 @@ public class GameObjectDisabler : MonoBehaviour {
 
 					// Renderers are collected from children too, so a whole character's visuals
 					// toggle together.
-					if ( compEx == null || compEx.ExemptRenderers ) {
+					if ( compEx == null || !compEx.ExemptRenderers ) {
 						pkg.renderers = t.GetComponentsInChildren<Renderer>();
 					}
 

@@ -68,7 +68,7 @@ namespace NeverAlone.Tests
         }
 
         // A character's animator controller: its base layer, standing idle.
-        static RuntimeAnimatorController Controller()
+        public static RuntimeAnimatorController Controller()
         {
             var controller = new RuntimeAnimatorController();
             controller.AddLayer("Base Layer", 1f);
