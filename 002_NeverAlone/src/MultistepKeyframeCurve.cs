@@ -51,7 +51,6 @@ public abstract class MultistepKeyframeCurve<T> : MonoBehaviour, IMultistepKeyfr
                 }
 
                 environmentManager.TimeOfDayEventOccurred += HandleResetEvent;
-                ZoneManager.Instance.ZoneEventOccurred += HandleZoneEvent;
             }
 
             Reset();
@@ -63,6 +62,7 @@ public abstract class MultistepKeyframeCurve<T> : MonoBehaviour, IMultistepKeyfr
         // The blend target is this component itself, so the abstract SetNextObject, SetPrevObject
         // and Blend calls land on the subclass.
         m_gameObject = this;
+        ZoneManager.Instance.ZoneEventOccurred += HandleZoneEvent;
         if (m_referenceCurveOverride != null)
         {
             // Sharing the override's curve keeps several components switching objects at the same
