@@ -116,12 +116,13 @@ public class ZoneLayout
 	}
 
 	/// <summary>
-	/// The node detaches itself from its own links first, so neighbours are not left pointing at
-	/// it.
+	/// The node drops its own links and its neighbours drop theirs to it, so none is left
+	/// pointing at it.
 	/// </summary>
 	public void DeleteNode(ZoneNode node)
 	{
 		node.DetachAll();
+		DetachNode(node.ID);
 
 		m_zones.Remove(node.ID);
 
