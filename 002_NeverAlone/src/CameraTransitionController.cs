@@ -173,11 +173,11 @@ public class CameraTransitionController : MonoBehaviour
             
             if (m_cameraFrom.m_state == CameraState.LockedToTarget)
             {
-                // A locked source whose look-at target has gone ends the blend without Cleanup, so
-                // no completion event fires.
+                // A locked source whose look-at target has gone ends the blend, handing over at once.
                 if (m_cameraFrom.m_lookat == null)
                 {
                     m_transitionTimer.StopTiming();
+                    Cleanup(m_cameraTo);
                     return;
                 }
 

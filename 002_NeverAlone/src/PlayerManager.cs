@@ -41,6 +41,7 @@ public class PlayerManager : GameSystem
 		SetupPlayerControlProxies(type);
 		if (Game.HasInstance() && GameEventManager.Instance != null)
 		{
+			CameraManager.Instance.OnPlayerAdded();
 			GameEventManager.Instance.FireEvent(GameEvent.PlayersSpawned, player);
 		}
 	}

@@ -1,5 +1,6 @@
-// Stand-in for Unity's Camera: its view settings and the arithmetic between the world, the
-// viewport and the screen (perspective or orthographic). It renders nothing.
+// Stand-in for Unity's Camera: its view settings, the arithmetic between the world, the viewport
+// and the screen (perspective or orthographic), and the OnPreRender message of each frame's
+// rendering. It draws nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -59,6 +60,19 @@ namespace UnityEngine
                         list.Add(c);
                 return list.ToArray();
             }
+        }
+
+        // A frame's rendering: each enabled camera, by depth, tells the scripts on its object that
+        // it is about to render (OnPreRender). Nothing is drawn but what they blit to the screen.
+        internal static void RenderAll()
+        {
+            Engine.s_screenBlits.Clear();
+            var cameras = new List<Camera>(allCameras);
+            cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+            foreach (Camera c in cameras)
+                foreach (MonoBehaviour mb in c.GetComponents<MonoBehaviour>())
+                    if (!mb.m_destroyed && mb.m_awoken && mb.isActiveAndEnabled)
+                        Messages.Send(mb, "OnPreRender", null, false);
         }
 
         // Camera space looks down +z here (Unity's view matrix flips it; the arithmetic is the same).

@@ -1,6 +1,6 @@
 // Stand-in for Unity's RenderTexture and Graphics.Blit: a texture that cameras render into. Nothing
 // is rendered: a render texture only knows whether it holds a picture (a blit into it gives it
-// one, discarding its contents drops it).
+// one, discarding its contents drops it); a blit to the screen is kept in Engine.ScreenBlits.
 namespace UnityEngine
 {
     public class RenderTexture : Texture
@@ -24,12 +24,18 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        // Copies source into dest through the material (null dest: the screen).
+        // Copies source into dest (null dest: the screen).
         public static void Blit(Texture source, RenderTexture dest)
         {
             if (dest != null)
                 dest.m_hasContents = source != null;
+            else
+                Engine.s_screenBlits.Add(new System.Collections.Generic.KeyValuePair<Texture, Material>(source, null));
         }
-        public static void Blit(Texture source, Material mat) { }
+        // Copies source to the screen through the material.
+        public static void Blit(Texture source, Material mat)
+        {
+            Engine.s_screenBlits.Add(new System.Collections.Generic.KeyValuePair<Texture, Material>(source, mat));
+        }
     }
 }

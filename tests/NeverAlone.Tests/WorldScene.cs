@@ -30,8 +30,8 @@ namespace NeverAlone.Tests
 
         // The scene's main camera becomes the zone's camera, the master camera, with the rig that
         // a level gives it: the dynamic and locked cameras, the transition controller, the shake,
-        // depth of field, and under it the orthographic GUI camera that keeps the aspect ratio
-        // (and any other components given).
+        // depth of field, and under it the orthographic GUI camera that keeps the aspect ratio with
+        // its bars (and any other components given).
         public static GameObject ZoneCamera(params System.Type[] components)
         {
             GameObject go = UnityEngine.Camera.main.gameObject;
@@ -46,7 +46,12 @@ namespace NeverAlone.Tests
                 gui.transform.SetParent(go.transform, false);
                 UnityEngine.Camera ortho = gui.AddComponent<UnityEngine.Camera>();
                 ortho.orthographic = true;
-                gui.AddComponent<AspectRatio>().m_orthoCamera = ortho;
+                AspectRatio aspect = gui.AddComponent<AspectRatio>();
+                aspect.m_orthoCamera = ortho;
+                aspect.m_top = new GameObject("Top");
+                aspect.m_bottom = new GameObject("Bottom");
+                aspect.m_top.transform.SetParent(gui.transform, false);
+                aspect.m_bottom.transform.SetParent(gui.transform, false);
                 foreach (System.Type t in components)
                     go.AddComponent(t);
                 go.AddComponent<ZoneCamera>();
