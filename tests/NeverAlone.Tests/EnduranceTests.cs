@@ -22,17 +22,17 @@ namespace NeverAlone.Tests
             GameObject girl = WorldScene.Player(ActorType.Girl, new Vector3(-10f, 0f, 0f));
             EnduranceTrigger water = WorldScene.Volume<EnduranceTrigger>(Vector3.zero, new Vector3(4f, 4f, 4f), ActorType.Girl);
             water.m_damageOnEnter = 10f;
-            water.m_drainPerSecond = 25f;
+            water.m_drainPerSecond = 50f;
             int deaths = 0;
             GameEventManager.Instance.Subscribe((e, s, a) => ++deaths, GameEvent.Death);
             Boot.Frames(2);
             Assert.Equal(100f, endurance.CurrentEndurance);
 
-            // 10 on entering, then half a point each step in the water.
+            // 10 on entering, then a point each step in the water.
             girl.transform.position = Vector3.zero;
             Boot.Frames(21);
-            Assert.Equal(80f, endurance.CurrentEndurance, 3);
-            Assert.Equal(0.2f, frost.FrostAmount, 2);
+            Assert.Equal(70f, endurance.CurrentEndurance, 3);
+            Assert.Equal(0.3f, frost.FrostAmount, 2);
 
             // Out of the water it recovers after a second.
             girl.transform.position = new Vector3(-10f, 0f, 0f);
