@@ -11,9 +11,9 @@ namespace NeverAlone.Tests
     {
         public const int Chapter1 = 13, Chapter1Zone = 1756512083;
 
-        // The game started and in chapter 1's (or that) scene (its zone active), its main camera the zone's
-        // camera (with the components given), playing, as the chapter's first checkpoint leaves
-        // it.
+        // The game started and in chapter 1's scene, or the one given (its zone active), its main
+        // camera the zone's camera (with the components given), playing, as the chapter's first
+        // checkpoint leaves it.
         public static Zone Chapter(params System.Type[] cameraComponents)
         {
             return Chapter(Chapter1, cameraComponents);
