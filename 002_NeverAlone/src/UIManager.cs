@@ -608,6 +608,7 @@ public class UIManager : MonoBehaviour, ISystemNotifyReceiver
 		SetGameAudioPaused(false);
 			
 		m_pauseMenuShowing = false;
+		m_displayPauseMenu = false;
 
 		// Each menu open creates a new prefab instance, so unused assets are released and a
 		// collection is forced on close.

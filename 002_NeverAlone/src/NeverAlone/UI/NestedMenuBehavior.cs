@@ -31,8 +31,8 @@ namespace NeverAlone.UI
 		public void PushUIPage ( GameObject uiPagePrefab )
 		{
 			GameObject uiPage = GameObject.Instantiate(uiPagePrefab) as GameObject;
-			// The new page is only parented here. It is not pushed onto the UIStack.
 			uiPage.transform.SetParent(transform);
+			m_uiStack.Push(uiPage.GetComponent<UIPageBehavior>());
 	    }
 	}
 }
