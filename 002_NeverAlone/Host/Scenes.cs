@@ -153,13 +153,16 @@ namespace NeverAlone.Host
             UIManager ui = go.AddComponent<UIManager>();
             // ErrorHandler.Instance looks for the error handler beside the UIManager.
             go.AddComponent<ErrorHandler>().m_errors = new ErrorHandler.ErrorDialogDef[0];
+            // The NGUI menus go under the root, which the pause menu clears; the HUD's widgets
+            // beside it.
             ui.m_root = Child(go, "Root").transform;
-            ui.m_subtitle = Child(ui.m_root.gameObject, "Subtitle").AddComponent<UILabel>();
-            ui.m_background = Fader(ui.m_root.gameObject, "Background");
+            GameObject hud = Child(go, "HUD");
+            ui.m_subtitle = Child(hud, "Subtitle").AddComponent<UILabel>();
+            ui.m_background = Fader(hud, "Background");
 
             // The NGUI loading screen: the chapter's quote and attribution, or with an insight
             // its quote, caption and thumbnail; the uGUI loading page goes over it.
-            GameObject loading = Fader(ui.m_root.gameObject, "LoadingScreen").gameObject;
+            GameObject loading = Fader(hud, "LoadingScreen").gameObject;
             ui.m_loadingScreen = loading.GetComponent<UIWidget>();
             ui.m_loadingNoInsight = Child(loading, "NoInsight").AddComponent<UIWidget>();
             ui.m_loadingQuoteNoInsight = Label(ui.m_loadingNoInsight.gameObject, "Quote");
@@ -174,7 +177,7 @@ namespace NeverAlone.Host
             progress.AddComponent<UnityEngine.UI.Text>();
             Set(page, "m_inProgressBehavior", progress.AddComponent<LoadingInProgressBehavior>());
             GameObject buttons = Child(page.gameObject, "Buttons");
-            buttons.AddComponent<CanvasGroup>();
+            buttons.AddComponent<CanvasGroup>().alpha = 0f;
             Set(page, "m_buttonGroupFader", buttons.AddComponent<CanvasGroupFadingBehavior>());
             Set(page, "m_newInsightsIcon", Child(page.gameObject, "NewInsights"));
             Set(ui, "m_loadingUIPagePrefab", page);
@@ -191,8 +194,11 @@ namespace NeverAlone.Host
         {
             GameObject go = Child(parent, name);
             go.AddComponent<UIWidget>();
-            return go.AddComponent<TweenAlpha>();
+            TweenAlpha fade = go.AddComponent<TweenAlpha>();
+            fade.from = 0f;
+            return fade;
         }
+
 
         static UILabel Label(GameObject parent, string name)
         {
