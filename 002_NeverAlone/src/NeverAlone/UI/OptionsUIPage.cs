@@ -234,6 +234,7 @@ namespace NeverAlone.UI
 
                 // Deletion runs only on confirm; denying just pops the popup.
                 popup.OnConfirmEvent.AddListener( DeleteInsightDataInternal );
+                popup.OnConfirmEvent.AddListener( popup.PopUIPage );
 
                 uiManager.m_uiStack.Push( popup, UIStack.TransitionType.Intro );
             }
@@ -248,6 +249,8 @@ namespace NeverAlone.UI
                 popup.transform.SetParent( uiManager.CanvasRoot, false );
 
                 popup.OnConfirmEvent.AddListener( DeleteSaveDataInternal );
+                popup.OnConfirmEvent.AddListener( popup.PopUIPage );
+
 
                 uiManager.m_uiStack.Push( popup, UIStack.TransitionType.Intro );
             }

@@ -1,0 +1,123 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using NeverAlone.UI;
+using MIVIRO.UI;
+
+namespace NeverAlone.Tests
+{
+    // What the page tests share: a pad for player 1 (its keyboard keys: Space Jump, LeftShift
+    // Special, E Interact, Q Toggle; its buttons 4 and 5 the previous and next tabs, 7 Pause),
+    // the game started to its title, and the page prefabs that the UIManager prefab holds.
+    static class Pages
+    {
+        public static InputDevice Pad()
+        {
+            Input.SetJoystickNames("Pad");
+            InputSystemBase input = Game.Acquire<InputSystem>().InputInterface;
+            InputDevice pad = new InputDevice("Pad", 1, input.Bindings);
+            pad.MapDeviceByKeyCode(KeyCode.Joystick1Button0);
+            input.AddDeviceEx(pad, false);
+            Game.Acquire<SessionManager>().AddUser(pad.ID);
+            return pad;
+        }
+
+        public const KeyCode Pause = KeyCode.Joystick1Button7;
+
+        // The game from its start to the title page, the logos skipped with the pad's Jump.
+        public static TitleMenuUIPage ToTitle()
+        {
+            Boot.Start();
+            Boot.Frames(10);
+            Pad();
+            Press(KeyCode.Space);
+            Boot.Frames(60);
+            return (TitleMenuUIPage)Game.AcquireComponent<UIManager>().m_uiStack.Peek();
+        }
+
+        // The key down for a frame, then up for one.
+        public static void Press(KeyCode key)
+        {
+            Input.PressKey(key);
+            Engine.Step(Boot.Dt);
+            Engine.Step(Boot.Dt);
+        }
+
+        public static UIManager UI { get { return Game.AcquireComponent<UIManager>(); } }
+        public static IUIPage Top { get { return UI.m_uiStack.Peek(); } }
+
+        // A uGUI page prefab, faded out as the pages are made.
+        public static T Page<T>(string name) where T : MenuUIPage
+        {
+            GameObject go = Engine.CreatePrefab(name);
+            go.AddComponent<CanvasGroup>().alpha = 0f;
+            return go.AddComponent<T>();
+        }
+
+        public static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        // Sets a serialized field that the inspector shows but the code keeps private.
+        public static void Set(object target, string field, object value)
+        {
+            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new System.MissingFieldException(field);
+        }
+
+        // A picker: a scroll rect 100 units square whose content a picker layout group lays out
+        // along the axis; its items are added with Item.
+        public static PickerScrollRect Picker(GameObject parent, string name, RectTransform.Axis axis)
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<RectTransform>();
+            PickerScrollRect picker = go.AddComponent<PickerScrollRect>();
+            GameObject content = Child(go, "Content");
+            content.AddComponent<RectTransform>();
+            PickerLayoutGroup layout = content.AddComponent<PickerLayoutGroup>();
+            Set(layout, "m_axis", axis);
+            picker.content = (RectTransform)content.transform;
+            picker.horizontal = axis == RectTransform.Axis.Horizontal;
+            picker.vertical = !picker.horizontal;
+            picker.movementType = ScrollRect.MovementType.Unrestricted;
+            Set(picker, "m_layoutGroup", layout);
+            return picker;
+        }
+
+        // An item of the picker, 100 units square, with an image that takes the pointer.
+        public static T Item<T>(PickerScrollRect picker, string name) where T : PickerItemBehavior
+        {
+            GameObject go = Child(picker.content.gameObject, name);
+            go.AddComponent<RectTransform>();
+            go.AddComponent<Image>();
+            return go.AddComponent<T>();
+        }
+
+        // A picker of whole numbers.
+        public static PickerScrollRect IntPicker(GameObject parent, string name, params int[] values)
+        {
+            PickerScrollRect picker = Picker(parent, name, RectTransform.Axis.Horizontal);
+            foreach (int value in values)
+                Set(Item<IntPickerItem>(picker, "Item" + value), "m_value", value);
+            return picker;
+        }
+
+        public static int[] Range(int count)
+        {
+            return System.Linq.Enumerable.Range(0, count).ToArray();
+        }
+
+    }
+}
