@@ -61,7 +61,10 @@ namespace NeverAlone.Host
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
             camera.AddComponent<ColorCorrectionCamera>();
-            new GameObject("EventSystem").AddComponent<EventSystem>();
+            GameObject events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<StandaloneInputModule>();
+
             Audio();
             if (zoneId != 0)
                 new GameObject("Zone").AddComponent<Zone>().m_zoneID = zoneId;

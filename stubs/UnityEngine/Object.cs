@@ -201,8 +201,10 @@ namespace UnityEngine
 
         static object CopyValue(object value, Type type, Dictionary<Object, Object> map, bool engineType)
         {
+            // Unity's serializer keeps no null string: the copy has an empty one.
             if (value == null)
-                return null;
+                return type == typeof(string) ? "" : null;
+
             Object o = value as Object;
             if (o != null)
             {

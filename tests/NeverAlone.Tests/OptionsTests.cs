@@ -12,7 +12,7 @@ namespace NeverAlone.Tests
         // The options page prefab: a carousel of three pages of rows (game, sound, controls), each
         // row a picker whose change the page applies; the sign-out and delete-data buttons with
         // their popups.
-        static OptionsUIPage OptionsPage()
+        public static OptionsUIPage OptionsPage()
         {
             GameObject go = Engine.CreatePrefab("Options");
             go.AddComponent<RectTransform>();
@@ -64,7 +64,7 @@ namespace NeverAlone.Tests
             return page;
         }
 
-        static OptionsUIPage Open()
+        public static OptionsUIPage Open()
         {
             UIManager ui = Pages.UI;
             OptionsUIPage page = Object.Instantiate(OptionsPage());

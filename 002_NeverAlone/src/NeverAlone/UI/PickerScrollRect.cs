@@ -309,7 +309,8 @@ namespace NeverAlone.UI {
 						float destOffset = -itemOffsets[m_index];
 						float deltaOffset = destOffset - offset;
 
-						float velocitySign = Mathf.Sign(velocity[axisIndex]);
+						// Negative for vertical too, as the offsets.
+						float velocitySign = m_layoutGroup.Axis == RectTransform.Axis.Vertical ? -Mathf.Sign(velocity[axisIndex]) : Mathf.Sign(velocity[axisIndex]);
 
 						// In case velocity sign is contrast with delta offset.
 						if (Mathf.Sign(deltaOffset) != velocitySign) {
@@ -326,7 +327,8 @@ namespace NeverAlone.UI {
 
 						// The duration keeps roughly snap speed, e.g. 60 units at 1200 units per
 						// second takes 0.05 seconds.
-						ScrollTo(destOffset, deltaOffset / (SnapVelocity * velocitySign));
+						ScrollTo(m_layoutGroup.Axis == RectTransform.Axis.Vertical ? -destOffset : destOffset, deltaOffset / (SnapVelocity * velocitySign));
+
 					}
 				}
 			}
