@@ -189,6 +189,14 @@ namespace NeverAlone.Host
             canvas.AddComponent<Canvas>();
             ui.m_canvasRoot = canvas.transform;
             ui.m_uiStack = canvas.AddComponent<UIStack>();
+            // The cinematics' skip button, faded out until a cinematic shows it.
+            GameObject skip = Child(canvas, "CinematicSkip");
+            skip.AddComponent<CanvasGroup>().alpha = 0f;
+            Set(ui, "m_cinematicSkipButton", skip.AddComponent<CinematicSkipButton>());
+            // The pause menu that a pause puts on the canvas.
+            ui.m_pauseMenuPrefab = Page<PauseMenuUIPage>("PauseMenu", "UI.ResumeGame").transform;
+
+
             return ui;
         }
 
