@@ -162,6 +162,7 @@ namespace NeverAlone.Host
             GameObject hud = Child(go, "HUD");
             ui.m_subtitle = Child(hud, "Subtitle").AddComponent<UILabel>();
             ui.m_background = Fader(hud, "Background");
+            Overlays(ui, hud);
 
             // The NGUI loading screen: the chapter's quote and attribution, or with an insight
             // its quote, caption and thumbnail; the uGUI loading page goes over it.
@@ -200,7 +201,45 @@ namespace NeverAlone.Host
             return ui;
         }
 
+        // The HUD's NGUI overlays: the tooltip with its key caps, the insight icon and its call
+        // to action, the co-op popup and the save icon; and the page shown when a controller goes.
+        static void Overlays(UIManager ui, GameObject hud)
+        {
+            ui.m_tooltip = Fader(hud, "Tooltip");
+            GameObject tip = ui.m_tooltip.gameObject;
+            ui.m_tooltipTextMouseKey = Child(tip, "TextMouseKey").AddComponent<UILabel>();
+            ui.m_tooltipTextGamepad = Child(tip, "TextGamepad").AddComponent<UILabel>();
+            ui.m_tooltipBtnC = Child(tip, "KeyC").AddComponent<UITexture>();
+            ui.m_tooltipBtnL = Child(tip, "KeyL").AddComponent<UITexture>();
+            ui.m_tooltipBtnR = Child(tip, "KeyR").AddComponent<UITexture>();
+            ui.m_tooltipBtnCText = Child(ui.m_tooltipBtnC.gameObject, "Text").AddComponent<UILabel>();
+            ui.m_tooltipBtnLText = Child(ui.m_tooltipBtnL.gameObject, "Text").AddComponent<UILabel>();
+            ui.m_tooltipBtnRText = Child(ui.m_tooltipBtnR.gameObject, "Text").AddComponent<UILabel>();
+
+            GameObject icon = Fader(hud, "InsightIcon").gameObject;
+            ui.m_insightIcon = icon.GetComponent<UIWidget>();
+            ui.m_insightIconTitle = Child(icon, "Title").AddComponent<UILabel>();
+            ui.m_insightIconGlyphBkgd = Child(icon, "Glyph").AddComponent<UITexture>();
+            ui.m_insightIconGlyphText = Child(ui.m_insightIconGlyphBkgd.gameObject, "Text").AddComponent<UILabel>();
+            ui.m_insightTooltip = Fader(hud, "InsightCallToAction");
+            ui.m_insightTexture = Child(ui.m_insightTooltip.gameObject, "Thumbnail").AddComponent<UITexture>();
+            ui.m_insightAction = Child(ui.m_insightTooltip.gameObject, "Action").AddComponent<UILabel>();
+
+            ui.m_coopPopup = Fader(hud, "CoopPopup");
+            ui.m_coopGlyphBkgd = Child(ui.m_coopPopup.gameObject, "Glyph").AddComponent<UITexture>();
+            ui.m_coopGlyphText = Child(ui.m_coopGlyphBkgd.gameObject, "Text").AddComponent<UILabel>();
+
+            ui.m_savingIcon = Child(hud, "SavingIcon").AddComponent<UITexture>();
+            ui.m_savingIcon.gameObject.AddComponent<TweenAlpha>();
+            ui.m_savingIcon.gameObject.AddComponent<TweenRotation>();
+            ui.m_softSaveIcon = Texture("SoftSaveIcon");
+            ui.m_hardSaveIcon = Texture("HardSaveIcon");
+
+            ui.m_controllerDisconnectedPagePrefab = Page<ErrorUIPage>("ControllerDisconnected", "UI.PressAToContinue");
+        }
+
         // An NGUI widget that fades in and out.
+
         static TweenAlpha Fader(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);

@@ -356,9 +356,10 @@ public class UIManager : MonoBehaviour, ISystemNotifyReceiver
 			m_insightTooltip.ResetToBeginning();
 			m_insightTooltip.PlayForward();
 
-			// For a thumbnail entry "X" this loads "Thumbnail/X_Unlocked_Thumbnail" from
+			// For a thumbnail entry "X" this loads "Thumbnails/X_Unlocked_Thumbnail" from
 			// Resources.
-			string thumbStr = "Thumbnail/" + insightEntry.m_thumbnail + "_Unlocked_Thumbnail";
+			string thumbStr = "Thumbnails/" + insightEntry.m_thumbnail + "_Unlocked_Thumbnail";
+
 			Texture thumbnail = Resources.Load(thumbStr) as Texture;
 			m_insightTexture.mainTexture = thumbnail;
 
