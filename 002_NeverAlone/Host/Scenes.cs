@@ -160,6 +160,12 @@ namespace NeverAlone.Host
             // beside it.
             ui.m_root = Child(go, "Root").transform;
             GameObject hud = Child(go, "HUD");
+            // The NGUI camera that draws it, on the UI layer.
+            GameObject uiCamera = Child(go, "Camera");
+            uiCamera.layer = 5;
+            uiCamera.AddComponent<Camera>().cullingMask = 1 << 5;
+            uiCamera.AddComponent<UICamera>();
+
             ui.m_subtitle = Child(hud, "Subtitle").AddComponent<UILabel>();
             ui.m_background = Fader(hud, "Background");
             Overlays(ui, hud);
