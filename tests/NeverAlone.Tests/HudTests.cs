@@ -114,14 +114,14 @@ namespace NeverAlone.Tests
             SaveLoadManager saves = Game.AcquireComponent<SaveLoadManager>();
             DebugConsole console = Game.Acquire<DebugConsole>();
             saves.GetSerializer().Save("SAVESLOT_INDEX_1", 1);
-            Assert.False(saves.GetUnlockedChapterIds().Contains("2"));
+            Assert.DoesNotContain("2", saves.GetUnlockedChapterIds());
             console.QueueCommand("chaptersunlock 1");
             Boot.Frames(2);
-            Assert.True(saves.GetUnlockedChapterIds().Contains("2"));
+            Assert.Contains("2", saves.GetUnlockedChapterIds());
             console.QueueCommand("clearallsavedData 1");
             Boot.Frames(2);
             Assert.Null(saves.GetSavedGame(1));
-            Assert.False(saves.GetUnlockedChapterIds().Contains("2"));
+            Assert.DoesNotContain("2", saves.GetUnlockedChapterIds());
             Assert.Equal(0, new ConsoleVariable("clearallsavedData").Integer);
 
             // A lost controller pauses the game on the disconnected page.

@@ -132,7 +132,9 @@ namespace NeverAlone {
 			EnsureScreenConfigured();
 		}
 		public static void SetQuality(bool high_quality) {
+			m_qualityHigh = high_quality;
 			ForceFogDisabled(false);
+
 			OptimizeCameras.SetVignetteMode(OptimizeCameras.VignetteMode.GEOMETRY);
 			OptimizeCameras.SetDepthMode(OptimizeCameras.DepthMode.SOFT_FOG);
 			ColorCorrectionCamera.OverrideMode(ColorCorrectionCamera.Mode.LinearToGamma);

@@ -12,9 +12,9 @@ namespace NeverAlone.Mobile
 		{
 			SaveLoadManager saveLoad = Game.AcquireComponent<SaveLoadManager>();
 			List<Checkpoint> markers = saveLoad.GetOrderedCheckpoints();
-			// Rows are added on every setup without clearing the old ones, so reopening the menu
-			// adds a second set of rows.
-			for( int i=0; i < markers.Count; i++ )
+			// The rows made at an earlier opening stay; only the missing ones are added.
+			for( int i=m_grid.transform.childCount; i < markers.Count; i++ )
+
 			{
 				WarpToCheckpointButton newItem = UnityEngine.Object.Instantiate( m_buttonPrefab ) as WarpToCheckpointButton;
 				// A two-digit index keeps names in order up to 100 checkpoints. From 100 on, for
