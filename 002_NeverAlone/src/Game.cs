@@ -174,6 +174,8 @@ public class Game : GameObjectUniqueSingleton<Game>
 		m_supervisor.Add(new TimerManager());
 		m_supervisor.Add(new SessionManager());
 		m_supervisor.Add(new GameEventManager());
+		m_supervisor.Add(new FPSStatsService());
+
 		m_supervisor.Add(new InputSystem());
 		m_supervisor.Add(new JobManager()); 
 
