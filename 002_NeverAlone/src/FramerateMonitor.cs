@@ -99,6 +99,7 @@ public class FramerateMonitor : GameSystem {
 						// Static, so the title warning is raised at most once per run even if this
 						// system is restarted; PerformanceTested reads and writes this flag.
 						s_warnedTitleFramerate = true;
+						SystemNotifier.Instance.Notify((uint)SystemNotification.FRAMERATE, 0u, new InadequateFramerateArgs(true, avgFrameRate));
 					}
 				}
 			}
@@ -114,6 +115,7 @@ public class FramerateMonitor : GameSystem {
 				if( !ZoneManager.Instance.IsLoadingScene && !GameObjectSingleton<GamestateManager>.Instance.IsGamePaused() && uiManager != null && !uiManager.LoadScreenDisplayed && !MenuPanel.IsShowingAnyPanel() ) {
 					m_minFramerateTimer.StopTiming();
 					m_warnedFramerate = true;
+					SystemNotifier.Instance.Notify((uint)SystemNotification.FRAMERATE, 0u, new InadequateFramerateArgs(false, avgFrameRate));
 				} else {
 					// Low framerate while paused, loading or in a menu restarts the timer, so only
 					// play time counts toward the 10 s.
@@ -130,6 +132,7 @@ public class FramerateMonitor : GameSystem {
 			// anywhere trip the warning.
 			if( (++ m_longHitches) >= MAX_LONG_HITCHES && !m_warnedOther ) {
 				m_warnedOther = true;
+				SystemNotifier.Instance.Notify((uint)SystemNotification.INADEQUATE_PERFORMANCE);
 			}
 		}
 
@@ -147,6 +150,8 @@ public class FramerateMonitor : GameSystem {
 
 				if( (Time.time - firstSpike) < SPIKE_DURATION && !m_warnedOther ) {
 					m_warnedOther = true;
+					SystemNotifier.Instance.Notify((uint)SystemNotification.INADEQUATE_PERFORMANCE);
+
 				}
 			}
 		}
