@@ -306,6 +306,12 @@ public class Game : GameObjectUniqueSingleton<Game>
 		m_supervisor.Update();
 	}
 
+	void OnGUI()
+	{
+		m_supervisor.DrawDebugGUI();
+	}
+
+
 	void OnDestroy()
 	{
 		if ( m_supervisor != null ) m_supervisor.Shutdown();

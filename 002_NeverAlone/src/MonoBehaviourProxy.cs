@@ -26,4 +26,9 @@ public class MonoBehaviourProxy : MonoBehaviour {
 	public void SetObject( IMonoBehaviourProxy obj ) {
 		m_proxiedObject = obj;
 	}
+
+	void OnGUI() {
+		m_proxiedObject.OnGUIProxy();
+	}
+
 }

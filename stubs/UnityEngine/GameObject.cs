@@ -214,8 +214,9 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(type.ToString());
             go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
             if (type == PrimitiveType.Sphere)
+
                 go.AddComponent<SphereCollider>();
             else if (type == PrimitiveType.Capsule)
                 go.AddComponent<CapsuleCollider>();

@@ -8,6 +8,9 @@ namespace NeverAlone.Test
 			{
 						WWW m_www;
 
+						// Where the test video is served from.
+						public string m_videoAddress = "http://www.gamestudio.example/neveralone/videos/";
+
 						// Use this for initialization
 						void Start ()
 						{
@@ -25,7 +28,7 @@ namespace NeverAlone.Test
 								}
 
 								if (GUI.Button (new Rect (510, 10, 500, 200), "STREAM FROM WEB")) {
-										Handheld.PlayFullScreenMovie ("http://www.gamestudio.example/neveralone/videos/video.mp4");
+										Handheld.PlayFullScreenMovie (m_videoAddress + "video.mp4");
 								}
 
 								// While a download is running, m_www is set, so the button is
@@ -41,7 +44,8 @@ namespace NeverAlone.Test
 
 						IEnumerator DownloadThenPlay (string videoPath)
 						{
-								m_www = new WWW ("http://www.gamestudio.example/neveralone/videos/" + videoPath);
+								m_www = new WWW (m_videoAddress + videoPath);
+
 								yield return m_www;
 
 								// With "video.mp4" this is the same path the cache button plays.
