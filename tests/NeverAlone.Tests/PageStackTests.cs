@@ -8,14 +8,6 @@ namespace NeverAlone.Tests
 {
     public class PageStackTests
     {
-        // A uGUI page prefab, faded out as the pages are made.
-        static T Page<T>(string name) where T : MenuUIPage
-        {
-            GameObject go = Engine.CreatePrefab(name);
-            go.AddComponent<CanvasGroup>().alpha = 0f;
-            return go.AddComponent<T>();
-        }
-
         static float Alpha(Component page)
         {
             return page.GetComponent<CanvasGroup>().alpha;
@@ -28,7 +20,7 @@ namespace NeverAlone.Tests
             Boot.Frames(1);
             UIManager ui = Game.AcquireComponent<UIManager>();
             UIStack stack = ui.m_uiStack;
-            MenuUIPage first = UnityEngine.Object.Instantiate(Page<MenuUIPage>("First"));
+            MenuUIPage first = UnityEngine.Object.Instantiate(Pages.Page<MenuUIPage>("First"));
             first.transform.SetParent(ui.m_canvasRoot, false);
             stack.Push(first);
             Assert.True(first.Active);
@@ -39,7 +31,7 @@ namespace NeverAlone.Tests
 
             // A button on the first page pushes the second beside it; the first fades out and is
             // turned off.
-            first.PushUIPage(Page<MenuUIPage>("Second").gameObject);
+            first.PushUIPage(Pages.Page<MenuUIPage>("Second").gameObject);
             MenuUIPage second = (MenuUIPage)stack.Peek();
             Assert.Same(ui.m_canvasRoot, second.transform.parent);
             Assert.False(first.Active);
@@ -52,19 +44,18 @@ namespace NeverAlone.Tests
             // page that a button names onto its own stack.
             GameObject nested = new GameObject("Nested");
             nested.transform.SetParent(second.transform, false);
-            MenuUIPage initial = UnityEngine.Object.Instantiate(Page<MenuUIPage>("Initial"));
+            MenuUIPage initial = UnityEngine.Object.Instantiate(Pages.Page<MenuUIPage>("Initial"));
             initial.transform.SetParent(nested.transform, false);
             Engine.Build(() =>
             {
                 nested.AddComponent<UIStack>();
                 nested.AddComponent<NestedMenuBehavior>();
-                typeof(NestedMenuBehavior).GetField("m_initialPage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .SetValue(nested.GetComponent<NestedMenuBehavior>(), initial);
+                Pages.Set(nested.GetComponent<NestedMenuBehavior>(), "m_initialPage", initial);
             });
             Boot.Frames(1);
             UIStack inner = nested.GetComponent<UIStack>();
             Assert.Same(initial, inner.Peek());
-            nested.GetComponent<NestedMenuBehavior>().PushUIPage(Page<MenuUIPage>("Inner").gameObject);
+            nested.GetComponent<NestedMenuBehavior>().PushUIPage(Pages.Page<MenuUIPage>("Inner").gameObject);
             Assert.Equal(2, inner.Count);
             MenuUIPage innerPage = (MenuUIPage)inner.Peek();
             Assert.Same(nested.transform, innerPage.transform.parent);
@@ -86,7 +77,7 @@ namespace NeverAlone.Tests
 
             // PopAll empties the stack; a page that is not on it cannot be popped to, and the empty
             // stack has no top.
-            first.PushUIPage(Page<MenuUIPage>("Third").gameObject);
+            first.PushUIPage(Pages.Page<MenuUIPage>("Third").gameObject);
             IUIPage third = stack.Peek();
             stack.PopTo(first);
             Assert.Same(first, stack.Peek());

@@ -1,7 +1,5 @@
-using System.Reflection;
 using UnityEngine;
 using NeverAlone.UI;
-using MIVIRO.UI;
 using Xunit;
 
 namespace NeverAlone.Tests
@@ -42,6 +40,23 @@ namespace NeverAlone.Tests
             Pages.Press(KeyCode.Space);
             Assert.IsType<LoadingUIPage>(Pages.Top);
             Assert.Equal(14, ZoneManager.Instance.UpcomingScene);
+        }
+
+        [Fact]
+        public void InteractOnTheTitleOpensThePauseMenuAndPauseClosesIt()
+        {
+            TitleMenuUIPage title = Pages.ToTitle();
+            Pages.UI.m_pauseMenuPrefab = PauseMenuTests.PauseMenu().transform;
+            Pages.Press(KeyCode.E);
+            Assert.True(GamestateManager.Instance.IsGamePaused());
+            Assert.True(Pages.UI.IsPauseMenuShowing);
+            Assert.IsType<PauseMenuUIPage>(Pages.Top);
+            Assert.False(title.Active);
+
+            Pages.Press(Pages.Pause);
+            Assert.False(GamestateManager.Instance.IsGamePaused());
+            Assert.False(Pages.UI.IsPauseMenuShowing);
+            Assert.Same(title, Pages.Top);
         }
     }
 }
