@@ -158,8 +158,11 @@ namespace NeverAlone.Host
             go.AddComponent<ErrorHandler>().m_errors = new ErrorHandler.ErrorDialogDef[0];
             // The NGUI menus go under the root, which the pause menu clears; the HUD's widgets
             // beside it.
+            go.AddComponent<UIRoot>();
             ui.m_root = Child(go, "Root").transform;
             GameObject hud = Child(go, "HUD");
+            ui.m_creditsContainer = Child(go, "Credits");
+
             // The NGUI camera that draws it, on the UI layer.
             GameObject uiCamera = Child(go, "Camera");
             uiCamera.layer = 5;

@@ -145,5 +145,32 @@ namespace NeverAlone.Tests
             SystemNotifier.Instance.Notify((uint)SystemNotification.FRAMERATE, 0u, new InadequateFramerateArgs(true, 31f));
             Assert.Equal(31f, ErrorHandler.Instance.TitleScreenFramerate);
         }
+
+        [Fact]
+        public void TheCreditsRollOnceThenGo()
+        {
+            Pages.ToTitle();
+            UIManager ui = Pages.UI;
+            // The credits menu: its text in a label that rolls up over a second.
+            MenuPanel prefab = Engine.CreatePrefab("Credits").AddComponent<MenuPanel>();
+            prefab.gameObject.AddComponent<UIWidget>();
+            prefab.gameObject.AddComponent<TweenAlpha>();
+            CreditsMenu credits = prefab.gameObject.AddComponent<CreditsMenu>();
+            credits.m_credits = new TextAsset("Never Alone\nKisima Ingitchuna");
+            credits.m_creditsLabel = Pages.Child(prefab.gameObject, "Label").AddComponent<UILabel>();
+            Pages.Set(credits, "m_tween", credits.m_creditsLabel.gameObject.AddComponent<TweenAnchoredPosition>());
+            credits.m_duration = 1f;
+            ui.m_creditsMenuPrefab = prefab;
+
+            MenuPanel shown = ui.ShowCredits();
+            Assert.Same(ui.m_creditsContainer.transform, shown.transform.parent);
+            Assert.True(ui.CreditsShowing);
+            Assert.Null(ui.ShowCredits());
+            Boot.Frames(2);
+            Assert.Equal("Never Alone\nKisima Ingitchuna", shown.GetComponentInChildren<UILabel>().text);
+            Boot.Frames(60);
+            Assert.False(ui.CreditsShowing);
+            Assert.True(shown == null);
+        }
     }
 }
