@@ -64,7 +64,6 @@ namespace NeverAlone.Host
             GameObject events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<StandaloneInputModule>();
-
             Audio();
             if (zoneId != 0)
                 new GameObject("Zone").AddComponent<Zone>().m_zoneID = zoneId;
@@ -156,19 +155,17 @@ namespace NeverAlone.Host
             UIManager ui = go.AddComponent<UIManager>();
             // ErrorHandler.Instance looks for the error handler beside the UIManager.
             go.AddComponent<ErrorHandler>().m_errors = new ErrorHandler.ErrorDialogDef[0];
-            // The NGUI menus go under the root, which the pause menu clears; the HUD's widgets
-            // beside it.
+            // An NGUI root: the menus go under its menu root, which the pause menu clears; the
+            // HUD's widgets and the credits beside it.
             go.AddComponent<UIRoot>();
             ui.m_root = Child(go, "Root").transform;
             GameObject hud = Child(go, "HUD");
             ui.m_creditsContainer = Child(go, "Credits");
-
             // The NGUI camera that draws it, on the UI layer.
             GameObject uiCamera = Child(go, "Camera");
             uiCamera.layer = 5;
             uiCamera.AddComponent<Camera>().cullingMask = 1 << 5;
             uiCamera.AddComponent<UICamera>();
-
             ui.m_subtitle = Child(hud, "Subtitle").AddComponent<UILabel>();
             ui.m_background = Fader(hud, "Background");
             Overlays(ui, hud);
@@ -205,8 +202,6 @@ namespace NeverAlone.Host
             Set(ui, "m_cinematicSkipButton", skip.AddComponent<CinematicSkipButton>());
             // The pause menu that a pause puts on the canvas.
             ui.m_pauseMenuPrefab = Page<PauseMenuUIPage>("PauseMenu", "UI.ResumeGame").transform;
-
-
             return ui;
         }
 
@@ -248,7 +243,6 @@ namespace NeverAlone.Host
         }
 
         // An NGUI widget that fades in and out.
-
         static TweenAlpha Fader(GameObject parent, string name)
         {
             GameObject go = Child(parent, name);
@@ -257,7 +251,6 @@ namespace NeverAlone.Host
             fade.from = 0f;
             return fade;
         }
-
 
         static UILabel Label(GameObject parent, string name)
         {

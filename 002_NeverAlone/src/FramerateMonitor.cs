@@ -151,7 +151,6 @@ public class FramerateMonitor : GameSystem {
 				if( (Time.time - firstSpike) < SPIKE_DURATION && !m_warnedOther ) {
 					m_warnedOther = true;
 					SystemNotifier.Instance.Notify((uint)SystemNotification.INADEQUATE_PERFORMANCE);
-
 				}
 			}
 		}

@@ -175,7 +175,6 @@ public class Game : GameObjectUniqueSingleton<Game>
 		m_supervisor.Add(new SessionManager());
 		m_supervisor.Add(new GameEventManager());
 		m_supervisor.Add(new FPSStatsService());
-
 		m_supervisor.Add(new InputSystem());
 		m_supervisor.Add(new JobManager()); 
 
@@ -310,7 +309,6 @@ public class Game : GameObjectUniqueSingleton<Game>
 	{
 		m_supervisor.DrawDebugGUI();
 	}
-
 
 	void OnDestroy()
 	{

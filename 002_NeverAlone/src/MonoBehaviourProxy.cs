@@ -30,5 +30,4 @@ public class MonoBehaviourProxy : MonoBehaviour {
 	void OnGUI() {
 		m_proxiedObject.OnGUIProxy();
 	}
-
 }

@@ -359,7 +359,6 @@ public class UIManager : MonoBehaviour, ISystemNotifyReceiver
 			// For a thumbnail entry "X" this loads "Thumbnails/X_Unlocked_Thumbnail" from
 			// Resources.
 			string thumbStr = "Thumbnails/" + insightEntry.m_thumbnail + "_Unlocked_Thumbnail";
-
 			Texture thumbnail = Resources.Load(thumbStr) as Texture;
 			m_insightTexture.mainTexture = thumbnail;
 

@@ -216,7 +216,6 @@ namespace UnityEngine
             go.AddComponent<MeshFilter>();
             go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
             if (type == PrimitiveType.Sphere)
-
                 go.AddComponent<SphereCollider>();
             else if (type == PrimitiveType.Capsule)
                 go.AddComponent<CapsuleCollider>();

@@ -204,7 +204,6 @@ namespace UnityEngine
             // Unity's serializer keeps no null string: the copy has an empty one.
             if (value == null)
                 return type == typeof(string) ? "" : null;
-
             Object o = value as Object;
             if (o != null)
             {

@@ -180,7 +180,6 @@ namespace NeverAlone.Tests
             {
                 server.Stop();
                 serving.Join(5000);
-
             }
         }
     }

@@ -62,6 +62,5 @@ namespace NeverAlone.Tests
             Assert.Equal(0f, ui.m_loadingScreen.alpha);
             Assert.Equal(0, ui.m_uiStack.Count);
         }
-
     }
 }

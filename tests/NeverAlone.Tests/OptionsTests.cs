@@ -120,7 +120,6 @@ namespace NeverAlone.Tests
             Boot.Frames(15);
             Assert.Equal(NeverAlone.Mobile.VirtualGamepad.Layout.Alternate, settings.GamepadLayout);
 
-
             // The next run reads what was saved.
             settings.Load();
             Assert.Equal(0.4f, settings.MusicVolume, 3);

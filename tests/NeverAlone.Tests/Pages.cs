@@ -118,6 +118,5 @@ namespace NeverAlone.Tests
         {
             return System.Linq.Enumerable.Range(0, count).ToArray();
         }
-
     }
 }

@@ -190,6 +190,5 @@ namespace NeverAlone.Tests
             Pages.Press(KeyCode.Space);
             Assert.Equal(1, clicks);
         }
-
     }
 }

@@ -134,7 +134,6 @@ namespace NeverAlone {
 		public static void SetQuality(bool high_quality) {
 			m_qualityHigh = high_quality;
 			ForceFogDisabled(false);
-
 			OptimizeCameras.SetVignetteMode(OptimizeCameras.VignetteMode.GEOMETRY);
 			OptimizeCameras.SetDepthMode(OptimizeCameras.DepthMode.SOFT_FOG);
 			ColorCorrectionCamera.OverrideMode(ColorCorrectionCamera.Mode.LinearToGamma);

@@ -14,7 +14,6 @@ namespace NeverAlone.Mobile
 			List<Checkpoint> markers = saveLoad.GetOrderedCheckpoints();
 			// The rows made at an earlier opening stay; only the missing ones are added.
 			for( int i=m_grid.transform.childCount; i < markers.Count; i++ )
-
 			{
 				WarpToCheckpointButton newItem = UnityEngine.Object.Instantiate( m_buttonPrefab ) as WarpToCheckpointButton;
 				// A two-digit index keeps names in order up to 100 checkpoints. From 100 on, for

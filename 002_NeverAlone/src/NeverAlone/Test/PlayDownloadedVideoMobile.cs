@@ -45,7 +45,6 @@ namespace NeverAlone.Test
 						IEnumerator DownloadThenPlay (string videoPath)
 						{
 								m_www = new WWW (m_videoAddress + videoPath);
-
 								yield return m_www;
 
 								// With "video.mp4" this is the same path the cache button plays.

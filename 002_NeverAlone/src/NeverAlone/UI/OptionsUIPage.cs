@@ -251,7 +251,6 @@ namespace NeverAlone.UI
                 popup.OnConfirmEvent.AddListener( DeleteSaveDataInternal );
                 popup.OnConfirmEvent.AddListener( popup.PopUIPage );
 
-
                 uiManager.m_uiStack.Push( popup, UIStack.TransitionType.Intro );
             }
         }

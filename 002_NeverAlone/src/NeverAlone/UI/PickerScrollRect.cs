@@ -328,7 +328,6 @@ namespace NeverAlone.UI {
 						// The duration keeps roughly snap speed, e.g. 60 units at 1200 units per
 						// second takes 0.05 seconds.
 						ScrollTo(m_layoutGroup.Axis == RectTransform.Axis.Vertical ? -destOffset : destOffset, deltaOffset / (SnapVelocity * velocitySign));
-
 					}
 				}
 			}
