@@ -62,7 +62,9 @@ namespace NeverAlone.Host
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
             camera.AddComponent<ColorCorrectionCamera>();
-            new GameObject("EventSystem").AddComponent<EventSystem>();
+            GameObject events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<StandaloneInputModule>();
             Audio();
             if (zoneId != 0)
                 new GameObject("Zone").AddComponent<Zone>().m_zoneID = zoneId;
@@ -154,13 +156,24 @@ namespace NeverAlone.Host
             UIManager ui = go.AddComponent<UIManager>();
             // ErrorHandler.Instance looks for the error handler beside the UIManager.
             go.AddComponent<ErrorHandler>().m_errors = new ErrorHandler.ErrorDialogDef[0];
+            // An NGUI root: the menus go under its menu root, which the pause menu clears; the
+            // HUD's widgets and the credits beside it.
+            go.AddComponent<UIRoot>();
             ui.m_root = Child(go, "Root").transform;
-            ui.m_subtitle = Child(ui.m_root.gameObject, "Subtitle").AddComponent<UILabel>();
-            ui.m_background = Fader(ui.m_root.gameObject, "Background");
+            GameObject hud = Child(go, "HUD");
+            ui.m_creditsContainer = Child(go, "Credits");
+            // The NGUI camera that draws it, on the UI layer.
+            GameObject uiCamera = Child(go, "Camera");
+            uiCamera.layer = 5;
+            uiCamera.AddComponent<Camera>().cullingMask = 1 << 5;
+            uiCamera.AddComponent<UICamera>();
+            ui.m_subtitle = Child(hud, "Subtitle").AddComponent<UILabel>();
+            ui.m_background = Fader(hud, "Background");
+            Overlays(ui, hud);
 
             // The NGUI loading screen: the chapter's quote and attribution, or with an insight
             // its quote, caption and thumbnail; the uGUI loading page goes over it.
-            GameObject loading = Fader(ui.m_root.gameObject, "LoadingScreen").gameObject;
+            GameObject loading = Fader(hud, "LoadingScreen").gameObject;
             ui.m_loadingScreen = loading.GetComponent<UIWidget>();
             ui.m_loadingNoInsight = Child(loading, "NoInsight").AddComponent<UIWidget>();
             ui.m_loadingQuoteNoInsight = Label(ui.m_loadingNoInsight.gameObject, "Quote");
@@ -175,7 +188,7 @@ namespace NeverAlone.Host
             progress.AddComponent<UnityEngine.UI.Text>();
             Set(page, "m_inProgressBehavior", progress.AddComponent<LoadingInProgressBehavior>());
             GameObject buttons = Child(page.gameObject, "Buttons");
-            buttons.AddComponent<CanvasGroup>();
+            buttons.AddComponent<CanvasGroup>().alpha = 0f;
             Set(page, "m_buttonGroupFader", buttons.AddComponent<CanvasGroupFadingBehavior>());
             Set(page, "m_newInsightsIcon", Child(page.gameObject, "NewInsights"));
             Set(ui, "m_loadingUIPagePrefab", page);
@@ -184,7 +197,50 @@ namespace NeverAlone.Host
             canvas.AddComponent<Canvas>();
             ui.m_canvasRoot = canvas.transform;
             ui.m_uiStack = canvas.AddComponent<UIStack>();
+            // The cinematics' skip button, faded out until a cinematic shows it.
+            GameObject skip = Child(canvas, "CinematicSkip");
+            skip.AddComponent<CanvasGroup>().alpha = 0f;
+            Set(ui, "m_cinematicSkipButton", skip.AddComponent<CinematicSkipButton>());
+            // The pause menu that a pause puts on the canvas.
+            ui.m_pauseMenuPrefab = Page<PauseMenuUIPage>("PauseMenu", "UI.ResumeGame").transform;
             return ui;
+        }
+
+        // The HUD's NGUI overlays: the tooltip with its key caps, the insight icon and its call
+        // to action, the co-op popup and the save icon; and the page shown when a controller goes.
+        static void Overlays(UIManager ui, GameObject hud)
+        {
+            ui.m_tooltip = Fader(hud, "Tooltip");
+            GameObject tip = ui.m_tooltip.gameObject;
+            ui.m_tooltipTextMouseKey = Child(tip, "TextMouseKey").AddComponent<UILabel>();
+            ui.m_tooltipTextGamepad = Child(tip, "TextGamepad").AddComponent<UILabel>();
+            ui.m_tooltipBtnC = Child(tip, "KeyC").AddComponent<UITexture>();
+            ui.m_tooltipBtnL = Child(tip, "KeyL").AddComponent<UITexture>();
+            ui.m_tooltipBtnR = Child(tip, "KeyR").AddComponent<UITexture>();
+            ui.m_tooltipBtnCText = Child(ui.m_tooltipBtnC.gameObject, "Text").AddComponent<UILabel>();
+            ui.m_tooltipBtnLText = Child(ui.m_tooltipBtnL.gameObject, "Text").AddComponent<UILabel>();
+            ui.m_tooltipBtnRText = Child(ui.m_tooltipBtnR.gameObject, "Text").AddComponent<UILabel>();
+
+            GameObject icon = Fader(hud, "InsightIcon").gameObject;
+            ui.m_insightIcon = icon.GetComponent<UIWidget>();
+            ui.m_insightIconTitle = Child(icon, "Title").AddComponent<UILabel>();
+            ui.m_insightIconGlyphBkgd = Child(icon, "Glyph").AddComponent<UITexture>();
+            ui.m_insightIconGlyphText = Child(ui.m_insightIconGlyphBkgd.gameObject, "Text").AddComponent<UILabel>();
+            ui.m_insightTooltip = Fader(hud, "InsightCallToAction");
+            ui.m_insightTexture = Child(ui.m_insightTooltip.gameObject, "Thumbnail").AddComponent<UITexture>();
+            ui.m_insightAction = Child(ui.m_insightTooltip.gameObject, "Action").AddComponent<UILabel>();
+
+            ui.m_coopPopup = Fader(hud, "CoopPopup");
+            ui.m_coopGlyphBkgd = Child(ui.m_coopPopup.gameObject, "Glyph").AddComponent<UITexture>();
+            ui.m_coopGlyphText = Child(ui.m_coopGlyphBkgd.gameObject, "Text").AddComponent<UILabel>();
+
+            ui.m_savingIcon = Child(hud, "SavingIcon").AddComponent<UITexture>();
+            ui.m_savingIcon.gameObject.AddComponent<TweenAlpha>();
+            ui.m_savingIcon.gameObject.AddComponent<TweenRotation>();
+            ui.m_softSaveIcon = Texture("SoftSaveIcon");
+            ui.m_hardSaveIcon = Texture("HardSaveIcon");
+
+            ui.m_controllerDisconnectedPagePrefab = Page<ErrorUIPage>("ControllerDisconnected", "UI.PressAToContinue");
         }
 
         // An NGUI widget that fades in and out.
@@ -192,7 +248,9 @@ namespace NeverAlone.Host
         {
             GameObject go = Child(parent, name);
             go.AddComponent<UIWidget>();
-            return go.AddComponent<TweenAlpha>();
+            TweenAlpha fade = go.AddComponent<TweenAlpha>();
+            fade.from = 0f;
+            return fade;
         }
 
         static UILabel Label(GameObject parent, string name)
