@@ -1151,6 +1151,13 @@ public abstract class InputSystemBase
     public void AddDeviceEx( InputDevice device, bool notify ) {
         if ( MasterJoystick == InputSystem.INVALID_DEVICE_ID && device.ID != InputSystem.INVALID_DEVICE_ID ) {
             MasterJoystick = device.ID;
+            SessionManager sessionManager = Game.Acquire<SessionManager>();
+            if ( sessionManager.GetMasterUser() == null ) {
+                sessionManager.AddUser( device.ID );
+            }
+            else {
+                sessionManager.GetMasterUser().SetDeviceId( device.ID );
+            }
         }
 
         ApplyInputMappingOverrides( device );

@@ -26,4 +26,10 @@ public class MonoBehaviourProxy : MonoBehaviour {
 	public void SetObject( IMonoBehaviourProxy obj ) {
 		m_proxiedObject = obj;
 	}
+
+	void OnGUI() {
+		if( m_proxiedObject != null ) {
+			m_proxiedObject.OnGUIProxy();
+		}
+	}
 }
