@@ -201,32 +201,161 @@ namespace NeverAlone.Host
             return go.AddComponent<UILabel>();
         }
 
-        // The touch pad: one layout, "Default", with its d-pad (the joystick's panel, nub and
-        // wedge), action buttons and pause panels, under the pad's UI camera.
+        // The touch pad as its NGUI prefab holds it: the root (UIRoot, its panel, the UI camera and
+        // the pad), a screen-wide catcher for the touches that reach no button, and the layouts
+        // "Default" and "Alternate", each with its d-pad (the joystick with its display, nub and
+        // wedge, and the arrows), its action buttons and its pause button. The touchable widgets
+        // have colliders on the UI layer that the camera sees; the joystick or an event trigger
+        // calls the pad.
         static VirtualGamepad GamepadPrefab()
         {
             GameObject go = Engine.CreatePrefab("VirtualGamepad");
-            go.AddComponent<Camera>();
+            go.AddComponent<UIRoot>();
+            go.AddComponent<UIPanel>();
+            Camera camera = go.AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = 1f;
+            camera.cullingMask = 1 << UILayer;
             go.AddComponent<UICamera>();
-            GameObject layout = Child(go, "Default");
-            VirtualGamepadLayout pads = layout.AddComponent<VirtualGamepadLayout>();
-            pads.m_dpadPanel = Panel(layout, "DPad");
-            pads.m_actionButtonsPanel = Panel(layout, "ActionButtons");
-            pads.m_pause = Panel(layout, "Pause");
-            GameObject stick = Child(layout, "Joystick");
-            pads.m_joystick = stick.AddComponent<VirtualJoystick>();
-            pads.m_joystick.m_layoutWidget = layout.AddComponent<UIWidget>();
-            pads.m_joystick.m_dpad = pads.m_dpadPanel.transform;
-            Panel(stick, "Display");
-            pads.m_joystick.m_nub = Child(stick, "Nub");
-            pads.m_joystick.m_wedge = Child(stick, "Wedge");
-            return go.AddComponent<VirtualGamepad>();
+            VirtualGamepad pad = go.AddComponent<VirtualGamepad>();
+            UIWidget screen = Widget(go, "Screen", -10, go.transform, 0f, 0f, 1f, 1f);
+            screen.gameObject.AddComponent<BoxCollider>();
+            Trigger(screen, pad.OnScreenPress, pad.OnScreenRelease, pad.OnScreenDrag);
+            GamepadLayout(pad, "Default", 0f);
+            GamepadLayout(pad, "Alternate", 90f);
+            foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+                t.gameObject.layer = UILayer;
+            return pad;
         }
 
-        static VirtualGamepadPanel Panel(GameObject parent, string name)
+        const int UILayer = 5;
+
+        // A layout that fills the screen; the action buttons sit at the bottom right, lifted by
+        // `lift` pixels.
+        static void GamepadLayout(VirtualGamepad pad, string name, float lift)
         {
-            GameObject go = Fader(parent, name).gameObject;
-            return go.AddComponent<VirtualGamepadPanel>();
+            UIWidget widget = Widget(pad.gameObject, name, 0, pad.transform, 0f, 0f, 1f, 1f);
+            GameObject layout = widget.gameObject;
+            VirtualGamepadLayout pads = layout.AddComponent<VirtualGamepadLayout>();
+            pads.m_dpadMinX = 0.15f;
+            pads.m_dpadMinY = 0.25f;
+            pads.m_dpadMaxX = 0.45f;
+            pads.m_dpadMaxY = 0.6f;
+
+            // The d-pad: its centre stands where its left and bottom anchors put it.
+            UIWidget dpad = Widget(layout, "DPad", 10, null, 0f, 0f, 0f, 0f);
+            dpad.width = dpad.height = 240;
+            dpad.leftAnchor = new UIRect.AnchorPoint(pads.m_dpadMinX) { target = layout.transform, absolute = -120 };
+            dpad.bottomAnchor = new UIRect.AnchorPoint(pads.m_dpadMinY) { target = layout.transform, absolute = -120 };
+            pads.m_dpadPanel = Panel(dpad);
+            UIWidget stick = Widget(dpad.gameObject, "Joystick", 11, null, 0f, 0f, 0f, 0f);
+            stick.width = stick.height = 160;
+            stick.gameObject.AddComponent<BoxCollider>();
+            VirtualJoystick joystick = pads.m_joystick = stick.gameObject.AddComponent<VirtualJoystick>();
+            joystick.m_layoutWidget = widget;
+            joystick.m_dpad = dpad.transform;
+            joystick.onPress = new EventDelegate(pad.OnJoystickPress);
+            joystick.onRelease = new EventDelegate(pad.OnJoystickRelease);
+            joystick.onDrag = new EventDelegate(pad.OnJoystickDrag);
+            // The stick's strength over its travel: Low, Normal and High sensitivity.
+            joystick.m_inputCurves = new List<AnimationCurve>
+            {
+                new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0.6f)),
+                new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)),
+                new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 1f)),
+            };
+            Panel(Widget(stick.gameObject, "Display", 11, null, 0f, 0f, 0f, 0f));
+            joystick.m_nub = Widget(stick.gameObject, "Nub", 12, null, 0f, 0f, 0f, 0f).gameObject;
+            joystick.m_wedge = Widget(stick.gameObject, "Wedge", 12, null, 0f, 0f, 0f, 0f).gameObject;
+            Arrow(dpad, "Left", InputAction.Action.Left, pad.OnDpadLPress, pad.OnDpadLRelease);
+            Arrow(dpad, "Right", InputAction.Action.Right, pad.OnDpadRPress, pad.OnDpadRRelease);
+            Arrow(dpad, "Up", InputAction.Action.Up, pad.OnDpadUPress, pad.OnDpadURelease);
+            Arrow(dpad, "Down", InputAction.Action.Down, pad.OnDpadDPress, pad.OnDpadDRelease);
+
+            UIWidget actions = Widget(layout, "ActionButtons", 20, layout.transform, 0f, 0f, 1f, 1f);
+            pads.m_actionButtonsPanel = Panel(actions);
+            Button(actions, "A", 150f, 90f + lift, InputAction.Action.Jump, pad.OnButtonAPress, pad.OnButtonARelease);
+            Button(actions, "B", 70f, 170f + lift, InputAction.Action.Special, pad.OnButtonBPress, pad.OnButtonBRelease);
+            Button(actions, "X", 230f, 170f + lift, InputAction.Action.Interact, pad.OnButtonXPress, pad.OnButtonXRelease);
+            UIWidget y = Button(actions, "Y", 150f, 250f + lift, InputAction.Action.Toggle, pad.OnButtonYPress, pad.OnButtonYRelease);
+            y.gameObject.AddComponent<UIButton>();
+            VirtualGamepadPlayerButton player = y.gameObject.AddComponent<VirtualGamepadPlayerButton>();
+            player.m_displayForGirlPlayer = Child(y.gameObject, "Girl");
+            player.m_displayForCompanionPlayer = Child(y.gameObject, "Companion");
+            UIWidget bola = Button(actions, "Bola", 70f, 330f + lift, InputAction.Action.Horizontal2, pad.OnButtonBolaPress, pad.OnButtonBolaRelease);
+            bola.GetComponent<VirtualGamepadActionButton>().m_actions |= InputAction.ToMask(InputAction.Action.Vertical2);
+
+            UIWidget pause = Widget(layout, "Pause", 20, layout.transform, 0f, 0f, 1f, 1f);
+            pads.m_pause = Panel(pause);
+            UIWidget pauseButton = Widget(pause.gameObject, "PauseButton", 21, layout.transform, 1f, 1f, 1f, 1f, -80, -80, -20, -20);
+            pauseButton.gameObject.AddComponent<BoxCollider>();
+            Trigger(pauseButton, pad.OnPausePress, pad.OnPauseRelease, null);
+        }
+
+        // A widget under parent; with a target, anchored to it (relative left, bottom, right, top,
+        // plus the absolute offsets).
+        static UIWidget Widget(GameObject parent, string name, int depth, Transform target, float l, float b, float r, float t, int al = 0, int ab = 0, int ar = 0, int at = 0)
+        {
+            UIWidget w = Child(parent, name).AddComponent<UIWidget>();
+            w.depth = depth;
+            if (target != null)
+            {
+                w.leftAnchor = new UIRect.AnchorPoint(l) { target = target, absolute = al };
+                w.bottomAnchor = new UIRect.AnchorPoint(b) { target = target, absolute = ab };
+                w.rightAnchor = new UIRect.AnchorPoint(r) { target = target, absolute = ar };
+                w.topAnchor = new UIRect.AnchorPoint(t) { target = target, absolute = at };
+            }
+            return w;
+        }
+
+        // A panel of the pad that fades in and out.
+        static VirtualGamepadPanel Panel(UIWidget widget)
+        {
+            TweenAlpha fade = widget.gameObject.AddComponent<TweenAlpha>();
+            fade.from = 0f;
+            fade.to = 1f;
+            fade.duration = 0.2f;
+            fade.enabled = false;
+            return widget.gameObject.AddComponent<VirtualGamepadPanel>();
+        }
+
+        static void Trigger(UIWidget widget, EventDelegate.Callback press, EventDelegate.Callback release, EventDelegate.Callback drag)
+        {
+            UIEventTrigger trigger = widget.gameObject.AddComponent<UIEventTrigger>();
+            EventDelegate.Add(trigger.onPress, press);
+            EventDelegate.Add(trigger.onRelease, release);
+            if (drag != null)
+                EventDelegate.Add(trigger.onDrag, drag);
+        }
+
+        // An action button, 70 pixels wide, its centre dx from the right and dy from the bottom
+        // of the screen; it pulses while the game prompts for its action.
+        static UIWidget Button(UIWidget panel, string name, float dx, float dy, InputAction.Action action, EventDelegate.Callback press, EventDelegate.Callback release)
+        {
+            Transform layout = panel.transform.parent;
+            UIWidget w = Widget(panel.gameObject, name, 21, layout, 1f, 0f, 1f, 0f, (int)-dx - 35, (int)dy - 35, (int)-dx + 35, (int)dy + 35);
+            w.gameObject.AddComponent<BoxCollider>();
+            ActionButton(w, action);
+            Trigger(w, press, release, null);
+            return w;
+        }
+
+        // A d-pad arrow: it lights while the stick points its way; the pad's fake presses reach it.
+        static void Arrow(UIWidget dpad, string name, InputAction.Action action, EventDelegate.Callback press, EventDelegate.Callback release)
+        {
+            UIWidget w = Widget(dpad.gameObject, name, 12, null, 0f, 0f, 0f, 0f);
+            ActionButton(w, action);
+            Trigger(w, press, release, null);
+        }
+
+        static void ActionButton(UIWidget w, InputAction.Action action)
+        {
+            TweenScale pulse = w.gameObject.AddComponent<TweenScale>();
+            pulse.to = Vector3.one * 1.2f;
+            pulse.style = UITweener.Style.PingPong;
+            pulse.duration = 0.5f;
+            pulse.enabled = false;
+            w.gameObject.AddComponent<VirtualGamepadActionButton>().m_actions = InputAction.ToMask(action);
         }
 
         static GameObject Child(GameObject parent, string name)

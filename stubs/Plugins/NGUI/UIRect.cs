@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIRect: the base of widgets and panels. It holds the alpha and the four
 // anchors (a target transform, a point between the target's edges given by `relative`, plus an
-// `absolute` offset); when any anchor has a target, the rectangle follows its targets each frame.
+// `absolute` offset); when any anchor has a target, the rectangle follows its targets from the
+// moment it is enabled and then each frame.
 using System;
 using UnityEngine;
 
@@ -91,6 +92,12 @@ public abstract class UIRect : MonoBehaviour
 
     // Moves and sizes the rectangle after its anchors.
     protected virtual void OnAnchor() { }
+
+    // Anchored rectangles take their place as soon as they are enabled, and then each frame.
+    protected virtual void OnEnable()
+    {
+        UpdateAnchors();
+    }
 
     protected virtual void Update()
     {

@@ -1,7 +1,8 @@
 // Stand-in for NGUI's UIWidget: a rectangle of the UI (width and height in pixels around the pivot
 // at its transform's position) with a color, an alpha and a drawing depth. Anchored sides follow
 // their targets: each side is placed at `relative` between the target's edges plus `absolute`,
-// and the size and position are worked out again from the four sides. Nothing is drawn.
+// and the size and position are worked out again from the four sides; a side left without a
+// target keeps the size. Nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : UIRect
@@ -88,14 +89,23 @@ public class UIWidget : UIRect
         float right = left + m_width;
         float top = bottom + m_height;
 
+        // A side without a target keeps the size: it follows the anchored side opposite.
         if (leftAnchor.target != null)
             left = Side(leftAnchor, parent, true);
         if (rightAnchor.target != null)
             right = Side(rightAnchor, parent, true);
+        else if (leftAnchor.target != null)
+            right = left + m_width;
+        if (leftAnchor.target == null && rightAnchor.target != null)
+            left = right - m_width;
         if (bottomAnchor.target != null)
             bottom = Side(bottomAnchor, parent, false);
         if (topAnchor.target != null)
             top = Side(topAnchor, parent, false);
+        else if (bottomAnchor.target != null)
+            top = bottom + m_height;
+        if (bottomAnchor.target == null && topAnchor.target != null)
+            bottom = top - m_height;
 
         width = Mathf.RoundToInt(right - left);
         height = Mathf.RoundToInt(top - bottom);

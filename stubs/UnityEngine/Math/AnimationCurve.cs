@@ -7,7 +7,8 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        List<Keyframe> m_keys = new List<Keyframe>();
+        // Kept by Instantiate, as Unity serializes the keys.
+        [SerializeField] List<Keyframe> m_keys = new List<Keyframe>();
 
         public AnimationCurve() { }
 

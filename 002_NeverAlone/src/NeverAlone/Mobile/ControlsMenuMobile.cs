@@ -25,7 +25,7 @@ public class ControlsMenuMobile : MonoBehaviour {
 
 	public void OnListSelected(MenuList list) {
 		int index = list.m_index;
-		VirtualGamepad.SetLayout((VirtualGamepad.Layout)index);
+		Game.Acquire<GameSettingsService>().ApplyGamepadLayoutSetting((VirtualGamepad.Layout)index);
 	}
 }
 

@@ -24,6 +24,7 @@ namespace NeverAlone.Mobile
 			Debug.LogError( "[" + name + "]::ToggleEnabled" );
 
 			VirtualGamepad.ToggleControlLayout();
+			Game.Acquire<GameSettingsService>().ApplyGamepadLayoutSetting(VirtualGamepad.layoutPref);
 			UpdateDisplay();
 		}
 

@@ -229,8 +229,7 @@ namespace NeverAlone.Mobile
 			// triggers a visibility check.
 			ChangeState (new WaitForPlayerInputState( this ) );
 			
-			// Bound to the joystick of the layout active at Start. After a layout change,
-			// magnetization events from the new layout's joystick do not arrive here.
+			// Bound to the joystick of the active layout; a layout change moves it to the new one.
 			activeLayout.joystick.JoystickMagnetizationEvent += OnJoystickMagnetizationEvent;
 		}
 		
@@ -238,8 +237,6 @@ namespace NeverAlone.Mobile
 		{
 			UnsubscribeFromSystemNotifications();
 			UnsubscribeFromGameEvents();
-			// Unhooks from the current activeLayout. If the layout changed since Start, this is a
-			// different joystick from the one hooked in Start.
 			activeLayout.joystick.JoystickMagnetizationEvent -= OnJoystickMagnetizationEvent;
 		}
 		
@@ -756,7 +753,9 @@ namespace NeverAlone.Mobile
 		    switch ( notification )
 		    {
 		    	case ((uint)SystemNotification.LayoutChange):
+		            activeLayout.joystick.JoystickMagnetizationEvent -= OnJoystickMagnetizationEvent;
 		            UpdateLayout(lastLayoutRequested);
+		            activeLayout.joystick.JoystickMagnetizationEvent += OnJoystickMagnetizationEvent;
 		            // Forced so that the new layout's buttons get the visibility flags even while
 		            // the pad is hidden or the flags are unchanged.
 		            UpdateInputActionVisibilities(true);

@@ -21,10 +21,10 @@ namespace NeverAlone.Mobile
 		}
 
 		/// <summary>
-		/// Fixed id 2 and empty bindings, because the input comes from VirtualGamepad.InputState
-		/// rather than from key mappings.
+		/// Fixed id 0, which no joystick (1 to 4) has, and empty bindings, because the input comes
+		/// from VirtualGamepad.InputState rather than from key mappings.
 		/// </summary>
-		public VirtualGamepadInputDevice() : this(DEVICE_NAME, 2, NO_BINDINGS) 
+		public VirtualGamepadInputDevice() : this(DEVICE_NAME, 0, NO_BINDINGS) 
 		{
 		}
 
