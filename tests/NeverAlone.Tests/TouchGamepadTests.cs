@@ -280,5 +280,110 @@ namespace NeverAlone.Tests
             Assert.True(pad.transform.Find("Default").gameObject.activeSelf);
             Assert.Equal(VirtualGamepad.Layout.Default, Game.Acquire<NeverAlone.GameSettingsService>().GamepadLayout);
         }
+
+        // The girl, the active player, with her bola: each throw makes a copy of the bola's prefab
+        // flying from her along the aim.
+        static GirlAnimController GirlWithBola(Vector3 at)
+        {
+            GameObject bola = Engine.CreatePrefab("Bola");
+            bola.AddComponent<Rigidbody>();
+            GirlAnimController girl = null;
+            Engine.Build(() =>
+            {
+                GameObject go = new GameObject("Girl");
+                go.transform.position = at;
+                go.AddComponent<BolaAttack>().m_bolaPrefab = bola;
+                girl = go.AddComponent<GirlAnimController>();
+            });
+            PlayerManager.RegisterPlayer(ActorType.Girl, girl.gameObject);
+            return girl;
+        }
+
+        // The directions the bola flies off in, one per throw.
+        static List<Vector3> Throws()
+        {
+            var throws = new List<Vector3>();
+            GameEventManager.Instance.Subscribe((e, src, a) =>
+            {
+                foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+                    if (body.name == "Bola(Clone)")
+                        throws.Add(body.velocity.normalized);
+            }, GameEvent.BolaAttack);
+            return throws;
+        }
+
+        // Where a throw from the girl at a screen point goes: across the screen, at her depth.
+        static Vector3 Towards(GirlAnimController girl, Vector2 screen)
+        {
+            Vector3 target = Camera.main.ScreenToWorldPoint(new Vector3(screen.x, screen.y, girl.transform.position.z - Camera.main.transform.position.z));
+            Vector3 dir = target - girl.transform.position;
+            dir.z = 0f;
+            return dir.normalized;
+        }
+
+        [Fact]
+        public void TheBolaButtonThenATapThrowsTheBolaAtThatPoint()
+        {
+            VirtualGamepad pad = InChapter();
+            GirlAnimController girl = GirlWithBola(new Vector3(0f, 0f, 10f));
+            Tap(new Vector2(600f, 300f));
+            Boot.Frames(15);
+            List<Vector3> throws = Throws();
+
+            Vector2 bolaButton = OnScreen(pad, "Bola");
+            Finger(bolaButton, TouchPhase.Began);
+            Finger(bolaButton, TouchPhase.Ended);
+            Input.SetTouches();
+            Boot.Frames(2);
+            Assert.True(VirtualGamepad.bolaAim);
+            Assert.True(girl.BolaAimMode);
+            Assert.Equal("BolaWaitingForTargetState", pad.activeStateName);
+            Assert.False(Panel(pad, "ActionButtons").isShowing);
+
+            // The tap sets the target and the release; she throws in the same frame.
+            Vector2 target = new Vector2(900f, 500f);
+            Finger(target, TouchPhase.Began);
+            Assert.Single(throws);
+            Assert.True((throws[0] - Towards(girl, target)).magnitude < 0.01f);
+            Finger(target, TouchPhase.Ended);
+            Input.SetTouches();
+            Engine.Step(Boot.Dt);
+            Assert.False(girl.BolaAimMode);
+            Assert.Equal("DefaultState", pad.activeStateName);
+            Assert.False(VirtualGamepad.bolaAim);
+            Assert.False(VirtualGamepad.bolaRelease);
+            Assert.True(Panel(pad, "ActionButtons").isShowing);
+        }
+
+        [Fact]
+        public void TestBolasButtonRunsAimsAndThrowsThroughThePad()
+        {
+            VirtualGamepad pad = InChapter();
+            GirlAnimController girl = GirlWithBola(new Vector3(0f, 0f, 10f));
+            Tap(new Vector2(600f, 300f));
+            new GameObject("TestBola").AddComponent<TestBola>();
+            Engine.Step(Boot.Dt);
+            List<Vector3> throws = Throws();
+
+            GUI.Click("RUN/AIM/THROW/RESUME");
+            bool ran = false;
+            for (int i = 0; i < 60; ++i)
+            {
+                Engine.Step(Boot.Dt);
+                ran |= InputSystem.MasterInputDevice.GetActionValue(InputAction.Action.Horizontal) == 1f;
+            }
+            // A second after the run, the bola button: she aims; a second later the fake tap at
+            // the top right throws there.
+            Assert.True(ran);
+            Assert.DoesNotContain(GUI.Controls, c => c.Text == "RUN/AIM/THROW/RESUME");
+            Assert.True(girl.BolaAimMode);
+            Assert.Empty(throws);
+            Boot.Frames(60);
+            Assert.Single(throws);
+            Vector2 start = new Vector2(Screen.width, Screen.height) * 0.98f;
+            Assert.True((throws[0] - Towards(girl, start)).magnitude < 0.01f);
+            Boot.Frames(200);
+            Assert.Contains(GUI.Controls, c => c.Text == "RUN/AIM/THROW/RESUME");
+        }
     }
 }
