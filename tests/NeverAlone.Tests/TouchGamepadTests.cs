@@ -88,6 +88,16 @@ namespace NeverAlone.Tests
                 Assert.False(device.GetActionHeld(button.Value), button.Key);
             }
 
+            // A press on the right half away from the buttons is no stick.
+            Finger(new Vector2(700f, 300f), TouchPhase.Began);
+            Finger(new Vector2(760f, 300f), TouchPhase.Moved);
+            Finger(new Vector2(760f, 300f), TouchPhase.Stationary);
+            Assert.False(Panel(pad, "DPad").isShowing);
+            Assert.False(device.GetActionHeld(InputAction.Action.Horizontal));
+            Finger(new Vector2(760f, 300f), TouchPhase.Ended);
+            Input.SetTouches();
+            Boot.Frames(30);
+
             // A press on the left half puts the d-pad's stick there; dragging it up moves the
             // player through the sensitivity's curve, sideways at full strength.
             VirtualJoystick stick = pad.GetComponentInChildren<VirtualJoystick>();
