@@ -7,7 +7,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        List<Keyframe> m_keys = new List<Keyframe>();
+        [SerializeField] List<Keyframe> m_keys = new List<Keyframe>();
 
         public AnimationCurve() { }
 
