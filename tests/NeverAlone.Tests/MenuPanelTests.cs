@@ -8,8 +8,9 @@ namespace NeverAlone.Tests
     {
         static void Press(string button, int frames = 1)
         {
+            // Held for a frame, then let go, so the next press is down again.
             Input.PressButton(button);
-            Boot.Frames(frames);
+            Boot.Frames(frames + 1);
         }
 
         [Fact]
@@ -58,6 +59,65 @@ namespace NeverAlone.Tests
             Press("UI_ENTER", 10);
             Assert.False(gsm.IsGamePaused());
             Assert.True(pause == null);
+        }
+    
+        static MenuPanel.MenuOption Flagged(MenuPanel.MenuOptionAction type, string name, System.Action<MenuPanel.MenuOption> flag)
+        {
+            MenuPanel.MenuOption option = Option(type, name);
+            flag(option);
+            return option;
+        }
+
+        // Lines, buttons some of which its flags hide, Back and the chapters' scroll list.
+        static MenuPanelRuntimeSetup ExtrasPanel()
+        {
+            MenuPanelRuntimeSetup extras = Panel<MenuPanelRuntimeSetup>("Extras",
+                Option(MenuPanel.MenuOptionAction.AchievementChapters, "Chapters"),
+                Option(MenuPanel.MenuOptionAction.AchievementInsights, "Insights"),
+                Option(MenuPanel.MenuOptionAction.TotalPlaytime, "Time"),
+                Flagged(MenuPanel.MenuOptionAction.ResumeLastSave, "UI.Continue", o => o.m_enableIfSavegameExists = true),
+                Flagged(MenuPanel.MenuOptionAction.DropPlayer2, "UI.DropPlayer2", o => o.m_onlyShowIn2PlayerMode = true),
+                Flagged(MenuPanel.MenuOptionAction.QuitAndExit, "UI.Quit", o => o.m_hideOnAndroid = true),
+                Flagged(MenuPanel.MenuOptionAction.ResetFromCheckpoint, "UI.Restart", o => o.m_disabledIfNoPlayer2 = true),
+                Option(MenuPanel.MenuOptionAction.PopMenu, "UI.Back"),
+                Option(MenuPanel.MenuOptionAction.LoadChapters, "UI.ChapterSelect", MenuPanel.MenuOptionStyle.ScrollList));
+            extras.m_menuTitlePrefab = extras.transform.Find("Title").GetComponent<UILabel>();
+            return extras;
+        }
+
+        [Fact]
+        public void TheRuntimeMenuBuildsItsItemsHidingWhatItsFlagsHideAndLoadsTheChosenChapter()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            MenuPanel.ClearMenuStack();
+            SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
+            slm.ChapterUnlocked("2");
+            slm.InsightUnlocked("1");
+            slm.InsightViewed("1", 1f);
+            GamestateManager.Instance.SetPaused(true);
+            MenuPanel extras = Open(ExtrasPanel());
+            Boot.Frames(10);
+
+            // No save, one player, an Android build: continue, drop and quit are left out; the
+            // restart waits for player 2.
+            string[] labels = new string[extras.m_menu.childCount];
+            for (int i = 0; i < labels.Length; ++i)
+                labels[i] = extras.m_menu.GetChild(i).GetComponent<MenuButton>().m_label.text;
+            Assert.Equal(new[] { "GAME COMPLETE: 33%", "INSIGHTS WATCHED: 50%", "TIME PLAYED: 0 seconds", "UI.Restart", "UI.Back", "Chapter 1", "Chapter 2" }, labels);
+            Assert.Equal("Chapter select", extras.m_menuTitlePrefab.text);
+
+            // The selection starts on the index of the latest chapter unlocked (1); Enter on the
+            // restart is refused, the game stays paused in its menu.
+            Press("UI_DOWN"); Press("UI_DOWN");
+            Press("UI_ENTER", 3);
+            Assert.True(GamestateManager.Instance.IsGamePaused());
+            Assert.True(extras.gameObject.activeSelf);
+
+            Press("UI_DOWN"); Press("UI_DOWN"); Press("UI_DOWN");
+            Press("UI_ENTER", 5);
+            Assert.False(GamestateManager.Instance.IsGamePaused());
+            Assert.Equal(14, ZoneManager.Instance.UpcomingScene);
         }
     }
 }
