@@ -178,6 +178,8 @@ public class KeyBindingsMenu : MonoBehaviour, ISystemNotifyReceiver
         
         string fullpath = FilePaths.PersistentDataPath + "/" + FilePaths.KeyBindingsFileName;
         InputSystem.SaveInputConfig(fullpath); 
+        // The saved bindings become the snapshot, so leaving the menu keeps them.
+        MenuReady(m_keyBindingsMenu);
     }
     
     public void ResetToCurrent()

@@ -1587,8 +1587,8 @@ public class MenuPanel : MonoBehaviour
                 m_confirmWidget.m_confirmActionPrefab = null;
             }
 
-            // Process settings by saving, OR revert them.
-            mp.m_applyChanges = true;
+            // PopMenu discards: the settings are reverted, not saved.
+            mp.m_applyChanges = false;
             if (UIManager.s_pauseClosePending)
             {
                 // Send approval for request.  Menu, if any, should restore item selection and return to main menu.

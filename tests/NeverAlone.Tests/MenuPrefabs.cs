@@ -81,6 +81,59 @@ namespace NeverAlone.Tests
             return slider;
         }
 
+        // The error dialogs that the UIManager prefab's error handler holds: their definitions,
+        // the dialog prefab (a fading widget with its title, texts and button labels) and the node
+        // they open under.
+        public static ErrorHandler ErrorDialogs(params ErrorHandler.ErrorDialogDef[] defs)
+        {
+            GameObject go = Engine.CreatePrefab("ErrorDialog");
+            go.AddComponent<UIWidget>().alpha = 0f;
+            Fade(go);
+            ErrorDialog dialog = go.AddComponent<ErrorDialog>();
+            dialog.m_title = Localized(go, "Title", true);
+            dialog.m_subtitle = Localized(go, "Subtitle", false);
+            dialog.m_extraTitle = Localized(go, "ExtraTitle", true);
+            dialog.m_extraSubtitle = Localized(go, "ExtraSubtitle", false);
+            dialog.m_confirm = Localized(go, "Confirm", true);
+            dialog.m_cancel = Localized(go, "Cancel", true);
+
+            UIManager ui = Game.AcquireComponent<UIManager>();
+            ErrorHandler errors = ui.GetComponent<ErrorHandler>();
+            errors.m_errors = defs;
+            errors.m_errorDialogPrefab = go;
+            errors.m_errorRootNode = Child(ui.gameObject, "Errors").AddComponent<UIWidget>();
+            return errors;
+        }
+
+        public static ErrorHandler.ErrorDialogDef Error(ErrorHandler.ErrorDialogType type, MenuPanel.MenuOptionAction confirm, MenuPanel.MenuOptionAction cancel)
+        {
+            return new ErrorHandler.ErrorDialogDef
+            {
+                m_type = type, m_title = "UI.Play", m_subtitle = "UI.BestExperience",
+                m_confirmAction = confirm, m_confirm = "UI.Yes", m_cancelAction = cancel, m_cancel = "UI.No",
+            };
+        }
+
+        static LocalizeUpperCase Localized(GameObject parent, string name, bool upper)
+        {
+            GameObject go = Label(parent, name).gameObject;
+            LocalizeUpperCase localize = go.AddComponent<LocalizeUpperCase>();
+            localize.m_uppercase = upper;
+            localize.m_platformize = true;
+            return localize;
+        }
+
+        // The keyboard as player 1's device, as a PC build's input system has it: the Android
+        // port makes none, so the test adds it and its user to the session.
+        public static MouseAndKeyboardInputDevice Keyboard()
+        {
+            InputSystemBase input = Game.Acquire<InputSystem>().InputInterface;
+            MouseAndKeyboardInputDevice keyboard = new MouseAndKeyboardInputDevice("Keyboard", 0, input.Bindings);
+            input.AddDeviceEx(keyboard, true);
+            Game.Acquire<SessionManager>().AddUser(keyboard.ID);
+            return keyboard;
+        }
+
         // Shows a panel prefab under the UIManager's NGUI root, as the menu that opens the stack.
         public static T Open<T>(T prefab) where T : MenuPanel
         {
