@@ -128,10 +128,21 @@ namespace NeverAlone.Tests
         public static MouseAndKeyboardInputDevice Keyboard()
         {
             InputSystemBase input = Game.Acquire<InputSystem>().InputInterface;
-            MouseAndKeyboardInputDevice keyboard = new MouseAndKeyboardInputDevice("Keyboard", 0, input.Bindings);
-            input.AddDeviceEx(keyboard, true);
-            Game.Acquire<SessionManager>().AddUser(keyboard.ID);
-            return keyboard;
+            return Player1(new MouseAndKeyboardInputDevice("Keyboard", 0, input.Bindings));
+        }
+
+        // A pad on joystick 1 as player 1's device.
+        public static InputDevice Pad()
+        {
+            Input.SetJoystickNames("Pad");
+            return Player1(new InputDevice("Pad", 1, Game.Acquire<InputSystem>().InputInterface.Bindings));
+        }
+
+        static T Player1<T>(T device) where T : InputDevice
+        {
+            Game.Acquire<InputSystem>().InputInterface.AddDeviceEx(device, true);
+            Game.Acquire<SessionManager>().AddUser(device.ID);
+            return device;
         }
 
         // Shows a panel prefab under the UIManager's NGUI root, as the menu that opens the stack.
