@@ -177,6 +177,69 @@ namespace NeverAlone.Tests
             return go;
         }
 
+        // ---- uGUI pages ----
+
+        // A uGUI object of the given size under its parent.
+        public static GameObject Rect(GameObject parent, string name, float width, float height)
+        {
+            GameObject go = parent != null ? Child(parent, name) : Engine.CreatePrefab(name);
+            RectTransform rect = go.AddComponent<RectTransform>();
+            rect.sizeDelta = new Vector2(width, height);
+            return go;
+        }
+
+        // A page prefab: a screen-sized rectangle that fades as a group.
+        public static T Page<T>(string name) where T : Component
+        {
+            GameObject go = Rect(null, name, 1024f, 576f);
+            go.AddComponent<UnityEngine.CanvasGroup>();
+            return go.AddComponent<T>();
+        }
+
+        // A carousel on a page: a view one item wide whose content lays out its items in a row.
+        public static NeverAlone.UI.PickerScrollRect Picker(GameObject page)
+        {
+            GameObject view = Rect(page, "Picker", 400f, 300f);
+            NeverAlone.UI.PickerScrollRect picker = view.AddComponent<NeverAlone.UI.PickerScrollRect>();
+            GameObject content = Rect(view, "Content", 400f, 300f);
+            NeverAlone.UI.PickerLayoutGroup layout = content.AddComponent<NeverAlone.UI.PickerLayoutGroup>();
+            picker.content = content.GetComponent<RectTransform>();
+            Set(picker, "m_layoutGroup", layout);
+            return picker;
+        }
+
+        // The dots under a carousel, a lock icon each.
+        public static NeverAlone.UI.DynamicPageControl PageControl(GameObject page, NeverAlone.UI.PickerScrollRect picker, int icons)
+        {
+            GameObject go = Rect(page, "PageControl", 200f, 20f);
+            NeverAlone.UI.DynamicPageControl control = go.AddComponent<NeverAlone.UI.DynamicPageControl>();
+            Set(control, "m_scrollRect", picker);
+            for (int i = 0; i < icons; ++i)
+            {
+                GameObject icon = Rect(go, "Icon" + i, 20f, 20f);
+                icon.AddComponent<UnityEngine.UI.Image>();
+                NeverAlone.UI.DynamicPageControlIconBehavior behaviour = icon.AddComponent<NeverAlone.UI.DynamicPageControlIconBehavior>();
+                Set(behaviour, "m_unlockedSprite", new Sprite { name = "Unlocked" });
+                Set(behaviour, "m_lockedSprite", new Sprite { name = "Locked" });
+            }
+            return control;
+        }
+
+        public static NeverAlone.UI.ConfirmDenyUIPage ConfirmPage(string name)
+        {
+            return Page<NeverAlone.UI.ConfirmDenyUIPage>(name);
+        }
+
+        // Pushes a page prefab's copy onto the UIManager's stack, under its canvas.
+        public static T Push<T>(T prefab) where T : Component, MIVIRO.UI.IUIPage
+        {
+            UIManager ui = Game.AcquireComponent<UIManager>();
+            T page = Object.Instantiate(prefab) as T;
+            page.transform.SetParent(ui.m_canvasRoot, false);
+            ui.m_uiStack.Push(page);
+            return page;
+        }
+
         // Sets a serialized field that the inspector shows but the code keeps private.
         public static void Set(object target, string field, object value)
         {
