@@ -240,6 +240,14 @@ namespace NeverAlone.Tests
             return page;
         }
 
+        // The network service keeps its implementation, an object kept over scene loads, in a
+        // static field, where the engine's reset leaves the destroyed one: a fresh game needs a
+        // fresh service.
+        public static void FreshNetworkService()
+        {
+            typeof(NeverAlone.NetworkService).GetField("m_impl", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
         // Sets a serialized field that the inspector shows but the code keeps private.
         public static void Set(object target, string field, object value)
         {
