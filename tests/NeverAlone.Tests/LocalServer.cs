@@ -7,11 +7,14 @@ using System.Threading;
 namespace NeverAlone.Tests
 {
     // A small web server on 127.0.0.1 that a test starts itself: it serves the bytes given for a
-    // path (GET, or HEAD for the size alone), 404 for any other path, and counts the requests.
+    // path (GET, or HEAD for the size alone), 404 for any other path, and counts the requests. A
+    // path may be held: its body waits until the test lets it go.
     sealed class LocalServer : IDisposable
     {
         readonly HttpListener m_listener = new HttpListener();
         readonly Dictionary<string, byte[]> m_files = new Dictionary<string, byte[]>();
+        readonly ManualResetEventSlim m_release = new ManualResetEventSlim(true);
+        string m_held;
         int m_requests;
 
         public LocalServer()
@@ -34,6 +37,17 @@ namespace NeverAlone.Tests
         {
             lock (m_files)
                 m_files[path] = bytes;
+        }
+
+        public void Hold(string path)
+        {
+            m_held = path;
+            m_release.Reset();
+        }
+
+        public void Release()
+        {
+            m_release.Set();
         }
 
         void Serve()
@@ -64,7 +78,14 @@ namespace NeverAlone.Tests
                     }
                     response.ContentLength64 = bytes.Length;
                     if (context.Request.HttpMethod != "HEAD")
-                        response.OutputStream.Write(bytes, 0, bytes.Length);
+                    {
+                        HttpListenerContext held = context;
+                        if (held.Request.Url.AbsolutePath == m_held)
+                            new Thread(() => Send(held.Response, bytes, m_release)) { IsBackground = true }.Start();
+                        else
+                            Send(response, bytes, null);
+                        continue;
+                    }
                     response.Close();
                 }
                 catch (Exception)
@@ -73,8 +94,23 @@ namespace NeverAlone.Tests
             }
         }
 
+        static void Send(HttpListenerResponse response, byte[] bytes, ManualResetEventSlim release)
+        {
+            try
+            {
+                if (release != null)
+                    release.Wait(10000);
+                response.OutputStream.Write(bytes, 0, bytes.Length);
+                response.Close();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         public void Dispose()
         {
+            m_release.Set();
             if (m_listener.IsListening)
                 m_listener.Stop();
             m_listener.Close();

@@ -196,7 +196,8 @@ namespace NeverAlone.Tests
             return go.AddComponent<T>();
         }
 
-        // A carousel on a page: a view one item wide whose content lays out its items in a row.
+        // A carousel on a page: a view one item wide whose content lays out its items in a row;
+        // the carousel snaps to them itself, so the view does not pull its content back.
         public static NeverAlone.UI.PickerScrollRect Picker(GameObject page)
         {
             GameObject view = Rect(page, "Picker", 400f, 300f);
@@ -204,6 +205,7 @@ namespace NeverAlone.Tests
             GameObject content = Rect(view, "Content", 400f, 300f);
             NeverAlone.UI.PickerLayoutGroup layout = content.AddComponent<NeverAlone.UI.PickerLayoutGroup>();
             picker.content = content.GetComponent<RectTransform>();
+            picker.movementType = UnityEngine.UI.ScrollRect.MovementType.Unrestricted;
             Set(picker, "m_layoutGroup", layout);
             return picker;
         }

@@ -6,8 +6,9 @@ namespace NeverAlone
 {
 	class VideoInfo
 	{
-		const string DOWNLOAD_URL_FORMAT				= "http://videos.example/{0}.mp4";
-		const string SUBTITLED_DOWNLOAD_URL_FORMAT		= "http://videos.example/subtitled/{1}/{0}.mp4";
+		// Settings: where the videos are served from (a run or test points them at its own server).
+		public static string DOWNLOAD_URL_FORMAT			= "http://videos.example/{0}.mp4";
+		public static string SUBTITLED_DOWNLOAD_URL_FORMAT	= "http://videos.example/subtitled/{1}/{0}.mp4";
 		public const string CACHE_FILE_PATH_FORMAT		= "{0}/ci/{1}.mp4";
 		/// <summary>
 		/// Language is part of the file name so each subtitled copy caches apart from the plain one

@@ -539,7 +539,7 @@ namespace NeverAlone.UI
             DirectoryInfo cacheFolder = new DirectoryInfo(VideoInfo.CachePath);
             if(cacheFolder.Exists)
             {
-                FileInfo[] files = cacheFolder.GetFiles(string.Format("{0}/ci/{1}.mp4", Application.temporaryCachePath, m_videoInfo.insightName + "*"));
+                FileInfo[] files = cacheFolder.GetFiles(m_videoInfo.insightName + "*.mp4");
                 foreach(var f in files)
                     f.Delete();
             }

@@ -1,0 +1,234 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using static NeverAlone.Tests.MenuPrefabs;
+
+namespace NeverAlone.Tests
+{
+    public class InsightTests
+    {
+        static readonly byte[] Video1 = { 1, 2, 3, 4, 5 };
+        static readonly byte[] Video1Subtitled = { 1, 2, 3, 4, 5, 6 };
+        // One and a half megabytes.
+        static readonly byte[] Video2 = new byte[3 << 19];
+
+        static void Press(string button, int frames = 1)
+        {
+            Input.PressButton(button);
+            Boot.Frames(frames + 1);
+        }
+
+        // Runs frames until the condition holds, at most three seconds of them.
+        static bool FramesUntil(System.Func<bool> condition)
+        {
+            for (int i = 0; i < 150 && !condition(); ++i)
+            {
+                Boot.Frames(1);
+                System.Threading.Thread.Sleep(5);
+            }
+            return condition();
+        }
+
+        static void SetVideoServer(string plain, string subtitled)
+        {
+            System.Type info = typeof(NeverAlone.NetworkService).Assembly.GetType("NeverAlone.VideoInfo");
+            info.GetField("DOWNLOAD_URL_FORMAT").SetValue(null, plain);
+            info.GetField("SUBTITLED_DOWNLOAD_URL_FORMAT").SetValue(null, subtitled);
+        }
+
+        // Starts the game with the video server and the connection check pointed at a server of
+        // the test's own: both insights' videos, insight 1's also with English subtitles. Both
+        // insights are unlocked, subtitles are on, and the thumbnails are there.
+        static void WithVideoServer(System.Action<LocalServer> test)
+        {
+            string[] urls = NeverAlone.DefaultNetworkServiceImpl.TEST_URLS;
+            System.Type info = typeof(NeverAlone.NetworkService).Assembly.GetType("NeverAlone.VideoInfo");
+            string plain = (string)info.GetField("DOWNLOAD_URL_FORMAT").GetValue(null);
+            string subtitled = (string)info.GetField("SUBTITLED_DOWNLOAD_URL_FORMAT").GetValue(null);
+            using (LocalServer server = new LocalServer())
+            {
+                try
+                {
+                    server.Serve("/", new byte[] { 1 });
+                    server.Serve("/Insight01.mp4", Video1);
+                    server.Serve("/subtitled/enUS/Insight01.mp4", Video1Subtitled);
+                    server.Serve("/Insight02.mp4", Video2);
+                    NeverAlone.DefaultNetworkServiceImpl.TEST_URLS = new[] { server.Address };
+                    SetVideoServer(server.Address + "/{0}.mp4", server.Address + "/subtitled/{1}/{0}.mp4");
+                    Boot.Start();
+                    FreshNetworkService();
+                    Boot.Frames(2);
+                    SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
+                    slm.InsightUnlocked("1");
+                    slm.InsightUnlocked("2");
+                    Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(true);
+                    foreach (string thumbnail in new[] { "CI_DEFAULT", "CI_LOCKED", "Insight01_Unlocked", "Insight02_Unlocked" })
+                        Engine.AddResource("Thumbnails/" + thumbnail + "_Thumbnail", new Texture2D(8, 8) { name = thumbnail });
+                    test(server);
+                }
+                finally
+                {
+                    NeverAlone.DefaultNetworkServiceImpl.TEST_URLS = urls;
+                    SetVideoServer(plain, subtitled);
+                }
+            }
+        }
+
+        static string Cached(string name)
+        {
+            return Path.Combine(Application.temporaryCachePath, "ci", name + ".mp4");
+        }
+
+        // The NGUI gallery: a scrolling grid that it fills with an item an insight, the count
+        // of those unlocked, and the alert it opens when there is no connection.
+        static NeverAlone.CulturalInsightsMenu InsightsPanel()
+        {
+            NeverAlone.CulturalInsightsMenu panel = Panel<NeverAlone.CulturalInsightsMenu>("CulturalInsights");
+            GameObject view = Child(panel.gameObject, "View");
+            view.AddComponent<UIPanel>();
+            panel.m_scrollView = view.AddComponent<UIScrollView>();
+            panel.m_menu.SetParent(view.transform, false);
+            panel.m_itemsParent = panel.m_menu.GetComponent<UIGrid>();
+            panel.m_centerOnChild = panel.m_menu.gameObject.AddComponent<UICenterOnChild>();
+            panel.m_unlockedOfTotalCountLabel = Label(panel.gameObject, "Count");
+            panel.m_checkConnectionAlert = Panel<MenuPanelRuntimeSetup>("NoConnection", Option(MenuPanel.MenuOptionAction.PopMenu, "UI.Back"));
+
+            GameObject item = Engine.CreatePrefab("InsightItem");
+            item.AddComponent<UIWidget>();
+            MenuButton button = item.AddComponent<MenuButton>();
+            button.m_button = item.AddComponent<UIButton>();
+            button.m_label = Label(item, "Title");
+            button.m_option = Option(MenuPanel.MenuOptionAction.Insight, "");
+            NeverAlone.CulturalInsightsMenuItem insight = item.AddComponent<NeverAlone.CulturalInsightsMenuItem>();
+            insight.m_title = button.m_label.gameObject.AddComponent<UILocalize>();
+            insight.m_thumbnail = Child(item, "Thumbnail").AddComponent<UITexture>();
+            insight.m_notDownloadedDisplay = Child(item, "Download");
+            insight.m_downloadInProgressDisplay = Child(item, "Downloading");
+            insight.m_downloadProgress = insight.m_downloadInProgressDisplay.AddComponent<UIProgressBar>();
+            panel.m_menuItemPrefab = insight;
+            return panel;
+        }
+
+        [Fact]
+        public void TheGalleryDownloadsTheChosenVideoFallsBackWithoutSubtitlesPlaysItAndMarksItViewed()
+        {
+            WithVideoServer(server =>
+            {
+                MenuPanel.ClearMenuStack();
+                GamestateManager.Instance.SetPaused(true);
+                NeverAlone.CulturalInsightsMenu menu = Open(InsightsPanel());
+                Boot.Frames(15);
+                NeverAlone.CulturalInsightsMenuItem[] items = menu.m_menuInsightItems;
+                Assert.Equal(new[] { "Insight01", "Insight02" }, System.Array.ConvertAll(items, i => i.insightName));
+                Assert.Equal("2 / 2 unlocked", menu.m_unlockedOfTotalCountLabel.text);
+
+                Press("UI_ENTER");
+                Assert.True(FramesUntil(() => Handheld.Movies.Count == 1));
+                Assert.Equal(Video1Subtitled, File.ReadAllBytes(Cached("Insight01_enUS")));
+                Assert.Equal("file://" + Cached("Insight01_enUS"), Handheld.Movies[0].path);
+                Boot.Frames(5);
+                Assert.Contains("1", Game.AcquireComponent<SaveLoadManager>().GetViewedInsightIds());
+
+                // Insight 2 has no subtitled video: the plain one is fetched instead.
+                Press("UI_DOWN", 10);
+                Press("UI_ENTER");
+                Assert.True(FramesUntil(() => Handheld.Movies.Count == 2));
+                Assert.Equal(Video2, File.ReadAllBytes(Cached("Insight02")));
+                Assert.Equal(NeverAlone.DownloadStatus.DOWNLOADED, items[1].downloadStatus);
+            });
+        }
+            static void PressKey(KeyCode key, int frames = 1)
+        {
+            Input.PressKey(key);
+            Boot.Frames(frames + 1);
+        }
+
+        static NeverAlone.UI.ErrorUIPage Popup(string name)
+        {
+            return Page<NeverAlone.UI.ErrorUIPage>(name);
+        }
+
+        static NeverAlone.UI.CulturalInsightCarouselItem InsightItem(GameObject content, NeverAlone.UI.UIPageBehavior menu, int id, string name)
+        {
+            GameObject go = Rect(content, name, 400f, 300f);
+            NeverAlone.UI.CulturalInsightCarouselItem item = go.AddComponent<NeverAlone.UI.CulturalInsightCarouselItem>();
+            Set(item, "m_parentPage", menu);
+            Set(item, "m_insightId", id);
+            Set(item, "m_insightName", name);
+            Set(item, "m_newIconImage", Rect(go, "New", 20f, 20f).AddComponent<UnityEngine.UI.RawImage>());
+            Set(item, "m_thumbnailImage", Rect(go, "Thumbnail", 300f, 200f).AddComponent<UnityEngine.UI.RawImage>());
+            Set(item, "m_lockedTexture", new Texture2D(4, 4) { name = "Locked" });
+            Set(item, "m_unlockedTexture", new Texture2D(4, 4) { name = name });
+            Set(item, "m_memoryPopupPrefab", Popup("NoRoom"));
+            Set(item, "m_downloadBackground", Rect(go, "DownloadBackground", 100f, 40f).AddComponent<UnityEngine.UI.Image>());
+            Set(item, "m_playButton", Rect(go, "Play", 40f, 40f).AddComponent<UnityEngine.UI.Button>());
+            Set(item, "m_downloadButton", Rect(go, "Download", 40f, 40f).AddComponent<UnityEngine.UI.Button>());
+            GameObject bar = Rect(go, "Progress", 100f, 10f);
+            NeverAlone.UI.ProgressBar progress = bar.AddComponent<NeverAlone.UI.ProgressBar>();
+            Set(progress, "m_fillImage", bar.AddComponent<UnityEngine.UI.Image>());
+            Set(item, "m_downloadProgressBar", progress);
+            Set(item, "m_shareButton", Rect(go, "Share", 40f, 40f).AddComponent<UnityEngine.UI.Button>());
+            Set(item, "m_fileSizeText", Rect(go, "Size", 100f, 20f).AddComponent<UnityEngine.UI.Text>());
+            return item;
+        }
+
+        // The insights menu page as the UIManager opens it: its carousel of the two insights, the
+        // dots under it and the popups it shows.
+        static NeverAlone.UI.CulturalInsightsUIPage OpenInsightsPage()
+        {
+            NeverAlone.UI.CulturalInsightsMenuUIPage menu = Page<NeverAlone.UI.CulturalInsightsMenuUIPage>("CulturalInsightsMenu");
+            GameObject insights = Rect(menu.gameObject, "Insights", 1024f, 576f);
+            NeverAlone.UI.CulturalInsightsUIPage page = insights.AddComponent<NeverAlone.UI.CulturalInsightsUIPage>();
+            NeverAlone.UI.PickerScrollRect picker = Picker(insights);
+            Set(page, "m_scrollRect", picker);
+            Set(page, "m_parentPage", menu);
+            Set(page, "m_connectionErrorPrefab", Popup("NoConnection"));
+            Set(page, "m_pageControl", PageControl(insights, picker, 2));
+            InsightItem(picker.content.gameObject, menu, 1, "Insight01");
+            InsightItem(picker.content.gameObject, menu, 2, "Insight02");
+            GamestateManager.Instance.SetPaused(true);
+            NeverAlone.UI.CulturalInsightsMenuUIPage open = Push(menu);
+            Boot.Frames(5);
+            return open.GetComponentInChildren<NeverAlone.UI.CulturalInsightsUIPage>();
+        }
+
+        static NeverAlone.UI.CulturalInsightCarouselItem[] Items(NeverAlone.UI.CulturalInsightsUIPage page)
+        {
+            return page.GetComponentsInChildren<NeverAlone.UI.CulturalInsightCarouselItem>();
+        }
+
+        [Fact]
+        public void TheCarouselSizesDownloadsPlaysAndMarksViewedEachInsightsVideo()
+        {
+            WithVideoServer(server =>
+            {
+                Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(false);
+                Keyboard();
+                NeverAlone.UI.CulturalInsightsUIPage page = OpenInsightsPage();
+                NeverAlone.UI.CulturalInsightCarouselItem[] items = Items(page);
+                // Both unlocked and new; it opens on the one unlocked last, and asks its size.
+                Assert.True(items[0].IsUnlocked && items[0].IsNew);
+                Assert.True(items[1].IsUnlocked && items[1].IsNew && items[1].Focused);
+                Assert.True(FramesUntil(() => items[1].transform.Find("Size").GetComponent<UnityEngine.UI.Text>().text == "1.5 mb"));
+                Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, items[1].Status);
+
+                PressKey(KeyCode.Space);
+                Assert.True(FramesUntil(() => items[1].Status == NeverAlone.DownloadStatus.DOWNLOADED));
+                Assert.Equal(Video2, File.ReadAllBytes(Cached("Insight02")));
+                Assert.True(items[1].transform.Find("Play").gameObject.activeSelf);
+                PressKey(KeyCode.Space, 5);
+                Assert.Equal("file://" + Cached("Insight02"), Assert.Single(Handheld.Movies).path);
+                Assert.False(items[1].IsNew);
+                Assert.Contains("2", Game.AcquireComponent<SaveLoadManager>().GetViewedInsightIds());
+
+                // The other one, saved beside the first.
+                PressKey(KeyCode.A, 20);
+                Assert.True(items[0].Focused);
+                PressKey(KeyCode.Space);
+                Assert.True(FramesUntil(() => items[0].Status == NeverAlone.DownloadStatus.DOWNLOADED));
+                Assert.Equal(Video1, File.ReadAllBytes(Cached("Insight01")));
+            });
+        }
+    }
+}
