@@ -230,5 +230,79 @@ namespace NeverAlone.Tests
                 Assert.Equal(Video1, File.ReadAllBytes(Cached("Insight01")));
             });
         }
+            static UnityEngine.UI.Button Shown(NeverAlone.UI.CulturalInsightCarouselItem item, string button)
+        {
+            UnityEngine.UI.Button b = item.transform.Find(button).GetComponent<UnityEngine.UI.Button>();
+            return b.gameObject.activeSelf ? b : null;
+        }
+
+        [Fact]
+        public void ADownloadCanBeCancelledAndWithTheServerStoppedTheConnectionPopupShows()
+        {
+            WithVideoServer(server =>
+            {
+                Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(false);
+                Keyboard();
+                server.Hold("/Insight02.mp4");
+                NeverAlone.UI.CulturalInsightsUIPage page = OpenInsightsPage();
+                NeverAlone.UI.CulturalInsightCarouselItem item = Items(page)[1];
+
+                PressKey(KeyCode.Space, 10);
+                Assert.Equal(NeverAlone.DownloadStatus.IN_PROGRESS, item.Status);
+                Assert.Null(Shown(item, "Download"));
+                Assert.Single(NeverAlone.NetworkService.activeRequests);
+                PressKey(KeyCode.Space, 2);
+                Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, item.Status);
+                Assert.NotNull(Shown(item, "Download"));
+                Assert.Empty(NeverAlone.NetworkService.activeRequests);
+                Assert.False(File.Exists(Cached("Insight02")));
+
+                server.Release();
+                server.Dispose();
+                PressKey(KeyCode.Space);
+                Assert.True(FramesUntil(() => Game.AcquireComponent<UIManager>().m_uiStack.Peek() is NeverAlone.UI.ErrorUIPage));
+                Assert.Equal("NoConnection(Clone)", ((Component)Game.AcquireComponent<UIManager>().m_uiStack.Peek()).name);
+                Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, item.Status);
+            });
+        }
+
+        [Fact]
+        public void WithNoRoomForTheVideoTheMemoryPopupShows()
+        {
+            WithVideoServer(server =>
+            {
+                Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(false);
+                Keyboard();
+                // A file where the cache folder would go: the folder cannot be made.
+                Directory.CreateDirectory(Application.temporaryCachePath);
+                File.WriteAllText(Path.Combine(Application.temporaryCachePath, "ci"), "");
+                NeverAlone.UI.CulturalInsightsUIPage page = OpenInsightsPage();
+                NeverAlone.UI.CulturalInsightCarouselItem item = Items(page)[1];
+
+                PressKey(KeyCode.Space);
+                Assert.True(FramesUntil(() => Game.AcquireComponent<UIManager>().m_uiStack.Peek() is NeverAlone.UI.ErrorUIPage));
+                Assert.Equal("NoRoom(Clone)", ((Component)Game.AcquireComponent<UIManager>().m_uiStack.Peek()).name);
+                Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, item.Status);
+            });
+        }
+
+        [Fact]
+        public void TheGalleryOpensItsAlertWhenTheDownloadCannotConnect()
+        {
+            WithVideoServer(server =>
+            {
+                MenuPanel.ClearMenuStack();
+                GamestateManager.Instance.SetPaused(true);
+                NeverAlone.CulturalInsightsMenu menu = Open(InsightsPanel());
+                Boot.Frames(15);
+                server.Dispose();
+
+                Press("UI_ENTER");
+                Assert.True(FramesUntil(() => Object.FindObjectOfType<MenuPanelRuntimeSetup>() != null));
+                Assert.Equal("NoConnection", Object.FindObjectOfType<MenuPanelRuntimeSetup>().m_title);
+                Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, menu.m_menuInsightItems[0].downloadStatus);
+                Assert.Empty(Handheld.Movies);
+            });
+        }
     }
 }
