@@ -797,13 +797,14 @@ public class MenuPanel : MonoBehaviour
     private void OnShowHideTransitionComplete()
     {
         // The same tween finishes both showing and hiding. Alpha above one half means a show has
-        // ended, and anything else means a hide has ended.
+        // ended, and anything else means a hide has ended, unless the panel only faded out behind
+        // an insight video (LoadInsight), which it still closes.
         if(this.GetComponent<UIWidget>().alpha > 0.5f)
         {
             AcceptInput(true);
             HackFixClickability();
         }
-        else
+        else if(m_currInsight == null)
         {
             AcceptInput(false);
             Reset();

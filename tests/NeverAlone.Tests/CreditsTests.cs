@@ -28,12 +28,10 @@ namespace NeverAlone.Tests
         // The NGUI root the UIManager's menus sit under, and where it shows the credits.
         static UIManager CreditsUI()
         {
-            UIManager ui = Game.AcquireComponent<UIManager>();
+            UIManager ui = Overlays();
             ui.gameObject.AddComponent<UIRoot>();
             ui.m_creditsMenuPrefab = CreditsPanel();
             ui.m_creditsContainer = Child(ui.gameObject, "Credits");
-            ui.m_simpleBlack = Child(ui.gameObject, "Black").AddComponent<UITexture>();
-            Fade(ui.m_simpleBlack.gameObject);
             return ui;
         }
 

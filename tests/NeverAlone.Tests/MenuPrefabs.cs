@@ -145,6 +145,18 @@ namespace NeverAlone.Tests
             return device;
         }
 
+        // The UIManager's black screen and tooltip, which its menus fade.
+        public static UIManager Overlays()
+        {
+            UIManager ui = Game.AcquireComponent<UIManager>();
+            ui.m_simpleBlack = Child(ui.m_root.gameObject, "Black").AddComponent<UITexture>();
+            Fade(ui.m_simpleBlack.gameObject);
+            GameObject tooltip = Child(ui.m_root.gameObject, "Tooltip");
+            tooltip.AddComponent<UIWidget>();
+            ui.m_tooltip = Fade(tooltip);
+            return ui;
+        }
+
         // Shows a panel prefab under the UIManager's NGUI root, as the menu that opens the stack.
         public static T Open<T>(T prefab) where T : MenuPanel
         {
