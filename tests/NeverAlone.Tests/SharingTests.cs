@@ -1,0 +1,101 @@
+using System.IO;
+using NeverAlone.UI;
+using Prime31;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static NeverAlone.Tests.MenuPrefabs;
+
+namespace NeverAlone.Tests
+{
+    public class SharingTests
+    {
+        const string Link = "https://youtu.be/Bx2vGgCyT0M";
+
+        // The game started as the Android build, whose social service shares on Twitter and
+        // Facebook; the player taps the buttons. The insights page is open with its share popup.
+        static CulturalInsightCarouselItem[] OpenInsightsOnAndroid()
+        {
+            Engine.Reset();
+            Engine.EchoLog = false;
+            Application.platform = RuntimePlatform.Android;
+            NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
+            Engine.LoadScene(0);
+            FreshNetworkService();
+            Boot.Frames(2);
+
+            ShareInsightUIPage share = Page<ShareInsightUIPage>("Share");
+            TweetSheetUIPage tweet = Page<TweetSheetUIPage>("TweetSheet");
+            Set(tweet, "m_inputField", Rect(tweet.gameObject, "Message", 300f, 100f).AddComponent<MIVIRO.UI.InputField>());
+            Text permanent = Rect(tweet.gameObject, "Tag", 100f, 20f).AddComponent<Text>();
+            permanent.text = "#NeverAlone";
+            Set(tweet, "m_permanentText", permanent);
+            Set(tweet, "m_charCountText", Rect(tweet.gameObject, "Count", 40f, 20f).AddComponent<Text>());
+            Set(share, "m_tweetSheetPopupPrefab", tweet);
+            return OpenInsightsPage(share).GetComponentsInChildren<CulturalInsightCarouselItem>();
+        }
+
+        static MIVIRO.UI.IUIPage Top()
+        {
+            return Game.AcquireComponent<UIManager>().m_uiStack.Peek();
+        }
+
+        [Fact]
+        public void SharingOnFacebookSignsInThenPostsTheInsightsLink()
+        {
+            CulturalInsightCarouselItem[] items = OpenInsightsOnAndroid();
+            items[1].ShareInsight();
+            ShareInsightUIPage share = (ShareInsightUIPage)Top();
+            Assert.Equal(1, share.TargetIndex);
+
+            share.PostToFacebook();
+            Assert.Equal(new[] { "email", "publish_actions" }, FacebookAndroid.PermissionsAsked);
+            Assert.Empty(FacebookAndroid.Shares);
+            FacebookAndroid.CompleteLogin();
+            Assert.Equal(Link, Assert.Single(FacebookAndroid.Shares)["link"]);
+            Boot.Frames(2);
+            Assert.IsType<CulturalInsightsMenuUIPage>(Top());
+        }
+
+        [Fact]
+        public void TheTweetSheetLeavesRoomForTheLinkCountsDownAndPostsAfterSigningIn()
+        {
+            CulturalInsightCarouselItem[] items = OpenInsightsOnAndroid();
+            items[1].ShareInsight();
+            ((ShareInsightUIPage)Top()).PostToTwitter();
+            TweetSheetUIPage sheet = (TweetSheetUIPage)Top();
+            MIVIRO.UI.InputField message = sheet.GetComponentInChildren<MIVIRO.UI.InputField>();
+            Text count = sheet.transform.Find("Count").GetComponent<Text>();
+            Assert.Equal("I unlocked a new insight.", message.text);
+            Assert.Equal((140 - 11 - 25).ToString(), count.text);
+
+            // Longer text than the room the link leaves is cut.
+            message.text = new string('a', 200);
+            Assert.Equal(140 - Link.Length, message.text.Length);
+            Assert.Equal((140 - 11 - (140 - Link.Length)).ToString(), count.text);
+
+            sheet.OnConfirmed();
+            Boot.Frames(2);
+            Assert.True(TwitterAndroid.LoginDialogShown);
+            Assert.Empty(TwitterAndroid.Posts);
+            TwitterAndroid.CompleteLogin("player");
+            Assert.Equal(message.text + "\n" + Link, Assert.Single(TwitterAndroid.Posts));
+            Assert.IsType<CulturalInsightsMenuUIPage>(Top());
+        }
+
+        [Fact]
+        public void CancelClosesTheSharePopupAndADeclinedSignInPostsNothing()
+        {
+            CulturalInsightCarouselItem[] items = OpenInsightsOnAndroid();
+            items[0].ShareInsight();
+            ((ShareInsightUIPage)Top()).Cancel();
+            Boot.Frames(2);
+            Assert.IsType<CulturalInsightsMenuUIPage>(Top());
+
+            items[0].ShareInsight();
+            ((ShareInsightUIPage)Top()).PostToFacebook();
+            FacebookAndroid.FailLogin("declined");
+            Assert.Empty(FacebookAndroid.Shares);
+        }
+    }
+}
