@@ -65,5 +65,33 @@ namespace NeverAlone.Tests
             Assert.True(roll == null);
             Assert.True(main.gameObject.activeSelf);
         }
+            [Fact]
+        public void TheCreditsItemOpensTheCreditsPageWhichAnyKeySkips()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            Keyboard();
+            UIManager ui = CreditsUI();
+            MenuUIPage pause = Page<MenuUIPage>("PauseMenu");
+            PickerScrollRect picker = Picker(pause.gameObject);
+            CreditsCarouselItem item = Rect(picker.content.gameObject, "Credits", 400f, 300f).AddComponent<CreditsCarouselItem>();
+            Set(item, "m_parentPage", pause);
+            Set(item, "m_creditsUIPagePrefab", Page<CreditsUIPage>("CreditsPage"));
+            GamestateManager.Instance.SetPaused(true);
+            Push(pause);
+            Boot.Frames(5);
+
+            Input.PressKey(KeyCode.Space);
+            Boot.Frames(2);
+            Assert.True(ui.CreditsShowing);
+            Assert.IsType<CreditsUIPage>(ui.m_uiStack.Peek());
+            Assert.Equal(Text, Object.FindObjectOfType<CreditsMenu>().m_creditsLabel.text);
+
+            Input.PressKey(KeyCode.K);
+            Boot.Frames(5);
+            Assert.False(ui.CreditsShowing);
+            Assert.Null(Object.FindObjectOfType<CreditsMenu>());
+            Assert.IsType<MenuUIPage>(ui.m_uiStack.Peek());
+        }
     }
 }
