@@ -119,5 +119,77 @@ namespace NeverAlone.Tests
             Assert.False(GamestateManager.Instance.IsGamePaused());
             Assert.Equal(14, ZoneManager.Instance.UpcomingScene);
         }
+            // The pause menu with its co-op row (solo or co-op), which asks before switching.
+        static MenuPanel OpenPauseWithCoop()
+        {
+            MenuPanel.MenuOption coop = Option(MenuPanel.MenuOptionAction.Nothing, "UI.Options.GameMode", MenuPanel.MenuOptionStyle.List);
+            coop.m_listType = MenuList.MenuListAction.PlayerMode;
+            MenuPanelRuntimeSetup panel = Panel<MenuPanelRuntimeSetup>("Pause", Option(MenuPanel.MenuOptionAction.Resume, "UI.ResumeGame"), coop);
+            PauseMenu pause = panel.gameObject.AddComponent<PauseMenu>();
+            pause.m_pauseMenu = panel;
+            pause.m_coopIndex = 1;
+            pause.m_confirmPlayer2 = Panel<MenuPanelRuntimeSetup>("ConfirmCoop", Option(MenuPanel.MenuOptionAction.Ok, "UI.Yes"), Option(MenuPanel.MenuOptionAction.Cancel, "UI.No"));
+            pause.m_confirmDropPlayer2 = Panel<MenuPanelRuntimeSetup>("ConfirmSolo", Option(MenuPanel.MenuOptionAction.Ok, "UI.Yes"), Option(MenuPanel.MenuOptionAction.Cancel, "UI.No"));
+            GamestateManager.Instance.SetPaused(true);
+            MenuPanel open = Open(panel);
+            Boot.Frames(10);
+            return open;
+        }
+
+        static InputDevice SecondPad()
+        {
+            Input.SetJoystickNames("Pad", "Pad");
+            InputDevice pad = new InputDevice("Pad", 2, Game.Acquire<InputSystem>().InputInterface.Bindings);
+            Game.Acquire<InputSystem>().InputInterface.AddDeviceEx(pad, true);
+            Game.Acquire<SessionManager>().AddUser(pad.ID);
+            return pad;
+        }
+
+        [Fact]
+        public void SwitchingToCoopAsksThenResumesOncePlayer2Joins()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            MenuPanel.ClearMenuStack();
+            Keyboard();
+            MenuPanel pause = OpenPauseWithCoop();
+            Press("UI_DOWN");
+            Press("UI_RIGHT");
+            Press("UI_ENTER", 10);
+            Assert.Contains("Switch to co-op?", System.Array.ConvertAll(Object.FindObjectsOfType<MenuPanel>(), p => p.m_title));
+            Assert.True(GamestateManager.Instance.IsGamePaused());
+
+            SecondPad();
+            Boot.Frames(10);
+            Assert.True(PlayerManager.IsTwoPlayer);
+            Assert.False(GamestateManager.Instance.IsGamePaused());
+            Assert.True(pause == null);
+        }
+
+        [Fact]
+        public void SwitchingToSoloAsksAndNoKeepsPlayer2WhileYesDropsThem()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            MenuPanel.ClearMenuStack();
+            Keyboard();
+            MenuPanel pause = OpenPauseWithCoop();
+            // Player 2 joining puts the row on co-op.
+            SecondPad();
+            Boot.Frames(2);
+            Assert.Equal(1, pause.GetMenuOption<MenuList>(1).m_index);
+            Press("UI_DOWN");
+            Press("UI_LEFT");
+            Press("UI_ENTER", 10);
+            Press("UI_DOWN");
+            Press("UI_ENTER", 10);
+            Assert.True(PlayerManager.IsTwoPlayer);
+            Assert.True(GamestateManager.Instance.IsGamePaused());
+
+            Press("UI_ENTER", 10);
+            Press("UI_ENTER", 10);
+            Assert.False(PlayerManager.IsTwoPlayer);
+            Assert.False(GamestateManager.Instance.IsGamePaused());
+        }
     }
 }
