@@ -16,6 +16,8 @@ namespace NeverAlone.Tests
         {
             Engine.Reset();
             Engine.EchoLog = false;
+            // The game's NGUI menus keep their stack in a static field: a new game starts with none.
+            MenuPanel.ClearMenuStack();
             NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
             Engine.LoadScene(0);
         }

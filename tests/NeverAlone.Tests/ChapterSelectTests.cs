@@ -166,7 +166,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             Game.AcquireComponent<SaveLoadManager>().ChapterUnlocked("2");
             Texture2D thumbnail = new Texture2D(8, 8) { name = "Chapter2" };
             Engine.AddResource("Thumbnails/Chapter2_Thumbnail", thumbnail);

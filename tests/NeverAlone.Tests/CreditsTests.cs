@@ -40,7 +40,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             UIManager ui = CreditsUI();
             MenuPanel.MenuOption credits = Option(MenuPanel.MenuOptionAction.PushMenu, "UI.Credits");
             credits.m_pushMenu = ui.m_creditsMenuPrefab;

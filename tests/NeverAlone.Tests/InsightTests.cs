@@ -115,7 +115,6 @@ namespace NeverAlone.Tests
         {
             WithVideoServer(server =>
             {
-                MenuPanel.ClearMenuStack();
                 GamestateManager.Instance.SetPaused(true);
                 NeverAlone.CulturalInsightsMenu menu = Open(InsightsPanel());
                 Boot.Frames(15);
@@ -242,7 +241,6 @@ namespace NeverAlone.Tests
         {
             WithVideoServer(server =>
             {
-                MenuPanel.ClearMenuStack();
                 GamestateManager.Instance.SetPaused(true);
                 NeverAlone.CulturalInsightsMenu menu = Open(InsightsPanel());
                 Boot.Frames(15);

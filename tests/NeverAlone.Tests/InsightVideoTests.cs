@@ -41,7 +41,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             Game.AcquireComponent<SaveLoadManager>().InsightUnlocked("1");
             Overlays().m_inightVideo = VideoPrefab();
             MenuPanel.MenuOption list = Option(MenuPanel.MenuOptionAction.Insight, "UI.CulturalInsights", MenuPanel.MenuOptionStyle.List);

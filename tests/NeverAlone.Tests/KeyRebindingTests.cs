@@ -74,7 +74,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             MouseAndKeyboardInputDevice keyboard = Keyboard();
             MenuPanel panel = OpenKeyBindings();
             Assert.Equal("SPACE", KeyShown(panel, 4));
@@ -99,12 +98,12 @@ namespace NeverAlone.Tests
             Assert.Contains("bind K Jump", File.ReadAllText(saved));
             Assert.Equal(KeyCode.K, keyboard.FindPrimaryKeyCode(InputAction.Action.Jump));
         }
-            [Fact]
+
+        [Fact]
         public void TheRightMouseButtonIsNotTakenAndNoOnLeavingPutsTheBindingsBack()
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             MouseAndKeyboardInputDevice keyboard = Keyboard();
             MenuPanel panel = OpenKeyBindings();
             Down(4);

@@ -18,7 +18,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             var options = Panel<MenuPanelRuntimeSetup>("Options",
                 Option(MenuPanel.MenuOptionAction.Nothing, "UI.Volume", MenuPanel.MenuOptionStyle.Slider),
                 Option(MenuPanel.MenuOptionAction.Nothing, "UI.Subtitles", MenuPanel.MenuOptionStyle.List),
@@ -90,7 +89,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
             slm.ChapterUnlocked("2");
             slm.InsightUnlocked("1");
@@ -150,7 +148,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             Keyboard();
             MenuPanel pause = OpenPauseWithCoop();
             Press("UI_DOWN");
@@ -171,7 +168,6 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             Boot.Frames(2);
-            MenuPanel.ClearMenuStack();
             Keyboard();
             MenuPanel pause = OpenPauseWithCoop();
             // Player 2 joining puts the row on co-op.

@@ -18,6 +18,7 @@ namespace NeverAlone.Tests
         {
             Engine.Reset();
             Engine.EchoLog = false;
+            MenuPanel.ClearMenuStack();
             Application.platform = RuntimePlatform.Android;
             NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
             Engine.LoadScene(0);
