@@ -1260,6 +1260,8 @@ public class MenuPanel : MonoBehaviour
                 m_currButtonIndex = -1;
      
                 mgr.HidePauseMenu();
+                InitLevelLoad();
+                ZoneManager.Instance.LoadScene(li.m_levelIndex);
             break;
             case MenuList.MenuListAction.Insights:
 
@@ -1286,6 +1288,8 @@ public class MenuPanel : MonoBehaviour
                 m_currButtonIndex = -1;
 
                 mgr.HidePauseMenu();
+                InitLevelLoad();
+                Game.AcquireComponent<SaveLoadManager>().HardLoad(strd.m_slot);
             break;
             default:
                 SendMessage("OnListSelected", list);

@@ -85,6 +85,9 @@ namespace NeverAlone.Tests
             Assert.True(ui.CreditsShowing);
             Assert.IsType<CreditsUIPage>(ui.m_uiStack.Peek());
             Assert.Equal(Text, Object.FindObjectOfType<CreditsMenu>().m_creditsLabel.text);
+            // Credits asked for again while they show are refused.
+            Assert.Null(ui.ShowCredits());
+            Assert.Single(Object.FindObjectsOfType<CreditsMenu>());
 
             Input.PressKey(KeyCode.K);
             Boot.Frames(5);

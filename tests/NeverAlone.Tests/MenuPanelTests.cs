@@ -187,5 +187,50 @@ namespace NeverAlone.Tests
             Assert.False(PlayerManager.IsTwoPlayer);
             Assert.False(GamestateManager.Instance.IsGamePaused());
         }
+            static MenuPanel OpenList(MenuList.MenuListAction type)
+        {
+            MenuPanel.MenuOption option = Option(MenuPanel.MenuOptionAction.Nothing, "UI.List", MenuPanel.MenuOptionStyle.List);
+            option.m_listType = type;
+            GamestateManager.Instance.SetPaused(true);
+            MenuPanel panel = Open(Panel<MenuPanelRuntimeSetup>("Lists", option));
+            Boot.Frames(10);
+            return panel;
+        }
+
+        [Fact]
+        public void TheChaptersListLoadsTheChosenChapter()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            MenuPanel panel = OpenList(MenuList.MenuListAction.Chapters);
+            Assert.Equal("Chapter 1", panel.GetMenuOption<MenuList>(0).Selected.m_title);
+            Press("UI_RIGHT");
+            Press("UI_ENTER", 5);
+            Assert.False(GamestateManager.Instance.IsGamePaused());
+            Assert.Equal(14, ZoneManager.Instance.UpcomingScene);
+        }
+
+        [Fact]
+        public void TheSavesListRefusesAnEmptySlotAndLoadsTheChosenSave()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            ZoneManager.Instance.LoadScene(14, true, false);
+            Boot.Frames(5);
+            Game.AcquireComponent<SaveLoadManager>().HardSave();
+            MenuPanel panel = OpenList(MenuList.MenuListAction.SaveGames);
+            MenuList saves = panel.GetMenuOption<MenuList>(0);
+            Assert.Equal("SAVE GAME 1: CHAPTER 2 ( CHECKPOINT 0 )", saves.Selected.m_title);
+
+            Press("UI_RIGHT");
+            Press("UI_ENTER", 5);
+            Assert.True(GamestateManager.Instance.IsGamePaused());
+            Assert.True(panel.gameObject.activeSelf);
+
+            Press("UI_LEFT");
+            Press("UI_ENTER", 5);
+            Assert.False(GamestateManager.Instance.IsGamePaused());
+            Assert.Equal(14, ZoneManager.Instance.UpcomingScene);
+        }
     }
 }
