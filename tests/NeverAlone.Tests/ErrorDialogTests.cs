@@ -71,5 +71,25 @@ namespace NeverAlone.Tests
             Press("UI_ENTER", 10);
             Assert.Equal(1, Application.loadedLevel);
         }
+            [Fact]
+        public void ResumingAControllerDisconnectFromPlayer1DropsTheOtherPlayer()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            Keyboard();
+            SecondPad();
+            Boot.Frames(2);
+            // With players in, pausing opens the UIManager's pause menu page.
+            Game.AcquireComponent<UIManager>().m_pauseMenuPrefab = Page<NeverAlone.UI.MenuUIPage>("PauseMenu").transform;
+            ErrorHandler errors = ErrorDialogs(Error(ErrorHandler.ErrorDialogType.ControllerDisconnect, MenuPanel.MenuOptionAction.Resume, MenuPanel.MenuOptionAction.Nothing));
+
+            errors.PushError(ErrorHandler.ErrorDialogType.ControllerDisconnect);
+            Boot.Frames(15);
+            Input.PressKey(KeyCode.Space);
+            Boot.Frames(10);
+            Assert.False(ErrorHandler.IsShowing);
+            Assert.Equal(1, Game.Acquire<SessionManager>().GetUserCount());
+            Assert.False(PlayerManager.IsTwoPlayer);
+        }
     }
 }

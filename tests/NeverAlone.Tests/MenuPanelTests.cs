@@ -134,15 +134,6 @@ namespace NeverAlone.Tests
             return open;
         }
 
-        static InputDevice SecondPad()
-        {
-            Input.SetJoystickNames("Pad", "Pad");
-            InputDevice pad = new InputDevice("Pad", 2, Game.Acquire<InputSystem>().InputInterface.Bindings);
-            Game.Acquire<InputSystem>().InputInterface.AddDeviceEx(pad, true);
-            Game.Acquire<SessionManager>().AddUser(pad.ID);
-            return pad;
-        }
-
         [Fact]
         public void SwitchingToCoopAsksThenResumesOncePlayer2Joins()
         {
@@ -231,6 +222,27 @@ namespace NeverAlone.Tests
             Press("UI_ENTER", 5);
             Assert.False(GamestateManager.Instance.IsGamePaused());
             Assert.Equal(14, ZoneManager.Instance.UpcomingScene);
+        }
+            [Fact]
+        public void AchievementsAreAskedForAndContinueWithNoSaveStartsANewGame()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            int asked = 0;
+            GameEventManager.Instance.Subscribe((e, o, a) => ++asked, GameEvent.ShowAchievements);
+            MenuPanel.MenuOption newGame = Option(MenuPanel.MenuOptionAction.NewGame, "UI.NewGame");
+            newGame.m_levelIndex = 13;
+            GamestateManager.Instance.SetPaused(true);
+            Open(Panel<MenuPanelRuntimeSetup>("Title", Option(MenuPanel.MenuOptionAction.ShowAchievements, "UI.Achievements"),
+                Option(MenuPanel.MenuOptionAction.ResumeLastSave, "UI.Continue"), newGame));
+            Boot.Frames(10);
+
+            Press("UI_ENTER", 2);
+            Assert.Equal(1, asked);
+            Press("UI_DOWN");
+            Press("UI_ENTER", 5);
+            Assert.False(GamestateManager.Instance.IsGamePaused());
+            Assert.Equal(13, ZoneManager.Instance.UpcomingScene);
         }
     }
 }

@@ -128,17 +128,25 @@ namespace NeverAlone.Tests
         public static MouseAndKeyboardInputDevice Keyboard()
         {
             InputSystemBase input = Game.Acquire<InputSystem>().InputInterface;
-            return Player1(new MouseAndKeyboardInputDevice("Keyboard", 0, input.Bindings));
+            return Player(new MouseAndKeyboardInputDevice("Keyboard", 0, input.Bindings));
         }
 
         // A pad on joystick 1 as player 1's device.
         public static InputDevice Pad()
         {
             Input.SetJoystickNames("Pad");
-            return Player1(new InputDevice("Pad", 1, Game.Acquire<InputSystem>().InputInterface.Bindings));
+            return Player(new InputDevice("Pad", 1, Game.Acquire<InputSystem>().InputInterface.Bindings));
         }
 
-        static T Player1<T>(T device) where T : InputDevice
+        // A pad on joystick 2 as player 2's device.
+        public static InputDevice SecondPad()
+        {
+            Input.SetJoystickNames("Pad", "Pad");
+            return Player(new InputDevice("Pad", 2, Game.Acquire<InputSystem>().InputInterface.Bindings));
+        }
+
+        // Adds the device and its user to the session: the first user is player 1.
+        static T Player<T>(T device) where T : InputDevice
         {
             Game.Acquire<InputSystem>().InputInterface.AddDeviceEx(device, true);
             Game.Acquire<SessionManager>().AddUser(device.ID);
