@@ -31,8 +31,9 @@ namespace NeverAlone.Tests
             gsm.SetPaused(true);
             MenuPanel pause = Open(main);
             Boot.Frames(10);
-            Assert.True(2 == pause.m_menu.childCount, string.Join("\n", Engine.Log));
+            Assert.Equal(2, pause.m_menu.childCount);
 
+            // Down to Options, Enter pushes the options panel over the pause panel.
             Press("UI_DOWN");
             Assert.Equal(1, pause.GetSelectedButtonIndex());
             Press("UI_ENTER", 10);
@@ -40,6 +41,7 @@ namespace NeverAlone.Tests
             UIManager ui = Game.AcquireComponent<UIManager>();
             MenuPanel sub = ui.m_root.GetComponentInChildren<MenuPanelRuntimeSetup>();
             Assert.Equal("Options", sub.m_title);
+            // Right moves the slider a step, and the list to its next option.
             MenuSlider slider = sub.GetMenuOption<MenuSlider>(0);
             Press("UI_RIGHT");
             Assert.Equal(0.6f, slider.m_slider.value, 3);
@@ -48,6 +50,7 @@ namespace NeverAlone.Tests
             MenuList list = sub.GetMenuOption<MenuList>(1);
             Press("UI_RIGHT");
             Assert.Equal(1, list.m_index);
+            // Back pops it; Resume on the pause panel unpauses and closes it.
             Press("UI_DOWN");
             Press("UI_ENTER", 10);
             Assert.True(sub == null);
@@ -59,7 +62,7 @@ namespace NeverAlone.Tests
             Assert.False(gsm.IsGamePaused());
             Assert.True(pause == null);
         }
-    
+
         static MenuPanel.MenuOption Flagged(MenuPanel.MenuOptionAction type, string name, System.Action<MenuPanel.MenuOption> flag)
         {
             MenuPanel.MenuOption option = Option(type, name);
