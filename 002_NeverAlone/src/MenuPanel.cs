@@ -797,13 +797,14 @@ public class MenuPanel : MonoBehaviour
     private void OnShowHideTransitionComplete()
     {
         // The same tween finishes both showing and hiding. Alpha above one half means a show has
-        // ended, and anything else means a hide has ended.
+        // ended, and anything else means a hide has ended, unless the panel only faded out behind
+        // an insight video (LoadInsight), which it still closes.
         if(this.GetComponent<UIWidget>().alpha > 0.5f)
         {
             AcceptInput(true);
             HackFixClickability();
         }
-        else
+        else if(m_currInsight == null)
         {
             AcceptInput(false);
             Reset();
@@ -1259,6 +1260,8 @@ public class MenuPanel : MonoBehaviour
                 m_currButtonIndex = -1;
      
                 mgr.HidePauseMenu();
+                InitLevelLoad();
+                ZoneManager.Instance.LoadScene(li.m_levelIndex);
             break;
             case MenuList.MenuListAction.Insights:
 
@@ -1285,6 +1288,8 @@ public class MenuPanel : MonoBehaviour
                 m_currButtonIndex = -1;
 
                 mgr.HidePauseMenu();
+                InitLevelLoad();
+                Game.AcquireComponent<SaveLoadManager>().HardLoad(strd.m_slot);
             break;
             default:
                 SendMessage("OnListSelected", list);
@@ -1587,8 +1592,8 @@ public class MenuPanel : MonoBehaviour
                 m_confirmWidget.m_confirmActionPrefab = null;
             }
 
-            // Process settings by saving, OR revert them.
-            mp.m_applyChanges = true;
+            // PopMenu discards: the settings are reverted, not saved.
+            mp.m_applyChanges = false;
             if (UIManager.s_pauseClosePending)
             {
                 // Send approval for request.  Menu, if any, should restore item selection and return to main menu.

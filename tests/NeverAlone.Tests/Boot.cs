@@ -23,6 +23,8 @@ namespace NeverAlone.Tests
         {
             Engine.Reset();
             Engine.EchoLog = false;
+            // The game's NGUI menus keep their stack in a static field: a new game starts with none.
+            MenuPanel.ClearMenuStack();
             NeverAlone.Host.Scenes.Register(data);
             if (setup != null)
                 setup();
