@@ -52,16 +52,19 @@ namespace NeverAlone.Host
             }
         }
 
-        // Every scene holds a Game (the first is kept over loads, the later copies remove
-        // themselves) and, but for the indices that the data names no zone for, its zone; the
-        // boot scene and the main menu the title.
+        // The boot scene holds the Game, which is kept over loads; every scene holds, but for the
+        // indices that the data names no zone for, its zone; the boot scene and the main menu the
+        // title.
         static void Scene(int index, int zoneId, GameObject[] prefabs, TitleMenuUIPage title)
         {
-            Set(new GameObject("Game").AddComponent<Game>(), "m_prefabs", prefabs);
+            if (index == 0)
+                Set(new GameObject("Game").AddComponent<Game>(), "m_prefabs", prefabs);
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
             camera.AddComponent<ColorCorrectionCamera>();
+            if (index > 1 && zoneId != 0)
+                CameraRig(camera);
             GameObject events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<StandaloneInputModule>();
@@ -73,6 +76,26 @@ namespace NeverAlone.Host
                 Logos(index == 0 ? new[] { "PublisherLogo", "DeveloperLogo", "EngineLogo" } : new string[0]);
                 Set(new GameObject("TitleMenuInitializer").AddComponent<TitleMenuInitializeBehavior>(), "m_titleUIPagePrefab", title);
             }
+        }
+
+        // A level's camera rig, which the zone's camera manager and checkpoints drive: the dynamic
+        // and locked cameras, the transition controller, the shake, depth of field, and under it
+        // the orthographic GUI camera that keeps the aspect ratio with its bars.
+        static void CameraRig(GameObject camera)
+        {
+            camera.AddComponent<DynamicCamera>();
+            camera.AddComponent<LockedCamera>();
+            camera.AddComponent<CameraTransitionController>();
+            camera.AddComponent<CameraShake>();
+            camera.AddComponent<DepthOfField34>();
+            GameObject gui = Child(camera, "GUICamera");
+            Camera ortho = gui.AddComponent<Camera>();
+            ortho.orthographic = true;
+            AspectRatio aspect = gui.AddComponent<AspectRatio>();
+            aspect.m_orthoCamera = ortho;
+            aspect.m_top = Child(gui, "Top");
+            aspect.m_bottom = Child(gui, "Bottom");
+            camera.AddComponent<ZoneCamera>();
         }
 
         // The objects that Game instantiates under itself.
@@ -157,13 +180,14 @@ namespace NeverAlone.Host
             // ErrorHandler.Instance looks for the error handler beside the UIManager.
             go.AddComponent<ErrorHandler>().m_errors = new ErrorHandler.ErrorDialogDef[0];
             // An NGUI root: the menus go under its menu root, which the pause menu clears; the
-            // HUD's widgets and the credits beside it.
-            go.AddComponent<UIRoot>();
-            ui.m_root = Child(go, "Root").transform;
-            GameObject hud = Child(go, "HUD");
-            ui.m_creditsContainer = Child(go, "Credits");
+            // HUD's widgets and the credits beside it. The uGUI canvas is beside it, unscaled.
+            GameObject ngui = Child(go, "NGUI");
+            ngui.AddComponent<UIRoot>();
+            ui.m_root = Child(ngui, "Root").transform;
+            GameObject hud = Child(ngui, "HUD");
+            ui.m_creditsContainer = Child(ngui, "Credits");
             // The NGUI camera that draws it, on the UI layer.
-            GameObject uiCamera = Child(go, "Camera");
+            GameObject uiCamera = Child(ngui, "Camera");
             uiCamera.layer = 5;
             uiCamera.AddComponent<Camera>().cullingMask = 1 << 5;
             uiCamera.AddComponent<UICamera>();

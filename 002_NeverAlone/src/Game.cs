@@ -114,16 +114,12 @@ public class Game : GameObjectUniqueSingleton<Game>
 	void Awake()
 	{
 		// Only the first Game builds the supervisor and services, and it is kept over scene loads;
-		// a duplicate (the next scene's copy) skips initialization entirely and removes itself.
+		// a duplicate skips initialization entirely.
 		if (SetInstance(this))
 		{
 			DontDestroyOnLoad(gameObject);
 			m_supervisor = new Supervisor<IAgent>();
 			Initialize();
-		}
-		else
-		{
-			DestroyImmediate(gameObject);
 		}
 	}
 

@@ -1,8 +1,15 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+// The engine is one per process: the tests run one after another, in the same order each run.
+[assembly: TestCollectionOrderer("NeverAlone.Tests.ByName", "NeverAlone.Tests")]
+[assembly: TestCaseOrderer("NeverAlone.Tests.ByName", "NeverAlone.Tests")]
 
 namespace NeverAlone.Tests
 {
@@ -25,6 +32,9 @@ namespace NeverAlone.Tests
             Engine.EchoLog = false;
             // The game's NGUI menus keep their stack in a static field: a new game starts with none.
             MenuPanel.ClearMenuStack();
+            // Nor the touch presses that its static list still holds from the last game's frames.
+            System.Reflection.FieldInfo pressed = typeof(NeverAlone.Mobile.VirtualInput).GetField("m_pressAndReleaseButtons", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            pressed.SetValue(null, System.Activator.CreateInstance(pressed.FieldType, 16));
             NeverAlone.Host.Scenes.Register(data);
             if (setup != null)
                 setup();
@@ -40,6 +50,19 @@ namespace NeverAlone.Tests
         {
             for (int i = 0; i < count; ++i)
                 Engine.Step(Dt);
+        }
+    }
+
+    public class ByName : ITestCollectionOrderer, ITestCaseOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName, System.StringComparer.Ordinal);
+        }
+
+        public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase
+        {
+            return cases.OrderBy(c => c.DisplayName, System.StringComparer.Ordinal);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace NeverAlone.Tests
                 rig.AddComponent<LockedCamera>();
                 rig.AddComponent<CameraTransitionController>().m_camera = camera;
                 rig.AddComponent<DepthOfField34>().objectFocus = focus;
-                rig.AddComponent<CameraShake>().m_shakeAmount = AnimationCurve.Linear(0f, 1f, 0.2f, 0f);
+                rig.AddComponent<CameraShake>().m_shakeAmount = AnimationCurve.Linear(0f, 1f, 0.1f, 0f);
                 rig.AddComponent<ZoneCamera>();
                 GameObject gui = Child(rig, "GUICamera");
                 Camera ortho = gui.AddComponent<Camera>();
@@ -123,8 +123,6 @@ namespace NeverAlone.Tests
             Assert.False(dynamic.m_boundGirlPlayer);
             Assert.True(dynamic.m_boundCompanionPlayer);
             Assert.True(GamestateManager.Instance.CinematicMode);
-            // The stand-in renders nothing, so the test tells the camera's scripts that it renders.
-            rig.SendMessage("OnPreRender");
             Assert.NotEqual(Vector3.zero, dynamic.m_shakePositionOffset);
             GUICamera gui = rig.GetComponentInChildren<GUICamera>();
             Assert.Same(picture, gui.OverlayCES.m_overlay);

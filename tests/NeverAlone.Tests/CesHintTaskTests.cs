@@ -40,11 +40,8 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             UIManager ui = Popups();
-            // The HUD camera, and the hint image prefab on its layer.
-            GameObject hud = new GameObject("HUDCamera");
-            hud.layer = 5;
-            hud.AddComponent<Camera>().cullingMask = 1 << 5;
-            hud.AddComponent<UICamera>();
+            // The UIManager's NGUI camera draws the HUD; the hint image prefab is on its layer.
+            GameObject hud = UICamera.FindCameraForLayer(5).gameObject;
             GameObject imagePrefab = Engine.CreatePrefab("HintImage");
             imagePrefab.layer = 5;
             imagePrefab.AddComponent<UIWidget>();

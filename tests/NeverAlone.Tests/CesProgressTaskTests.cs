@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,11 +11,8 @@ namespace NeverAlone.Tests
         public void AScriptSetsAndCommitsAVariableTimesSetsTheQuestGivesAnItemUnlocksAnInsightAwardsAndCheckpoints()
         {
             // On Windows the game's online service is the local one, which logs each award. The
-            // first chapter's scene readies the save manager for checkpoints.
-            Engine.Reset();
-            Engine.EchoLog = false;
-            Application.platform = RuntimePlatform.WindowsPlayer;
-            NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
+            // game boots, then the first chapter's scene readies the save manager for checkpoints.
+            Boot.Start(Boot.NewDataFolder(), () => Application.platform = RuntimePlatform.WindowsPlayer);
             Engine.LoadScene(13);
             Boot.Frames(2);
             GameObject girl = CesScript.Player(ActorType.Girl, typeof(GirlAnimController), typeof(Inventory), typeof(CollectibleBehavior));

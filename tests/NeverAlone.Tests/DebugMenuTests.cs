@@ -219,11 +219,10 @@ namespace NeverAlone.Tests
             DebugWarpTarget sceneTarget = target.AddComponent<DebugWarpTarget>();
             Boot.Frames(1);
             Assert.Equal("Boot", target.GetComponentInChildren<UILabel>().text);
-            Game game = Game.Instance;
             sceneTarget.GoToScene();
             Boot.Frames(1);
             Assert.Equal("Boot", Application.loadedLevelName);
-            Assert.NotSame(game, Game.Instance);
+            Assert.True(target == null);
         }
     }
 }

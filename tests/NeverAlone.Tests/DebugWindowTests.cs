@@ -129,6 +129,8 @@ namespace NeverAlone.Tests
             int port = ((IPEndPoint)server.LocalEndpoint).Port;
             byte[] video = new byte[] { 0, 0, 0, 24, 102, 116, 121, 112 };
             string asked = null;
+            // It answers once the test has seen the download under way.
+            ManualResetEventSlim answer = new ManualResetEventSlim();
             Thread serving = new Thread(() =>
             {
                 try
@@ -139,6 +141,7 @@ namespace NeverAlone.Tests
                         StreamReader reader = new StreamReader(stream);
                         asked = reader.ReadLine();
                         while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        answer.Wait(5000);
                         byte[] head = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + video.Length + "\r\nConnection: close\r\n\r\n");
                         stream.Write(head, 0, head.Length);
                         stream.Write(video, 0, video.Length);
@@ -160,6 +163,7 @@ namespace NeverAlone.Tests
                 GUI.Click("DOWNLOAD THEN PLAY");
                 Boot.Frames(2);
                 Assert.StartsWith("Progress: ", GUI.Controls.Last().Text);
+                answer.Set();
                 Assert.True(SpinWait.SpinUntil(() =>
                 {
                     Engine.Step(Boot.Dt);

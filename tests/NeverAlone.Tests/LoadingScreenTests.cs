@@ -53,14 +53,15 @@ namespace NeverAlone.Tests
             Assert.True(Pages.UI.LoadScreenDisplayed);
             Boot.Frames(2);
             Assert.Equal(1, Application.loadedLevel);
-            // The main menu's UIManager starts with its loading screen up, and the zone's being
-            // ready takes it down.
+            // The loading screen stays up until the main menu's zone is ready, which takes it down;
+            // the title shows.
             UIManager ui = Pages.UI;
             Boot.Frames(60);
 
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(0f, ui.m_loadingScreen.alpha);
-            Assert.Equal(0, ui.m_uiStack.Count);
+            Assert.Equal(1, ui.m_uiStack.Count);
+            Assert.IsType<TitleMenuUIPage>(ui.m_uiStack.Peek());
         }
     }
 }

@@ -306,6 +306,8 @@ namespace NeverAlone.Tests
                 girl = go.AddComponent<GirlAnimController>();
             });
             PlayerManager.RegisterPlayer(ActorType.Girl, girl.gameObject);
+            // The level's camera stays put, so that a screen point stays the same place.
+            Camera.main.GetComponent<DynamicCamera>().Follow = false;
             return girl;
         }
 

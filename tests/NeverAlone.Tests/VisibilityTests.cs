@@ -150,18 +150,17 @@ namespace NeverAlone.Tests
 
             // Jump, then nothing for three seconds: the prompt goes and the demo goes on.
             Pages.UI.m_uiStack.PopAll();
-            Game boot = Game.Instance;
 
             Pages.Press(KeyCode.Space);
             Assert.True(label.transform.parent.GetComponent<TweenAlpha>().enabled);
             Boot.Frames(160);
             Pages.Press(KeyCode.Space);
             Boot.Frames(3);
-            Assert.Same(boot, Game.Instance);
+            Assert.True(go != null);
             Pages.Press(KeyCode.Space);
             Boot.Frames(3);
             Assert.Equal(1, Application.loadedLevel);
-            Assert.NotSame(boot, Game.Instance);
+            Assert.True(go == null);
         }
     }
 }

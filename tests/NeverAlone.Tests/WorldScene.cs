@@ -28,34 +28,13 @@ namespace NeverAlone.Tests
             return ZoneManager.Instance.ActiveZoneObject;
         }
 
-        // The scene's main camera becomes the zone's camera, the master camera, with the rig that
-        // a level gives it: the dynamic and locked cameras, the transition controller, the shake,
-        // depth of field, and under it the orthographic GUI camera that keeps the aspect ratio with
-        // its bars (and any other components given).
+        // The scene's main camera, the zone's camera with the level's rig that the host gives it,
+        // with the components given added.
         public static GameObject ZoneCamera(params System.Type[] components)
         {
             GameObject go = UnityEngine.Camera.main.gameObject;
-            Engine.Build(() =>
-            {
-                go.AddComponent<DynamicCamera>();
-                go.AddComponent<LockedCamera>();
-                go.AddComponent<CameraTransitionController>();
-                go.AddComponent<CameraShake>();
-                go.AddComponent<DepthOfField34>();
-                GameObject gui = new GameObject("GUICamera");
-                gui.transform.SetParent(go.transform, false);
-                UnityEngine.Camera ortho = gui.AddComponent<UnityEngine.Camera>();
-                ortho.orthographic = true;
-                AspectRatio aspect = gui.AddComponent<AspectRatio>();
-                aspect.m_orthoCamera = ortho;
-                aspect.m_top = new GameObject("Top");
-                aspect.m_bottom = new GameObject("Bottom");
-                aspect.m_top.transform.SetParent(gui.transform, false);
-                aspect.m_bottom.transform.SetParent(gui.transform, false);
-                foreach (System.Type t in components)
-                    go.AddComponent(t);
-                go.AddComponent<ZoneCamera>();
-            });
+            foreach (System.Type t in components)
+                go.AddComponent(t);
             return go;
         }
 

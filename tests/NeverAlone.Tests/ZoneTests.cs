@@ -42,7 +42,6 @@ namespace NeverAlone.Tests
             ZoneManager.Instance.LaunchScene();
             Boot.Frames(1);
             Assert.Equal("Chapter2", Application.loadedLevelName);
-            WorldScene.ZoneCamera();
             int ready = 0;
             GameEventManager.Instance.Subscribe((e, s, a) => ++ready, GameEvent.ZoneReady);
             Boot.Frames(2);
