@@ -191,21 +191,4 @@ public class CES2Action : CES2Object
 			case PublisherUpdateMethod.Additive: scrub += theValue; break;
 		}
 	}
-
-	/// <summary>
-	/// Starts the post-delay, with its random share as the pre-delay has, or completes at once.
-	/// </summary>
-	private void Finish()
-	{
-		if(m_postDelay > 0.0F && CanDoPostTimer())
-		{
-			float delayAmount = (UnityEngine.Random.value * m_postDelayRandom * 2.0F) - m_postDelayRandom;
-			m_realPostDelayTime = m_postDelay + (delayAmount * m_postDelay);
-			m_delayTimer.StartTiming();
-		}
-		else
-		{
-			IsComplete = true;
-		}
-	}
 }

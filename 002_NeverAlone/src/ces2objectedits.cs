@@ -491,6 +491,23 @@ public abstract class CES2Object
 	
 	protected	float	m_realPreDelayTime;
 	protected	float	m_realPostDelayTime;
+
+	/// <summary>
+	/// Starts the post-delay, with its random share as the pre-delay has, or completes at once.
+	/// </summary>
+	protected void Finish()
+	{
+		if(m_postDelay > 0.0F && CanDoPostTimer())
+		{
+			float delayAmount = (UnityEngine.Random.value * m_postDelayRandom * 2.0F) - m_postDelayRandom;
+			m_realPostDelayTime = m_postDelay + (delayAmount * m_postDelay);
+			m_delayTimer.StartTiming();
+		}
+		else
+		{
+			IsComplete = true;
+		}
+	}
 	
 	public virtual bool CanEnable()
 	{
