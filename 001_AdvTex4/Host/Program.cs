@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 namespace AdvTex4.Host
@@ -15,21 +13,21 @@ namespace AdvTex4.Host
     {
         public static int Main(string[] args)
         {
-            int frames = 120;
-            float dt = 0.02f;
+            HostRun run = new HostRun(120);
             string scene = null;
-            var actions = new Dictionary<int, List<Action>>();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 string value = args[i + 1];
                 switch (args[i])
                 {
-                    case "--frames": frames = int.Parse(value); break;
-                    case "--dt": dt = float.Parse(value, CultureInfo.InvariantCulture); break;
                     case "--scene": scene = value; break;
-                    case "--press": At(actions, value, s => Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), s, true))); break;
-                    case "--click": At(actions, value, GUI.Click); break;
-                    default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+                    default:
+                        if (!run.Option(args[i], value))
+                        {
+                            Console.Error.WriteLine("unknown option " + args[i]);
+                            return 2;
+                        }
+                        break;
                 }
             }
 
@@ -38,30 +36,8 @@ namespace AdvTex4.Host
                 Engine.LoadScene(0);
             else
                 Engine.LoadScene(scene);
-            string last = "";
-            for (int frame = 1; frame <= frames && !Engine.QuitRequested; ++frame)
-            {
-                List<Action> due;
-                if (actions.TryGetValue(frame, out due))
-                    due.ForEach(a => a());
-                Engine.Step(dt);
-                string screen = Screen();
-                if (screen != last)
-                    Console.Write("-- frame " + frame + " (" + Application.loadedLevelName + ")\n" + screen);
-                last = screen;
-            }
-            Engine.Quit();
+            run.Play(Screen);
             return 0;
-        }
-
-        static void At(Dictionary<int, List<Action>> actions, string spec, Action<string> act)
-        {
-            int at = spec.LastIndexOf('@');
-            string what = spec.Substring(0, at);
-            int frame = int.Parse(spec.Substring(at + 1));
-            if (!actions.ContainsKey(frame))
-                actions[frame] = new List<Action>();
-            actions[frame].Add(() => act(what));
         }
 
         static string Screen()

@@ -18,51 +18,29 @@ namespace NeverAlone.Host
     {
         public static int Main(string[] args)
         {
-            int frames = 600;
-            float dt = 0.02f;
+            HostRun run = new HostRun(600);
             string data = null;
-            var actions = new Dictionary<int, List<Action>>();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 string value = args[i + 1];
                 switch (args[i])
                 {
-                    case "--frames": frames = int.Parse(value); break;
-                    case "--dt": dt = float.Parse(value, CultureInfo.InvariantCulture); break;
                     case "--data": data = value; break;
-                    case "--press": At(actions, value, s => Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), s, true))); break;
-                    case "--button": At(actions, value, Input.PressButton); break;
-                    case "--click": At(actions, value, GUI.Click); break;
-                    default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+                    case "--button": run.At(value, Input.PressButton); break;
+                    default:
+                        if (!run.Option(args[i], value))
+                        {
+                            Console.Error.WriteLine("unknown option " + args[i]);
+                            return 2;
+                        }
+                        break;
                 }
             }
 
             Scenes.Register(data);
             Engine.LoadScene(0);
-            string last = "";
-            for (int frame = 1; frame <= frames && !Engine.QuitRequested; ++frame)
-            {
-                List<Action> due;
-                if (actions.TryGetValue(frame, out due))
-                    due.ForEach(a => a());
-                Engine.Step(dt);
-                string screen = Screen();
-                if (screen != last)
-                    Console.Write("-- frame " + frame + " (" + Application.loadedLevelName + ")\n" + screen);
-                last = screen;
-            }
-            Engine.Quit();
+            run.Play(Screen);
             return 0;
-        }
-
-        static void At(Dictionary<int, List<Action>> actions, string spec, Action<string> act)
-        {
-            int at = spec.LastIndexOf('@');
-            string what = spec.Substring(0, at);
-            int frame = int.Parse(spec.Substring(at + 1));
-            if (!actions.ContainsKey(frame))
-                actions[frame] = new List<Action>();
-            actions[frame].Add(() => act(what));
         }
 
         static string Screen()
