@@ -7,21 +7,6 @@ namespace NeverAlone.Tests
 {
     public class BoatTests
     {
-        // Sets a field as the inspector does, private ones too.
-        internal static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new System.MissingFieldException(target.GetType().Name, field);
-        }
-
         static T Trigger<T>(string name, Transform parent, Vector3 local, Vector3 size) where T : TriggerBase
         {
             GameObject go = new GameObject(name);
@@ -61,13 +46,13 @@ namespace NeverAlone.Tests
                 GameObject model = new GameObject("Model");
                 model.transform.parent = go.transform;
                 boat = go.AddComponent<Boat>();
-                Set(boat, "m_boatTrigger", deck);
-                Set(boat, "m_animation", anim);
-                Set(boat, "m_collisionDetectorBow", bow);
-                Set(boat, "m_collisionDetectorStern", stern);
-                Set(boat, "m_weightResponder", model.transform);
-                Set(boat, "m_dragCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
-                Set(boat, "m_inertiaCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+                MenuPrefabs.Set(boat, "m_boatTrigger", deck);
+                MenuPrefabs.Set(boat, "m_animation", anim);
+                MenuPrefabs.Set(boat, "m_collisionDetectorBow", bow);
+                MenuPrefabs.Set(boat, "m_collisionDetectorStern", stern);
+                MenuPrefabs.Set(boat, "m_weightResponder", model.transform);
+                MenuPrefabs.Set(boat, "m_dragCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+                MenuPrefabs.Set(boat, "m_inertiaCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
             });
             return boat;
         }

@@ -166,9 +166,9 @@ namespace NeverAlone.Tests
             box.size = new Vector3(10f, 4f, 4f);
             box.isTrigger = true;
             CameraModTrigger mods = hold.AddComponent<CameraModTrigger>();
-            WorldScene.Set(mods, "m_targetCamera", eye.transform);
-            WorldScene.Set(mods, "m_triggerTarget", girl.transform);
-            WorldScene.Set(mods, "m_Lerp", 0f);
+            MenuPrefabs.Set(mods, "m_targetCamera", eye.transform);
+            MenuPrefabs.Set(mods, "m_triggerTarget", girl.transform);
+            MenuPrefabs.Set(mods, "m_Lerp", 0f);
             Boot.Frames(1);
 
             girl.transform.position = new Vector3(10f, 0f, 0f);

@@ -6,16 +6,9 @@ namespace NeverAlone.Tests
 {
     public class CesCameraTaskTests
     {
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
-        }
-
         static T Shown<T>(GameObject parent, string name) where T : Component
         {
-            GameObject go = Child(parent, name);
+            GameObject go = MenuPrefabs.Child(parent, name);
             go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Transparent"));
             return go.AddComponent<T>();
         }
@@ -36,15 +29,15 @@ namespace NeverAlone.Tests
                 rig.AddComponent<DepthOfField34>().objectFocus = focus;
                 rig.AddComponent<CameraShake>().m_shakeAmount = AnimationCurve.Linear(0f, 1f, 0.1f, 0f);
                 rig.AddComponent<ZoneCamera>();
-                GameObject gui = Child(rig, "GUICamera");
+                GameObject gui = MenuPrefabs.Child(rig, "GUICamera");
                 Camera ortho = gui.AddComponent<Camera>();
                 ortho.orthographic = true;
                 gui.AddComponent<AspectRatio>().m_orthoCamera = ortho;
                 Letterbox letterbox = gui.AddComponent<Letterbox>();
                 letterbox.m_orthoCamera = ortho;
-                letterbox.m_top = Child(gui, "Top");
+                letterbox.m_top = MenuPrefabs.Child(gui, "Top");
                 letterbox.m_top.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Transparent"));
-                letterbox.m_bottom = Child(gui, "Bottom");
+                letterbox.m_bottom = MenuPrefabs.Child(gui, "Bottom");
                 letterbox.m_bottom.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Transparent"));
                 letterbox.m_fadeCurve = AnimationCurve.Linear(0f, 1f, 0.2f, 0f);
                 GUICamera guiCamera = gui.AddComponent<GUICamera>();

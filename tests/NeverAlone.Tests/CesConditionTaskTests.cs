@@ -209,7 +209,7 @@ namespace NeverAlone.Tests
             weather.transform.parent = zone.transform;
             GameObject blizzard = new GameObject("Blizzard");
             blizzard.transform.parent = weather.transform;
-            CesScript.Set(weather.AddComponent<WeatherManager>(), "m_weatherSystems", new[] { blizzard });
+            MenuPrefabs.Set(weather.AddComponent<WeatherManager>(), "m_weatherSystems", new[] { blizzard });
             CaptureTrigger capture = new GameObject("Capture").AddComponent<CaptureTrigger>();
             capture.transform.position = new Vector3(0f, 10f, 0f);
             capture.m_exclusiveToActorType = (ActorType)(1 << (int)ActorType.Anything);

@@ -52,7 +52,7 @@ namespace NeverAlone.Tests
             weather.transform.parent = zone.transform;
             GameObject blizzard = new GameObject("Blizzard");
             blizzard.transform.parent = weather.transform;
-            CesScript.Set(weather.AddComponent<WeatherManager>(), "m_weatherSystems", new[] { blizzard });
+            MenuPrefabs.Set(weather.AddComponent<WeatherManager>(), "m_weatherSystems", new[] { blizzard });
             CES2ActionTaskWeatherEffect storm = script.Task<CES2ActionTaskWeatherEffect>();
             storm.m_weatherPattern = blizzard;
             storm.m_weatherChange = AnimationCurve.Linear(0f, 0f, 1f, 0.5f);

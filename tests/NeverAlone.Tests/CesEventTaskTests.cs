@@ -17,7 +17,7 @@ namespace NeverAlone.Tests
             skip.AddComponent<CanvasGroup>();
             skip.AddComponent<CanvasGroupFadingBehavior>();
             CinematicSkipButton button = skip.AddComponent<CinematicSkipButton>();
-            CesScript.Set(ui, "m_cinematicSkipButton", button);
+            MenuPrefabs.Set(ui, "m_cinematicSkipButton", button);
             GameObject girl = CesPlayerTaskTests.Girl();
             ActivateBehavior activate = girl.AddComponent<ActivateBehavior>();
             GameObject fox = CesPlayerTaskTests.Fox();

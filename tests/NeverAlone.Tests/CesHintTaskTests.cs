@@ -107,7 +107,7 @@ namespace NeverAlone.Tests
             GameObject label = new GameObject("Label");
             label.transform.parent = prefab.transform;
             credits.m_creditsLabel = label.AddComponent<UILabel>();
-            CesScript.Set(credits, "m_tween", label.AddComponent<TweenAnchoredPosition>());
+            MenuPrefabs.Set(credits, "m_tween", label.AddComponent<TweenAnchoredPosition>());
             ui.m_creditsMenuPrefab = panel;
         }
 

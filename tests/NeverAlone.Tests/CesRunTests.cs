@@ -103,12 +103,6 @@ namespace NeverAlone.Tests
             return controller;
         }
 
-        // Sets a field as the inspector would, a serialized private one included.
-        public static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Public).SetValue(target, value);
-        }
-
         // Runs frames until the condition holds, at most the given seconds; true if it held.
         public static bool RunUntil(System.Func<bool> condition, float seconds)
         {
@@ -126,7 +120,7 @@ namespace NeverAlone.Tests
     {
         static VariableDatabase Variables { get { return Game.Acquire<VariableDatabase>(); } }
 
-        static CES2Condition VariableIs(CesScript script, string key, int value, params CES2Object[] prerequisites)
+        internal static CES2Condition VariableIs(CesScript script, string key, int value, params CES2Object[] prerequisites)
         {
             CES2ConditionTaskVariableDB task = script.Task<CES2ConditionTaskVariableDB>();
             task.m_varKey = key;

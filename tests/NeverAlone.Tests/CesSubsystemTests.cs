@@ -8,14 +8,6 @@ namespace NeverAlone.Tests
     {
         static VariableDatabase Variables { get { return Game.Acquire<VariableDatabase>(); } }
 
-        static CES2Condition VariableIs(CesScript script, string key, int value, params CES2Object[] prerequisites)
-        {
-            CES2ConditionTaskVariableDB task = script.Task<CES2ConditionTaskVariableDB>();
-            task.m_varKey = key;
-            task.m_varIntVal = value;
-            return script.Condition(task, prerequisites);
-        }
-
         static CES2Action AddToVariable(CesScript script, string key, params CES2Object[] prerequisites)
         {
             CES2ActionTaskVariableDB task = script.Task<CES2ActionTaskVariableDB>();
@@ -44,7 +36,7 @@ namespace NeverAlone.Tests
             checkpoint.m_markAsDeleteOnRespawn = new UniqueObject[0];
             checkpoint.m_updatedCES = new CauseAndEffectSystem[0];
             CesScript script = new CesScript();
-            CES2Condition end = VariableIs(script, "end", 1);
+            CES2Condition end = CesRunTests.VariableIs(script, "end", 1);
             CES2Terminator terminator = script.Terminator(CESTerminatorType.Finalize, end);
             terminator.m_deleteUponTermination = true;
             terminator.m_checkpointOnTermination = checkpoint;
@@ -64,13 +56,13 @@ namespace NeverAlone.Tests
             Boot.Start();
             CesScript script = new CesScript();
             CES2Action count = AddToVariable(script, "count");
-            CES2Condition once = VariableIs(script, "count", 1, count);
+            CES2Condition once = CesRunTests.VariableIs(script, "count", 1, count);
             script.Terminator(CESTerminatorType.Reset, once);
 
             CES2SubSystem group = script.Add(new CES2SubSystem("Group", script.System));
             CES2Action clock = Clock(script, "clock", 0.5f);
             clock.SubSystemID = group.m_cesID;
-            CES2Terminator stop = script.Terminator(CESTerminatorType.DisableSubSustem, VariableIs(script, "stop", 1));
+            CES2Terminator stop = script.Terminator(CESTerminatorType.DisableSubSustem, CesRunTests.VariableIs(script, "stop", 1));
             stop.SubSystemID = group.m_cesID;
 
             Boot.Frames(6);

@@ -12,13 +12,13 @@ namespace NeverAlone.Tests
     {
         static Text Label(GameObject parent, string name)
         {
-            return Pages.Child(parent, name).AddComponent<Text>();
+            return MenuPrefabs.Child(parent, name).AddComponent<Text>();
         }
 
         // A button that calls a method of the behaviour beside it, as the debug menu's are wired.
         static T Toggler<T>(GameObject menu, string name, string method = "Toggle") where T : MonoBehaviour
         {
-            GameObject go = Pages.Child(menu, name);
+            GameObject go = MenuPrefabs.Child(menu, name);
             T behaviour = go.AddComponent<T>();
             Engine.AddPersistentListener(go.AddComponent<Button>().onClick, behaviour, method);
             return behaviour;
@@ -30,11 +30,11 @@ namespace NeverAlone.Tests
         {
             MenuUIPage menu = Pages.Page<MenuUIPage>("DebugMenu");
             GameObject go = menu.gameObject;
-            Pages.Set(Toggler<DebugColorCorrectionToggle>(go, "ColorCorrection"), "m_text", Label(go, "ColorCorrectionText"));
-            Pages.Set(Toggler<DebugDepthToggleBehavior>(go, "Depth"), "m_text", Label(go, "DepthText"));
-            Pages.Set(Toggler<DebugVignetteToggleBehavior>(go, "Vignette"), "m_text", Label(go, "VignetteText"));
-            Pages.Set(Toggler<DebugControlToggleBehavior>(go, "Controls"), "m_text", Label(go, "ControlsText"));
-            GameObject fog = Pages.Child(go, "Fog");
+            MenuPrefabs.Set(Toggler<DebugColorCorrectionToggle>(go, "ColorCorrection"), "m_text", Label(go, "ColorCorrectionText"));
+            MenuPrefabs.Set(Toggler<DebugDepthToggleBehavior>(go, "Depth"), "m_text", Label(go, "DepthText"));
+            MenuPrefabs.Set(Toggler<DebugVignetteToggleBehavior>(go, "Vignette"), "m_text", Label(go, "VignetteText"));
+            MenuPrefabs.Set(Toggler<DebugControlToggleBehavior>(go, "Controls"), "m_text", Label(go, "ControlsText"));
+            GameObject fog = MenuPrefabs.Child(go, "Fog");
             Toggle fogToggle = fog.AddComponent<Toggle>();
             Engine.AddPersistentListener(fogToggle.onValueChanged, fog.AddComponent<DebugFogToggle>(), "SetFogActive");
             DebugQualityToggleBehavior quality = Toggler<DebugQualityToggleBehavior>(go, "Quality");
@@ -43,9 +43,9 @@ namespace NeverAlone.Tests
             quality.textVignette = Label(go, "VignetteText2");
             quality.textDepth = Label(go, "DepthText2");
             quality.textColorCorrection = Label(go, "ColorCorrectionText2");
-            DebugInfoBehavior info = Pages.Child(go, "Info").AddComponent<DebugInfoBehavior>();
-            Pages.Set(info, "m_versionText", Label(go, "Version"));
-            Pages.Set(info, "m_systemInfoText", Label(go, "System"));
+            DebugInfoBehavior info = MenuPrefabs.Child(go, "Info").AddComponent<DebugInfoBehavior>();
+            MenuPrefabs.Set(info, "m_versionText", Label(go, "Version"));
+            MenuPrefabs.Set(info, "m_systemInfoText", Label(go, "System"));
             return menu;
         }
 
@@ -62,7 +62,7 @@ namespace NeverAlone.Tests
         static UILabel NguiButton<T>(string name) where T : MonoBehaviour
         {
             GameObject go = new GameObject(name);
-            UILabel label = Pages.Child(go, "Label").AddComponent<UILabel>();
+            UILabel label = MenuPrefabs.Child(go, "Label").AddComponent<UILabel>();
             go.AddComponent<T>();
             return label;
         }
@@ -169,13 +169,13 @@ namespace NeverAlone.Tests
             Pages.Press(Pages.Pause);
             MenuUIPage page = Object.Instantiate(Pages.Page<MenuUIPage>("Warp"), Pages.UI.m_canvasRoot);
             DebugWarpButton buttonPrefab = Engine.CreatePrefab("WarpButton").AddComponent<DebugWarpButton>();
-            Pages.Child(buttonPrefab.gameObject, "Text").AddComponent<Text>();
-            GameObject grid = Pages.Child(page.gameObject, "Grid");
-            GameObject warp = Pages.Child(page.gameObject, "WarpList");
+            MenuPrefabs.Child(buttonPrefab.gameObject, "Text").AddComponent<Text>();
+            GameObject grid = MenuPrefabs.Child(page.gameObject, "Grid");
+            GameObject warp = MenuPrefabs.Child(page.gameObject, "WarpList");
             warp.SetActive(false);
             DebugWarpBehavior behaviour = warp.AddComponent<DebugWarpBehavior>();
-            Pages.Set(behaviour, "m_buttonPrefab", buttonPrefab);
-            Pages.Set(behaviour, "m_buttonGrid", grid.transform);
+            MenuPrefabs.Set(behaviour, "m_buttonPrefab", buttonPrefab);
+            MenuPrefabs.Set(behaviour, "m_buttonGrid", grid.transform);
             Pages.UI.m_uiStack.Push(page);
             warp.SetActive(true);
             warp.SetActive(false);
@@ -192,9 +192,9 @@ namespace NeverAlone.Tests
             WarpToCheckpointMenuMobile menuPrefab = Engine.CreatePrefab("WarpMenu").AddComponent<WarpToCheckpointMenuMobile>();
             menuPrefab.gameObject.AddComponent<UIWidget>();
             menuPrefab.gameObject.AddComponent<TweenAlpha>();
-            menuPrefab.m_grid = Pages.Child(menuPrefab.gameObject, "Grid").AddComponent<UIGrid>();
+            menuPrefab.m_grid = MenuPrefabs.Child(menuPrefab.gameObject, "Grid").AddComponent<UIGrid>();
             WarpToCheckpointButton rowPrefab = Engine.CreatePrefab("WarpRow").AddComponent<WarpToCheckpointButton>();
-            rowPrefab.m_label = Pages.Child(rowPrefab.gameObject, "Label").AddComponent<UILabel>();
+            rowPrefab.m_label = MenuPrefabs.Child(rowPrefab.gameObject, "Label").AddComponent<UILabel>();
             menuPrefab.m_buttonPrefab = rowPrefab;
             GamestateManager.Instance.SetPaused(true);
             WarpToCheckpointMenuMobile menu = NGUITools.AddChild(Pages.UI.m_root.gameObject, menuPrefab.gameObject).GetComponent<WarpToCheckpointMenuMobile>();
@@ -215,7 +215,7 @@ namespace NeverAlone.Tests
 
             // A scene target loads the scene it names.
             GameObject target = new GameObject("Boot");
-            Pages.Child(target, "Label").AddComponent<UILabel>();
+            MenuPrefabs.Child(target, "Label").AddComponent<UILabel>();
             DebugWarpTarget sceneTarget = target.AddComponent<DebugWarpTarget>();
             Boot.Frames(1);
             Assert.Equal("Boot", target.GetComponentInChildren<UILabel>().text);

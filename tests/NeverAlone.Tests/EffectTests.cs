@@ -12,8 +12,8 @@ namespace NeverAlone.Tests
         internal static B Bank<B, T>(AssetBankSelectMode mode, params T[] assets) where B : AssetBank<T> where T : Object
         {
             B bank = ScriptableObject.CreateInstance<B>();
-            BoatTests.Set(bank, "m_assets", assets);
-            BoatTests.Set(bank, "m_selectMode", mode);
+            MenuPrefabs.Set(bank, "m_assets", assets);
+            MenuPrefabs.Set(bank, "m_selectMode", mode);
             return bank;
         }
 
@@ -34,12 +34,12 @@ namespace NeverAlone.Tests
             GameObject decal = Engine.CreatePrefab(name + "Decal");
             Effect effect = ScriptableObject.CreateInstance<Effect>();
             effect.name = name;
-            BoatTests.Set(effect, "m_particleSystemBank", Bank<ParticleSystemBank, ParticleSystem>(AssetBankSelectMode.Linear, particles));
-            BoatTests.Set(effect, "m_decalBank", Bank<DecalBank, GameObject>(AssetBankSelectMode.Linear, decal));
+            MenuPrefabs.Set(effect, "m_particleSystemBank", Bank<ParticleSystemBank, ParticleSystem>(AssetBankSelectMode.Linear, particles));
+            MenuPrefabs.Set(effect, "m_decalBank", Bank<DecalBank, GameObject>(AssetBankSelectMode.Linear, decal));
             if (audioId != null)
             {
                 Sound(audioId);
-                BoatTests.Set(effect, "m_audioItemId", audioId);
+                MenuPrefabs.Set(effect, "m_audioItemId", audioId);
             }
             return effect;
         }
@@ -85,7 +85,7 @@ namespace NeverAlone.Tests
             Engine.Build(() =>
             {
                 torch = new GameObject("Torch").AddComponent<EffectSource>();
-                BoatTests.Set(torch, "m_effect", embers);
+                MenuPrefabs.Set(torch, "m_effect", embers);
             });
             Assert.False(torch.IsPlaying);
             Boot.Frames(1);
@@ -141,17 +141,17 @@ namespace NeverAlone.Tests
                 platform = new GameObject("SpiritPlatform").AddComponent<SpiritObject>();
                 platform.m_transitionDuration = 0.2f;
                 SpiritEffectsController effects = platform.gameObject.AddComponent<SpiritEffectsController>();
-                BoatTests.Set(effects, "m_showEffect", MakeEffect("Show", 10f, null));
-                BoatTests.Set(effects, "m_idleEffect", MakeEffect("Idle", 10f, null));
-                BoatTests.Set(effects, "m_hideEffect", MakeEffect("Hide", 10f, null));
+                MenuPrefabs.Set(effects, "m_showEffect", MakeEffect("Show", 10f, null));
+                MenuPrefabs.Set(effects, "m_idleEffect", MakeEffect("Idle", 10f, null));
+                MenuPrefabs.Set(effects, "m_hideEffect", MakeEffect("Hide", 10f, null));
 
                 head = new GameObject("RollingHead").AddComponent<SpiritObject>();
                 head.transform.position = new Vector3(5f, 0f, 0f);
                 head.m_transitionDuration = 0.2f;
                 RollingHeadEffectsController rolling = head.gameObject.AddComponent<RollingHeadEffectsController>();
-                BoatTests.Set(rolling, "m_awakeEffect", MakeEffect("Awake", 10f, null));
-                BoatTests.Set(rolling, "m_rollEffect", MakeEffect("Roll", 10f, null));
-                BoatTests.Set(rolling, "m_sleepEffect", MakeEffect("Sleep", 10f, null));
+                MenuPrefabs.Set(rolling, "m_awakeEffect", MakeEffect("Awake", 10f, null));
+                MenuPrefabs.Set(rolling, "m_rollEffect", MakeEffect("Roll", 10f, null));
+                MenuPrefabs.Set(rolling, "m_sleepEffect", MakeEffect("Sleep", 10f, null));
             });
             Boot.Frames(1);
             Assert.NotNull(Playing("Roll"));
@@ -196,18 +196,18 @@ namespace NeverAlone.Tests
                 bone = new GameObject("Tip").transform;
                 bone.parent = branch.transform;
                 SpiritBranchEffectsController creak = branch.AddComponent<SpiritBranchEffectsController>();
-                BoatTests.Set(creak, "m_showEffect", MakeEffect("Show", 10f, null));
-                BoatTests.Set(creak, "m_idleEffect", MakeEffect("Idle", 10f, null));
-                BoatTests.Set(creak, "m_hideEffect", MakeEffect("Hide", 10f, null));
-                BoatTests.Set(creak, "m_sourceBone", bone);
-                BoatTests.Set(creak, "m_creakEffect", MakeEffect("Creak", 10f, null));
+                MenuPrefabs.Set(creak, "m_showEffect", MakeEffect("Show", 10f, null));
+                MenuPrefabs.Set(creak, "m_idleEffect", MakeEffect("Idle", 10f, null));
+                MenuPrefabs.Set(creak, "m_hideEffect", MakeEffect("Hide", 10f, null));
+                MenuPrefabs.Set(creak, "m_sourceBone", bone);
+                MenuPrefabs.Set(creak, "m_creakEffect", MakeEffect("Creak", 10f, null));
 
                 head = new GameObject("RollingHead").AddComponent<SpiritObject>();
                 RollingHeadEffectsController rolling = head.gameObject.AddComponent<RollingHeadEffectsController>();
-                BoatTests.Set(rolling, "m_awakeEffect", MakeEffect("Awake", 10f, null));
-                BoatTests.Set(rolling, "m_rollEffect", MakeEffect("Roll", 10f, null));
-                BoatTests.Set(rolling, "m_sleepEffect", MakeEffect("Sleep", 10f, null));
-                BoatTests.Set(rolling, "m_rollMaxSpeedHint", 2f);
+                MenuPrefabs.Set(rolling, "m_awakeEffect", MakeEffect("Awake", 10f, null));
+                MenuPrefabs.Set(rolling, "m_rollEffect", MakeEffect("Roll", 10f, null));
+                MenuPrefabs.Set(rolling, "m_sleepEffect", MakeEffect("Sleep", 10f, null));
+                MenuPrefabs.Set(rolling, "m_rollMaxSpeedHint", 2f);
 
                 GameObject water = new GameObject("Lake");
                 water.transform.position = new Vector3(20f, -5f, 0f);
@@ -222,8 +222,8 @@ namespace NeverAlone.Tests
                 walker.AddComponent<WaterDetectionController>();
                 walker.AddComponent<VelocityAggregate>();
                 SpiritWalkerAnimationEffectsController wading = walker.AddComponent<SpiritWalkerAnimationEffectsController>();
-                BoatTests.Set(wading, "m_aboveWaterMovementEffect", MakeEffect("Above", 10f, null));
-                BoatTests.Set(wading, "m_belowWaterMovementEffect", MakeEffect("Below", 10f, null));
+                MenuPrefabs.Set(wading, "m_aboveWaterMovementEffect", MakeEffect("Above", 10f, null));
+                MenuPrefabs.Set(wading, "m_belowWaterMovementEffect", MakeEffect("Below", 10f, null));
             });
             Boot.Frames(2);
             Assert.Equal(0f, Playing("Creak").Intensity);
@@ -249,12 +249,12 @@ namespace NeverAlone.Tests
         {
             Boot.Start();
             SurfaceEffectTable table = ScriptableObject.CreateInstance<SurfaceEffectTable>();
-            BoatTests.Set(table, "mSurfaceEffectSnow", MakeEffect("SnowHit", 10f, null));
-            BoatTests.Set(table, "mSurfaceEffectIce", MakeEffect("IceHit", 10f, null));
+            MenuPrefabs.Set(table, "mSurfaceEffectSnow", MakeEffect("SnowHit", 10f, null));
+            MenuPrefabs.Set(table, "mSurfaceEffectIce", MakeEffect("IceHit", 10f, null));
             GameObject snowbank = new GameObject("Snowbank");
             snowbank.transform.position = new Vector3(0f, -0.5f, 0f);
             snowbank.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
-            BoatTests.Set(snowbank.AddComponent<SurfaceEffectReceiver>(), "m_surface", SurfaceEffectTable.SurfaceType.Snow);
+            MenuPrefabs.Set(snowbank.AddComponent<SurfaceEffectReceiver>(), "m_surface", SurfaceEffectTable.SurfaceType.Snow);
             // A 4 m square of lake, its texture a 4 by 4 atlas of surfaces.
             GameObject lake = new GameObject("Lake");
             Mesh quad = new Mesh();
@@ -262,7 +262,7 @@ namespace NeverAlone.Tests
             quad.uv = new[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) };
             quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
             lake.AddComponent<MeshCollider>().sharedMesh = quad;
-            BoatTests.Set(lake.AddComponent<SurfaceEffectReceiver>(), "m_overrideSurfaceSample", false);
+            MenuPrefabs.Set(lake.AddComponent<SurfaceEffectReceiver>(), "m_overrideSurfaceSample", false);
             foreach (Vector3 at in new[] { new Vector3(0f, 1f, 0f), new Vector3(11.2f, 1f, 1.2f) })
             {
                 Engine.Build(() =>
@@ -272,7 +272,7 @@ namespace NeverAlone.Tests
                     stone.transform.position = at;
                     stone.AddComponent<SphereCollider>().radius = 0.2f;
                     stone.AddComponent<Rigidbody>();
-                    BoatTests.Set(stone.AddComponent<SurfaceEffectSender>(), "m_surfaceEffects", table);
+                    MenuPrefabs.Set(stone.AddComponent<SurfaceEffectSender>(), "m_surfaceEffects", table);
                 });
             }
 
@@ -292,11 +292,11 @@ namespace NeverAlone.Tests
             Boot.Start();
             AudioClip crunch1 = new AudioClip { name = "Crunch1" }, crunch2 = new AudioClip { name = "Crunch2" };
             AudioClipBank bank = Bank<AudioClipBank, AudioClip>(AssetBankSelectMode.Linear, crunch1, crunch2);
-            BoatTests.Set(bank, "m_volumeMin", 0.5f);
-            BoatTests.Set(bank, "m_volumeMax", 0.8f);
-            BoatTests.Set(bank, "m_pitchMin", 0.9f);
-            BoatTests.Set(bank, "m_pitchMax", 1.1f);
-            BoatTests.Set(bank, "m_dopplerMax", 1f);
+            MenuPrefabs.Set(bank, "m_volumeMin", 0.5f);
+            MenuPrefabs.Set(bank, "m_volumeMax", 0.8f);
+            MenuPrefabs.Set(bank, "m_pitchMin", 0.9f);
+            MenuPrefabs.Set(bank, "m_pitchMax", 1.1f);
+            MenuPrefabs.Set(bank, "m_dopplerMax", 1f);
             for (int i = 0; i < 4; ++i)
             {
                 AudioSource source = bank.InstantiateAndConfigureAudioSource();

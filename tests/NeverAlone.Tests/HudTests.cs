@@ -133,7 +133,7 @@ namespace NeverAlone.Tests
             Assert.IsType<PauseMenuUIPage>(Pages.Top);
 
             // A new region relabels the HUD's localized labels.
-            GameObject back = Pages.Child(ui.gameObject, "Back");
+            GameObject back = MenuPrefabs.Child(ui.gameObject, "Back");
             UILabel label = back.AddComponent<UILabel>();
             back.AddComponent<UILocalize>().key = "UI.Back";
             SystemNotifier.Instance.Notify((uint)SystemNotification.REGION, 0u, null);
@@ -157,8 +157,8 @@ namespace NeverAlone.Tests
             prefab.gameObject.AddComponent<TweenAlpha>();
             CreditsMenu credits = prefab.gameObject.AddComponent<CreditsMenu>();
             credits.m_credits = new TextAsset("Never Alone\nKisima Ingitchuna");
-            credits.m_creditsLabel = Pages.Child(prefab.gameObject, "Label").AddComponent<UILabel>();
-            Pages.Set(credits, "m_tween", credits.m_creditsLabel.gameObject.AddComponent<TweenAnchoredPosition>());
+            credits.m_creditsLabel = MenuPrefabs.Child(prefab.gameObject, "Label").AddComponent<UILabel>();
+            MenuPrefabs.Set(credits, "m_tween", credits.m_creditsLabel.gameObject.AddComponent<TweenAnchoredPosition>());
             credits.m_duration = 1f;
             ui.m_creditsMenuPrefab = prefab;
 

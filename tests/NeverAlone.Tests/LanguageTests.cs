@@ -16,10 +16,10 @@ namespace NeverAlone.Tests
             LanguagePickerBehavior behaviour = go.AddComponent<LanguagePickerBehavior>();
             PickerScrollRect picker = Pages.Picker(go, "Picker", RectTransform.Axis.Vertical);
             foreach (string code in new[] { "enUS", "frFR" })
-                Pages.Set(Pages.Item<LanguagePickerItemBehavior>(picker, code), "m_languageLongCode", code);
-            Pages.Set(behaviour, "m_pickerRect", picker);
-            Pages.Set(behaviour, "m_cancelButton", Pages.Child(go, "Cancel").AddComponent<Button>());
-            Pages.Set(behaviour, "m_confirmButton", Pages.Child(go, "Confirm").AddComponent<Button>());
+                MenuPrefabs.Set(Pages.Item<LanguagePickerItemBehavior>(picker, code), "m_languageLongCode", code);
+            MenuPrefabs.Set(behaviour, "m_pickerRect", picker);
+            MenuPrefabs.Set(behaviour, "m_cancelButton", MenuPrefabs.Child(go, "Cancel").AddComponent<Button>());
+            MenuPrefabs.Set(behaviour, "m_confirmButton", MenuPrefabs.Child(go, "Confirm").AddComponent<Button>());
             Engine.AddPersistentListener(behaviour.onConfirm, options, "SetLanguage");
             return behaviour;
         }
@@ -78,18 +78,18 @@ namespace NeverAlone.Tests
             Engine.Build(() =>
             {
                 LanguageCarouselPickerItem item = Pages.Item<LanguageCarouselPickerItem>(carousel, "Language");
-                Pages.Set(item, "m_parentPage", page);
-                Pages.Set(item, "m_canvasGroup", item.gameObject.AddComponent<CanvasGroup>());
+                MenuPrefabs.Set(item, "m_parentPage", page);
+                MenuPrefabs.Set(item, "m_canvasGroup", item.gameObject.AddComponent<CanvasGroup>());
                 ToggleGroup group = item.gameObject.AddComponent<ToggleGroup>();
-                Transform indicator = Pages.Child(item.gameObject, "Indicator").transform;
+                Transform indicator = MenuPrefabs.Child(item.gameObject, "Indicator").transform;
                 for (int i = 0; i < 2; ++i)
                 {
-                    GameObject go = Pages.Child(item.gameObject, i == 0 ? "enUS" : "frFR");
+                    GameObject go = MenuPrefabs.Child(item.gameObject, i == 0 ? "enUS" : "frFR");
                     go.transform.localPosition = new Vector3(0f, -40f * i, 0f);
                     go.AddComponent<Toggle>().group = group;
                     LanguageToggleBehavior toggle = go.AddComponent<LanguageToggleBehavior>();
-                    Pages.Set(toggle, "m_languageLongCode", go.name);
-                    Pages.Set(toggle, "m_selectionIndicator", indicator);
+                    MenuPrefabs.Set(toggle, "m_languageLongCode", go.name);
+                    MenuPrefabs.Set(toggle, "m_selectionIndicator", indicator);
                 }
             });
             Pages.UI.m_uiStack.Push(page);

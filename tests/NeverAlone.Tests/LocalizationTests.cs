@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using NeverAlone.Mobile;
@@ -19,11 +18,6 @@ namespace NeverAlone.Tests
             Application.systemLanguage = language;
             NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
             Engine.LoadScene(0);
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
         static T Label<T>(string name) where T : Component
@@ -80,11 +74,11 @@ namespace NeverAlone.Tests
                 subtitle.gameObject.AddComponent<FontSettings>().m_type = FontSettings.FontType.Subtitle;
                 subtitle.LocalizationId = "UI.Missing";
                 MobilePlatformLocalizeText mobile = Label<MobilePlatformLocalizeText>("Mobile");
-                Set(mobile, "m_androidLocId", "UI.Mobile.TapToContinue");
+                MenuPrefabs.Set(mobile, "m_androidLocId", "UI.Mobile.TapToContinue");
                 LocalizeTextExplicit explicitText = Label<LocalizeTextExplicit>("Explicit");
                 Font french = new Font();
-                Set(explicitText, "m_enUS", new LocalizeTextExplicit.LocalizationPair { m_text = "Hello", m_font = new Font() });
-                Set(explicitText, "m_frFR", new LocalizeTextExplicit.LocalizationPair { m_text = "Bonjour", m_font = french });
+                MenuPrefabs.Set(explicitText, "m_enUS", new LocalizeTextExplicit.LocalizationPair { m_text = "Hello", m_font = new Font() });
+                MenuPrefabs.Set(explicitText, "m_frFR", new LocalizeTextExplicit.LocalizationPair { m_text = "Bonjour", m_font = french });
             });
             Boot.Frames(1);
             Assert.Equal("Retour", text.GetComponent<Text>().text);

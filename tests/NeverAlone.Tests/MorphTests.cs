@@ -139,7 +139,7 @@ namespace NeverAlone.Tests
                 fogAlpha.m_strengthToAlphaCurve = AnimationCurve.Linear(0f, 0f, 24f, 1f);
 
                 WeatherManager weather = Part<WeatherManager>("Weather", zone.transform);
-                BoatTests.Set(weather, "m_particleAngleCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+                MenuPrefabs.Set(weather, "m_particleAngleCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
                 Transform pivot = new GameObject("SnowPivot").transform;
                 pivot.parent = weather.transform;
                 snow = Part<ParticleSystem>("Snow", pivot);

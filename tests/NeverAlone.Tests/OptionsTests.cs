@@ -17,9 +17,9 @@ namespace NeverAlone.Tests
             GameObject go = Engine.CreatePrefab("Options");
             go.AddComponent<RectTransform>();
             OptionsUIPage page = go.AddComponent<OptionsUIPage>();
-            Pages.Set(page, "m_parentPage", page);
+            MenuPrefabs.Set(page, "m_parentPage", page);
             PickerScrollRect carousel = Pages.Picker(go, "Carousel", RectTransform.Axis.Horizontal);
-            Pages.Set(page, "m_scrollRect", carousel);
+            MenuPrefabs.Set(page, "m_scrollRect", carousel);
             var rows = new[]
             {
                 new[] { "GameplayHints", "GameSubtitles", "InsightSubtitles" },
@@ -32,35 +32,35 @@ namespace NeverAlone.Tests
             foreach (string[] group in rows)
             {
                 OptionsCarouselPickerItem carouselPage = Pages.Item<OptionsCarouselPickerItem>(carousel, group[0] + "Page");
-                Pages.Set(carouselPage, "m_parentPage", page);
-                Pages.Set(carouselPage, "m_canvasGroup", carouselPage.gameObject.AddComponent<CanvasGroup>());
+                MenuPrefabs.Set(carouselPage, "m_parentPage", page);
+                MenuPrefabs.Set(carouselPage, "m_canvasGroup", carouselPage.gameObject.AddComponent<CanvasGroup>());
                 var items = new List<MenuItemBehavior>();
                 foreach (string row in group)
                 {
-                    GameObject rowObject = Pages.Child(carouselPage.gameObject, row);
+                    GameObject rowObject = MenuPrefabs.Child(carouselPage.gameObject, row);
                     PickerMenuItem item = rowObject.AddComponent<PickerMenuItem>();
-                    Pages.Set(item, "m_parentPage", page);
-                    Pages.Set(item, "m_selectionObject", Pages.Child(rowObject, "Selection"));
+                    MenuPrefabs.Set(item, "m_parentPage", page);
+                    MenuPrefabs.Set(item, "m_selectionObject", MenuPrefabs.Child(rowObject, "Selection"));
                     int count = row.EndsWith("Volume") ? 11 : row == "GamepadSensitivity" ? 3 : 2;
                     PickerScrollRect picker = Pages.IntPicker(rowObject, "Picker", Pages.Range(count));
-                    Pages.Set(item, "m_scrollRect", picker);
-                    Pages.Set(page, fields[field++], picker);
+                    MenuPrefabs.Set(item, "m_scrollRect", picker);
+                    MenuPrefabs.Set(page, fields[field++], picker);
                     string apply = row == "GamepadLayout" ? "ApplyGamepadLayout" : row == "GamepadSensitivity" ? "ApplyGamepadSensitivity"
                         : row == "InsightSubtitles" ? "ApplyInsightSubtitlesSetting" : "Apply" + row + "Setting";
                     Engine.AddPersistentListener(picker.OnFocusedItemChanged, page, apply);
                     items.Add(item);
                 }
-                Pages.Set(carouselPage, "m_menuItems", items);
+                MenuPrefabs.Set(carouselPage, "m_menuItems", items);
             }
             foreach (string name in new[] { "Twitter", "Facebook" })
             {
-                Button button = Pages.Child(go, name + "SignOut").AddComponent<Button>();
-                Pages.Set(page, "m_" + name.ToLower() + "SignOutButton", button);
+                Button button = MenuPrefabs.Child(go, name + "SignOut").AddComponent<Button>();
+                MenuPrefabs.Set(page, "m_" + name.ToLower() + "SignOutButton", button);
                 Engine.AddPersistentListener(button.onClick, page, "SignOutOf" + name);
             }
-            Pages.Set(page, "m_insightDataPopupPrefab", Pages.Page<ConfirmDenyUIPage>("DeleteInsightData"));
-            Pages.Set(page, "m_saveDataPopupPrefab", Pages.Page<ConfirmDenyUIPage>("DeleteSaveData"));
-            Pages.Set(page, "m_facebookAppSignoutPrefab", Pages.Page<ErrorUIPage>("FacebookAppSignout"));
+            MenuPrefabs.Set(page, "m_insightDataPopupPrefab", Pages.Page<ConfirmDenyUIPage>("DeleteInsightData"));
+            MenuPrefabs.Set(page, "m_saveDataPopupPrefab", Pages.Page<ConfirmDenyUIPage>("DeleteSaveData"));
+            MenuPrefabs.Set(page, "m_facebookAppSignoutPrefab", Pages.Page<ErrorUIPage>("FacebookAppSignout"));
             return page;
         }
 

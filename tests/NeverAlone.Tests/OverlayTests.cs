@@ -104,9 +104,9 @@ namespace NeverAlone.Tests
             Engine.Build(() =>
             {
                 CameraVeil veil = Camera.main.gameObject.AddComponent<CameraVeil>();
-                WorldScene.Set(veil, "m_dyingTexture", dying);
-                WorldScene.Set(veil, "m_dyingCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
-                WorldScene.Set(veil, "m_respawnCurve", AnimationCurve.Linear(0f, 1f, 1f, 0f));
+                MenuPrefabs.Set(veil, "m_dyingTexture", dying);
+                MenuPrefabs.Set(veil, "m_dyingCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+                MenuPrefabs.Set(veil, "m_respawnCurve", AnimationCurve.Linear(0f, 1f, 1f, 0f));
             });
             WorldScene.Player(ActorType.Girl, Vector3.zero);
             Boot.Frames(2);

@@ -50,7 +50,7 @@ namespace NeverAlone.Tests
             {
                 nested.AddComponent<UIStack>();
                 nested.AddComponent<NestedMenuBehavior>();
-                Pages.Set(nested.GetComponent<NestedMenuBehavior>(), "m_initialPage", initial);
+                MenuPrefabs.Set(nested.GetComponent<NestedMenuBehavior>(), "m_initialPage", initial);
             });
             Boot.Frames(1);
             UIStack inner = nested.GetComponent<UIStack>();

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using NeverAlone.UI;
@@ -55,51 +54,29 @@ namespace NeverAlone.Tests
             return go.AddComponent<T>();
         }
 
-        public static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        // Sets a serialized field that the inspector shows but the code keeps private.
-        public static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new System.MissingFieldException(field);
-        }
-
         // A picker: a scroll rect 100 units square whose content a picker layout group lays out
         // along the axis; its items are added with Item.
         public static PickerScrollRect Picker(GameObject parent, string name, RectTransform.Axis axis)
         {
-            GameObject go = Child(parent, name);
+            GameObject go = MenuPrefabs.Child(parent, name);
             go.AddComponent<RectTransform>();
             PickerScrollRect picker = go.AddComponent<PickerScrollRect>();
-            GameObject content = Child(go, "Content");
+            GameObject content = MenuPrefabs.Child(go, "Content");
             content.AddComponent<RectTransform>();
             PickerLayoutGroup layout = content.AddComponent<PickerLayoutGroup>();
-            Set(layout, "m_axis", axis);
+            MenuPrefabs.Set(layout, "m_axis", axis);
             picker.content = (RectTransform)content.transform;
             picker.horizontal = axis == RectTransform.Axis.Horizontal;
             picker.vertical = !picker.horizontal;
             picker.movementType = ScrollRect.MovementType.Unrestricted;
-            Set(picker, "m_layoutGroup", layout);
+            MenuPrefabs.Set(picker, "m_layoutGroup", layout);
             return picker;
         }
 
         // An item of the picker, 100 units square, with an image that takes the pointer.
         public static T Item<T>(PickerScrollRect picker, string name) where T : PickerItemBehavior
         {
-            GameObject go = Child(picker.content.gameObject, name);
+            GameObject go = MenuPrefabs.Child(picker.content.gameObject, name);
             go.AddComponent<RectTransform>();
             go.AddComponent<Image>();
             return go.AddComponent<T>();
@@ -110,7 +87,7 @@ namespace NeverAlone.Tests
         {
             PickerScrollRect picker = Picker(parent, name, RectTransform.Axis.Horizontal);
             foreach (int value in values)
-                Set(Item<IntPickerItem>(picker, "Item" + value), "m_value", value);
+                MenuPrefabs.Set(Item<IntPickerItem>(picker, "Item" + value), "m_value", value);
             return picker;
         }
 

@@ -13,26 +13,26 @@ namespace NeverAlone.Tests
         public static PauseMenuUIPage PauseMenu()
         {
             PauseMenuUIPage page = Pages.Page<PauseMenuUIPage>("PauseMenu");
-            GameObject toolbar = Pages.Child(page.gameObject, "Toolbar");
+            GameObject toolbar = MenuPrefabs.Child(page.gameObject, "Toolbar");
             ToggleGroup group = toolbar.AddComponent<ToggleGroup>();
             ToolbarBehavior bar = toolbar.AddComponent<ToolbarBehavior>();
-            Pages.Set(bar, "m_parentPage", page);
-            Pages.Set(bar, "m_cycleIconsObject", Pages.Child(toolbar, "CycleIcons").AddComponent<RectTransform>());
-            Pages.Set(bar, "m_leftButton", SideButton(toolbar, "Left"));
-            Pages.Set(bar, "m_rightButton", SideButton(toolbar, "Right"));
+            MenuPrefabs.Set(bar, "m_parentPage", page);
+            MenuPrefabs.Set(bar, "m_cycleIconsObject", MenuPrefabs.Child(toolbar, "CycleIcons").AddComponent<RectTransform>());
+            MenuPrefabs.Set(bar, "m_leftButton", SideButton(toolbar, "Left"));
+            MenuPrefabs.Set(bar, "m_rightButton", SideButton(toolbar, "Right"));
             string[] tabs = { "Options", "ChapterSelect" };
             for (int i = 0; i < tabs.Length; ++i)
             {
                 MenuUIPage tabPage = Pages.Page<MenuUIPage>(tabs[i] + "Page");
                 tabPage.transform.SetParent(page.transform, false);
                 tabPage.gameObject.SetActive(i == 0);
-                GameObject go = Pages.Child(toolbar, tabs[i] + "Tab");
+                GameObject go = MenuPrefabs.Child(toolbar, tabs[i] + "Tab");
                 Toggle toggle = go.AddComponent<Toggle>();
                 toggle.isOn = i == 0;
                 toggle.group = group;
                 ToolbarTabBehavior tab = go.AddComponent<ToolbarTabBehavior>();
-                Pages.Set(tab, "m_uiPage", tabPage);
-                Pages.Set(tab, "m_type", (ToolbarTabBehavior.TabType)System.Enum.Parse(typeof(ToolbarTabBehavior.TabType), tabs[i]));
+                MenuPrefabs.Set(tab, "m_uiPage", tabPage);
+                MenuPrefabs.Set(tab, "m_type", (ToolbarTabBehavior.TabType)System.Enum.Parse(typeof(ToolbarTabBehavior.TabType), tabs[i]));
                 Engine.AddPersistentListener(toggle.onValueChanged, tab, "OnValueChanged");
             }
             return page;
@@ -40,7 +40,7 @@ namespace NeverAlone.Tests
 
         static Button SideButton(GameObject parent, string name)
         {
-            GameObject go = Pages.Child(parent, name);
+            GameObject go = MenuPrefabs.Child(parent, name);
             Button button = go.AddComponent<Button>();
             button.image = go.AddComponent<Image>();
             return button;

@@ -27,33 +27,33 @@ namespace NeverAlone.Tests
             for (int i = 0; i < 5; ++i)
             {
                 CarouselPickerItemBehavior item = Pages.Item<CarouselPickerItemBehavior>(picker, "Item" + i);
-                Pages.Set(item, "m_parentPage", page);
+                MenuPrefabs.Set(item, "m_parentPage", page);
                 CarouselAnimatedPickerItem animated = item.gameObject.AddComponent<CarouselAnimatedPickerItem>();
-                Pages.Set(animated, "m_renderersToFade", new List<CanvasRenderer> { item.GetComponent<CanvasRenderer>() ?? item.gameObject.AddComponent<CanvasRenderer>() });
+                MenuPrefabs.Set(animated, "m_renderersToFade", new List<CanvasRenderer> { item.GetComponent<CanvasRenderer>() ?? item.gameObject.AddComponent<CanvasRenderer>() });
             }
             foreach (PickerButton.Action action in new[] { PickerButton.Action.Increment, PickerButton.Action.Decrement })
             {
-                GameObject go = Pages.Child(page.gameObject, action.ToString());
+                GameObject go = MenuPrefabs.Child(page.gameObject, action.ToString());
                 Rect(go, new Vector2(action == PickerButton.Action.Increment ? 300f : -300f, 0f), new Vector2(100f, 100f));
                 go.AddComponent<Image>();
                 PickerButton button = go.AddComponent<PickerButton>();
-                Pages.Set(button, "m_scrollRect", picker);
-                Pages.Set(button, "m_action", action);
+                MenuPrefabs.Set(button, "m_scrollRect", picker);
+                MenuPrefabs.Set(button, "m_action", action);
             }
-            GameObject slider = Pages.Child(page.gameObject, "PageControl");
+            GameObject slider = MenuPrefabs.Child(page.gameObject, "PageControl");
             Rect(slider, new Vector2(0f, -150f), new Vector2(500f, 20f));
             slider.AddComponent<Image>();
             for (int i = 0; i < 5; ++i)
             {
-                GameObject icon = Pages.Child(slider, "Icon" + i);
+                GameObject icon = MenuPrefabs.Child(slider, "Icon" + i);
                 icon.AddComponent<Image>();
                 DynamicPageControlIconBehavior behaviour = icon.AddComponent<DynamicPageControlIconBehavior>();
-                Pages.Set(behaviour, "m_unlockedSprite", new Sprite { name = "Unlocked" });
-                Pages.Set(behaviour, "m_lockedSprite", new Sprite { name = "Locked" });
+                MenuPrefabs.Set(behaviour, "m_unlockedSprite", new Sprite { name = "Unlocked" });
+                MenuPrefabs.Set(behaviour, "m_lockedSprite", new Sprite { name = "Locked" });
             }
             DynamicPageControl control = slider.AddComponent<DynamicPageControl>();
             control.maxValue = 4f;
-            Pages.Set(control, "m_scrollRect", picker);
+            MenuPrefabs.Set(control, "m_scrollRect", picker);
             return page;
         }
 
@@ -176,10 +176,10 @@ namespace NeverAlone.Tests
 
             // A page of buttons: Jump on its selected item clicks that item's button.
             MenuUIPage page = Object.Instantiate(Pages.Page<MenuUIPage>("Buttons"), Pages.UI.m_canvasRoot);
-            Button button = Pages.Child(page.gameObject, "Resume").AddComponent<Button>();
-            ButtonMenuItem item = Pages.Child(page.gameObject, "ResumeItem").AddComponent<ButtonMenuItem>();
-            Pages.Set(item, "m_parentPage", page);
-            Pages.Set(item, "m_button", button);
+            Button button = MenuPrefabs.Child(page.gameObject, "Resume").AddComponent<Button>();
+            ButtonMenuItem item = MenuPrefabs.Child(page.gameObject, "ResumeItem").AddComponent<ButtonMenuItem>();
+            MenuPrefabs.Set(item, "m_parentPage", page);
+            MenuPrefabs.Set(item, "m_button", button);
 
             int clicks = 0;
             button.onClick.AddListener(() => ++clicks);

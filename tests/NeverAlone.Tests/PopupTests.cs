@@ -64,8 +64,8 @@ namespace NeverAlone.Tests
         {
             Pages.ToTitle();
             PermissionsPopupUIPage prefab = Pages.Page<PermissionsPopupUIPage>("Permissions");
-            Button ok = Pages.Child(prefab.gameObject, "Ok").AddComponent<Button>();
-            Pages.Set(prefab, "m_confirmButton", ok);
+            Button ok = MenuPrefabs.Child(prefab.gameObject, "Ok").AddComponent<Button>();
+            MenuPrefabs.Set(prefab, "m_confirmButton", ok);
             Engine.AddPersistentListener(ok.onClick, prefab, "OnConfirm");
             PermissionsPopupUIPage popup = Object.Instantiate(prefab, Pages.UI.m_canvasRoot);
             popup.gameObject.SetActive(false);

@@ -144,9 +144,9 @@ namespace NeverAlone.Tests
             Engine.Build(() =>
             {
                 FrameRateModulator modulator = go.AddComponent<FrameRateModulator>();
-                Pages.Set(modulator, "m_framerateCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
-                Pages.Set(modulator, "m_insertionFrequency", 1);
-                Pages.Set(modulator, "m_maxDelay", 0.01f);
+                MenuPrefabs.Set(modulator, "m_framerateCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
+                MenuPrefabs.Set(modulator, "m_insertionFrequency", 1);
+                MenuPrefabs.Set(modulator, "m_maxDelay", 0.01f);
             });
             Engine.Step(Boot.Dt);
             PerfCounter counter = new PerfCounter();

@@ -35,9 +35,9 @@ namespace NeverAlone.Tests
             GameObject go = Engine.CreatePrefab("ChangePanel");
             SceneChangesPanelBehavior panel = go.AddComponent<SceneChangesPanelBehavior>();
             foreach (string name in new[] { "Name", "Info" })
-                Pages.Set(panel, "m_" + (name == "Name" ? "displayName" : "info"), Pages.Child(go, name).AddComponent<Text>());
-            Pages.Set(panel, "m_doButton", Pages.Child(go, "Do").AddComponent<Button>());
-            Pages.Set(panel, "m_undoButton", Pages.Child(go, "Undo").AddComponent<Button>());
+                MenuPrefabs.Set(panel, "m_" + (name == "Name" ? "displayName" : "info"), MenuPrefabs.Child(go, name).AddComponent<Text>());
+            MenuPrefabs.Set(panel, "m_doButton", MenuPrefabs.Child(go, "Do").AddComponent<Button>());
+            MenuPrefabs.Set(panel, "m_undoButton", MenuPrefabs.Child(go, "Undo").AddComponent<Button>());
             return panel;
         }
 
@@ -57,8 +57,8 @@ namespace NeverAlone.Tests
             GameObject list = new GameObject("SceneChanges");
             list.SetActive(false);
             SceneChangesBehavior changes = list.AddComponent<SceneChangesBehavior>();
-            Pages.Set(changes, "m_panelPrefab", PanelPrefab());
-            Pages.Set(changes, "m_grid", grid.transform);
+            MenuPrefabs.Set(changes, "m_panelPrefab", PanelPrefab());
+            MenuPrefabs.Set(changes, "m_grid", grid.transform);
             list.SetActive(true);
             Boot.Frames(1);
             Transform fishPanel = grid.transform.Find(typeof(RenderingFix_FishRendererMovedToDefaultLayer).ToString());
@@ -89,12 +89,12 @@ namespace NeverAlone.Tests
             SceneChangeMenuMobile menuPrefab = Engine.CreatePrefab("SceneChangeMenu").AddComponent<SceneChangeMenuMobile>();
             menuPrefab.gameObject.AddComponent<UIWidget>();
             menuPrefab.gameObject.AddComponent<TweenAlpha>();
-            menuPrefab.m_grid = Pages.Child(menuPrefab.gameObject, "Grid").AddComponent<UIGrid>();
+            menuPrefab.m_grid = MenuPrefabs.Child(menuPrefab.gameObject, "Grid").AddComponent<UIGrid>();
             SceneChangeMenuItem rowPrefab = Engine.CreatePrefab("Row").AddComponent<SceneChangeMenuItem>();
-            rowPrefab.m_displayName = Pages.Child(rowPrefab.gameObject, "Name").AddComponent<UILabel>();
-            rowPrefab.m_info = Pages.Child(rowPrefab.gameObject, "Info").AddComponent<UILabel>();
-            rowPrefab.m_do = Pages.Child(rowPrefab.gameObject, "Do").AddComponent<UIButton>();
-            rowPrefab.m_undo = Pages.Child(rowPrefab.gameObject, "Undo").AddComponent<UIButton>();
+            rowPrefab.m_displayName = MenuPrefabs.Child(rowPrefab.gameObject, "Name").AddComponent<UILabel>();
+            rowPrefab.m_info = MenuPrefabs.Child(rowPrefab.gameObject, "Info").AddComponent<UILabel>();
+            rowPrefab.m_do = MenuPrefabs.Child(rowPrefab.gameObject, "Do").AddComponent<UIButton>();
+            rowPrefab.m_undo = MenuPrefabs.Child(rowPrefab.gameObject, "Undo").AddComponent<UIButton>();
             menuPrefab.m_itemPrefab = rowPrefab;
             SceneChangeMenuMobile menu = NGUITools.AddChild(Pages.UI.m_root.gameObject, menuPrefab.gameObject).GetComponent<SceneChangeMenuMobile>();
             menu.ResetInitShow();

@@ -46,10 +46,10 @@ namespace NeverAlone.Tests
             Zone zone = UnityEngine.Object.FindObjectOfType<Zone>();
             Engine.Build(() =>
             {
-                GameObject camera = Child(zone.gameObject, "GameCamera");
+                GameObject camera = MenuPrefabs.Child(zone.gameObject, "GameCamera");
                 camera.AddComponent<Camera>();
                 camera.AddComponent<DynamicCamera>();
-                GameObject letterbox = Child(camera, "Letterbox");
+                GameObject letterbox = MenuPrefabs.Child(camera, "Letterbox");
                 letterbox.AddComponent<Camera>().orthographic = true;
                 camera.AddComponent<AspectRatio>().m_orthoCamera = letterbox.GetComponent<Camera>();
                 camera.AddComponent<CameraTransitionController>();
@@ -57,37 +57,30 @@ namespace NeverAlone.Tests
 
                 GameObject girl = Engine.CreatePrefab("Girl");
                 girl.AddComponent<CharacterAnimBase>();
-                GameObject spawner = Child(zone.gameObject, "GirlSpawner");
+                GameObject spawner = MenuPrefabs.Child(zone.gameObject, "GirlSpawner");
                 spawner.transform.position = new Vector3(1f, 0f, 0f);
                 spawner.AddComponent<PlayerSpawner>().m_playerPrefab = girl;
                 for (int index = 1; index <= 2; ++index)
                 {
-                    Checkpoint checkpoint = Child(zone.gameObject, "Checkpoint" + index).AddComponent<Checkpoint>();
+                    Checkpoint checkpoint = MenuPrefabs.Child(zone.gameObject, "Checkpoint" + index).AddComponent<Checkpoint>();
                     checkpoint.transform.position = new Vector3(10f * index, 0f, 0f);
                     checkpoint.m_index = index;
                     checkpoint.m_finalizeObjects = new RestoreSupport[0];
                     checkpoint.m_markAsDeleteOnRespawn = new UniqueObject[0];
                     checkpoint.m_updatedCES = new CauseAndEffectSystem[0];
                 }
-                GameObject block = Child(zone.gameObject, "Block");
+                GameObject block = MenuPrefabs.Child(zone.gameObject, "Block");
                 block.transform.position = new Vector3(5f, 0f, 0f);
                 RestoreSupport restore = block.AddComponent<RestoreSupport>();
                 restore.m_relatedRestorableObjects = new UniqueObject[0];
                 restore.m_rememberToDestroyIfReparented = new UniqueObject[0];
-                LogoScreens fade = Child(zone.gameObject, "Fade").AddComponent<LogoScreens>();
+                LogoScreens fade = MenuPrefabs.Child(zone.gameObject, "Fade").AddComponent<LogoScreens>();
                 fade.m_curve = new AnimationCurve(new Keyframe(0f, 1f));
             });
             Boot.Frames(5);
             Assert.True(GamestateManager.Instance.IsGamePlaying());
             UnityEngine.Object.FindObjectOfType<PlayerSpawner>().Spawn();
             return zone;
-        }
-
-        internal static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
         }
 
         internal static Checkpoint Checkpoint(Zone zone, int index)
@@ -210,7 +203,7 @@ namespace NeverAlone.Tests
             Start(Boot.NewDataFolder());
             ZoneManager.Instance.LoadScene(Chapter1, true, false);
             Zone zone = Enter("Chapter1");
-            EnduranceManager endurance = Child(zone.gameObject, "Endurance").AddComponent<EnduranceManager>();
+            EnduranceManager endurance = MenuPrefabs.Child(zone.gameObject, "Endurance").AddComponent<EnduranceManager>();
             Boot.Frames(1);
             Game.Acquire<VariableDatabase>().SetInt("Fish.Caught", 2);
             endurance.ApplyDamage(endurance.m_enduranceMax);

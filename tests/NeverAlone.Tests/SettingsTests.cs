@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using NeverAlone.Mobile;
 using Xunit;
@@ -25,20 +24,20 @@ namespace NeverAlone.Tests
                 GameObject go = new GameObject("OptionsPage");
                 go.AddComponent<TweenAlpha>();
                 panel = go.AddComponent<MenuPanel>();
-                GameObject grid = SaveTests.Child(go, "Grid");
+                GameObject grid = MenuPrefabs.Child(go, "Grid");
                 grid.AddComponent<UIGrid>();
                 panel.m_menu = grid.transform;
                 MenuList[] made = new MenuList[lists.Length];
                 for (int i = 0; i < lists.Length; ++i)
                 {
-                    GameObject item = SaveTests.Child(grid, "List" + i);
+                    GameObject item = MenuPrefabs.Child(grid, "List" + i);
                     made[i] = item.AddComponent<MenuList>();
                     made[i].m_type = MenuList.MenuListAction.OnOff;
                     made[i].m_grid = grid.GetComponent<UIGrid>();
                     made[i].m_selectionOptions = lists[i];
                     for (int j = 0; j < lists[i].Length; ++j)
                     {
-                        GameObject option = SaveTests.Child(item, "SelectionOption_" + j);
+                        GameObject option = MenuPrefabs.Child(item, "SelectionOption_" + j);
                         option.AddComponent<UIWidget>();
                         option.AddComponent<TweenAlpha>();
                         option.AddComponent<TweenPosition>();
@@ -61,11 +60,6 @@ namespace NeverAlone.Tests
             return new[] { new MenuList.MenuListOption { m_title = "English", m_dataString = "enUS" }, new MenuList.MenuListOption { m_title = "Français", m_dataString = "frFR" } };
         }
 
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-        }
-
         // The player picks an entry of a list and confirms it.
         static void Choose(MenuPanel page, MenuList list, int entry)
         {
@@ -77,7 +71,7 @@ namespace NeverAlone.Tests
         {
             return Page((panel, lists) =>
             {
-                Set(panel.gameObject.AddComponent<GameplayHintsSettings>(), "m_hintsList", lists[0]);
+                MenuPrefabs.Set(panel.gameObject.AddComponent<GameplayHintsSettings>(), "m_hintsList", lists[0]);
                 RumbleSettings rumble = panel.gameObject.AddComponent<RumbleSettings>();
                 rumble.m_settingsMenu = panel;
                 rumble.m_rumbleIndex = 1;

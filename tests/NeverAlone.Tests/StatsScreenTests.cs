@@ -14,7 +14,7 @@ namespace NeverAlone.Tests
             GameObject go = Engine.CreatePrefab("StatsPanel");
             FPSStatsPanelBehavior panel = go.AddComponent<FPSStatsPanelBehavior>();
             foreach (string field in new[] { "m_label", "m_frames", "m_pct30Plus", "m_pct20To30", "m_pct12To20", "m_pct0To12" })
-                Pages.Set(panel, field, Pages.Child(go, field.Substring(2)).AddComponent<Text>());
+                MenuPrefabs.Set(panel, field, MenuPrefabs.Child(go, field.Substring(2)).AddComponent<Text>());
             return panel;
         }
 
@@ -46,8 +46,8 @@ namespace NeverAlone.Tests
             GameObject screen = new GameObject("FPSStats");
             screen.SetActive(false);
             FPSStatsBehavior stats = screen.AddComponent<FPSStatsBehavior>();
-            Pages.Set(stats, "m_statsPrefab", PanelPrefab());
-            Pages.Set(stats, "m_grid", grid.transform);
+            MenuPrefabs.Set(stats, "m_statsPrefab", PanelPrefab());
+            MenuPrefabs.Set(stats, "m_grid", grid.transform);
             screen.SetActive(true);
             Assert.Equal(new[] { "0000_Boot--AreaA", "0001_Boot--AreaB", "9999Z_CURRENT_CHECKPOINT" },
                 Enumerable.Range(0, grid.transform.childCount).Select(i => grid.transform.GetChild(i).name));
@@ -67,10 +67,10 @@ namespace NeverAlone.Tests
             FPSStatsMenuMobile menuPrefab = Engine.CreatePrefab("FPSStatsMenu").AddComponent<FPSStatsMenuMobile>();
             menuPrefab.gameObject.AddComponent<UIWidget>();
             menuPrefab.gameObject.AddComponent<TweenAlpha>();
-            menuPrefab.m_grid = Pages.Child(menuPrefab.gameObject, "Grid").AddComponent<UIGrid>();
+            menuPrefab.m_grid = MenuPrefabs.Child(menuPrefab.gameObject, "Grid").AddComponent<UIGrid>();
             FPSStatsMenuItem rowPrefab = Engine.CreatePrefab("Row").AddComponent<FPSStatsMenuItem>();
             foreach (string field in new[] { "m_label", "m_frames", "m_pct30Plus", "m_pct20To30", "m_pct12To20", "m_pct0To12" })
-                typeof(FPSStatsMenuItem).GetField(field).SetValue(rowPrefab, Pages.Child(rowPrefab.gameObject, field).AddComponent<UILabel>());
+                typeof(FPSStatsMenuItem).GetField(field).SetValue(rowPrefab, MenuPrefabs.Child(rowPrefab.gameObject, field).AddComponent<UILabel>());
             menuPrefab.m_itemPrefab = rowPrefab;
             FPSStatsMenuMobile menu = NGUITools.AddChild(Pages.UI.m_root.gameObject, menuPrefab.gameObject).GetComponent<FPSStatsMenuMobile>();
             menu.ResetInitShow();
@@ -86,13 +86,13 @@ namespace NeverAlone.Tests
             variables.SetInt("Test.Counter", 5);
             VarDbEntryBehavior entryPrefab = Engine.CreatePrefab("Entry").AddComponent<VarDbEntryBehavior>();
             foreach (string field in new[] { "m_nameText", "m_valueText", "m_typeText" })
-                Pages.Set(entryPrefab, field, Pages.Child(entryPrefab.gameObject, field).AddComponent<Text>());
+                MenuPrefabs.Set(entryPrefab, field, MenuPrefabs.Child(entryPrefab.gameObject, field).AddComponent<Text>());
             GameObject panelObject = new GameObject("VarDb");
             VarDbDisplayBehavior display = panelObject.AddComponent<VarDbDisplayBehavior>();
-            Pages.Set(display, "m_entryPrefab", entryPrefab);
-            Pages.Set(display, "m_entryGroup", Pages.Child(panelObject, "Entries").AddComponent<VerticalLayoutGroup>());
-            Button populate = Pages.Child(panelObject, "Populate").AddComponent<Button>();
-            Pages.Set(display, "m_populateButton", populate);
+            MenuPrefabs.Set(display, "m_entryPrefab", entryPrefab);
+            MenuPrefabs.Set(display, "m_entryGroup", MenuPrefabs.Child(panelObject, "Entries").AddComponent<VerticalLayoutGroup>());
+            Button populate = MenuPrefabs.Child(panelObject, "Populate").AddComponent<Button>();
+            MenuPrefabs.Set(display, "m_populateButton", populate);
             display.Populate();
             VarDbEntryBehavior[] entries = panelObject.GetComponentsInChildren<VarDbEntryBehavior>();
             string[] keys;

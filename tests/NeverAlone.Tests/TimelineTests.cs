@@ -10,7 +10,7 @@ namespace NeverAlone.Tests
         static CinematicTimeline Line(string callback, params object[] events)
         {
             var line = new CinematicTimeline { CallbackParameter = callback };
-            WorldScene.Set(line, "m_eventList", new List<CinematicEvent>());
+            MenuPrefabs.Set(line, "m_eventList", new List<CinematicEvent>());
             for (int i = 0; i < events.Length; i += 2)
                 line.AddEvent(new CinematicEvent { ParameterName = (string)events[i], EventTime = (float)events[i + 1] });
             return line;

@@ -111,9 +111,9 @@ namespace NeverAlone.Tests
             bear.ThreatLevel = 2;
             DangerTrigger danger = WorldScene.Volume<DangerTrigger>(new Vector3(0f, 0f, 0f), new Vector3(4f, 4f, 4f), ActorType.Companion);
             Transform safety = new GameObject("Safety").transform;
-            WorldScene.Set(danger, "m_safeSpot", safety);
-            WorldScene.Set(danger, "m_threatAI", bear);
-            WorldScene.Set(danger, "m_threatLevel", 2);
+            MenuPrefabs.Set(danger, "m_safeSpot", safety);
+            MenuPrefabs.Set(danger, "m_threatAI", bear);
+            MenuPrefabs.Set(danger, "m_threatLevel", 2);
             FollowDistanceTrigger follow = WorldScene.Volume<FollowDistanceTrigger>(new Vector3(10f, 0f, 0f), new Vector3(4f, 4f, 4f), ActorType.Companion);
             follow.m_followDistance = 6f;
             follow.m_followIdleDistance = 2.5f;
@@ -201,9 +201,9 @@ namespace NeverAlone.Tests
             boat.gameObject.AddComponent<BoatSurfaceCurrentResponder>();
             GameObject gateWall = new GameObject("Gate");
             WeightGateTrigger gate = WorldScene.Volume<WeightGateTrigger>(new Vector3(30f, 0f, 0f), new Vector3(4f, 4f, 4f), ActorType.Girl);
-            WorldScene.Set(gate, "m_boat", boat);
-            WorldScene.Set(gate, "m_gateCollision", gateWall.AddComponent<BoxCollider>());
-            WorldScene.Set(gate, "m_relockWaitTime", 1f);
+            MenuPrefabs.Set(gate, "m_boat", boat);
+            MenuPrefabs.Set(gate, "m_gateCollision", gateWall.AddComponent<BoxCollider>());
+            MenuPrefabs.Set(gate, "m_relockWaitTime", 1f);
             Boot.Frames(2);
 
             girl.transform.position = Vector3.zero;
@@ -328,8 +328,8 @@ namespace NeverAlone.Tests
             thorns.TriggerChanged += (t, a) => told.Add(a.m_entering);
             // Spikes that a falling log sticks on, pushed into them along the spikes' direction.
             DamageTrigger spikes = WorldScene.Volume<DamageTrigger>(new Vector3(20f, 0f, 0f), new Vector3(2f, 2f, 2f), ActorType.Girl);
-            WorldScene.Set(spikes, "m_isSticky", true);
-            WorldScene.Set(spikes, "m_stickyVector", spikes.transform);
+            MenuPrefabs.Set(spikes, "m_isSticky", true);
+            MenuPrefabs.Set(spikes, "m_stickyVector", spikes.transform);
             GameObject log = new GameObject("Log");
             log.transform.position = new Vector3(20f, 3f, 0f);
             log.AddComponent<BoxCollider>();

@@ -9,7 +9,7 @@ namespace NeverAlone.Tests
         static GameObject ForDevice(EnableForInputDeviceBehavior.InputDevice device)
         {
             GameObject go = new GameObject(device.ToString());
-            Engine.Build(() => Pages.Set(go.AddComponent<EnableForInputDeviceBehavior>(), "m_inputDevice", device));
+            Engine.Build(() => MenuPrefabs.Set(go.AddComponent<EnableForInputDeviceBehavior>(), "m_inputDevice", device));
             return go;
         }
 
@@ -17,7 +17,7 @@ namespace NeverAlone.Tests
         static GameObject Display<T>(string key) where T : MonoBehaviour
         {
             GameObject display = new GameObject("Display");
-            GameObject label = Pages.Child(display, "Label");
+            GameObject label = MenuPrefabs.Child(display, "Label");
             label.AddComponent<UILabel>();
             label.AddComponent<UILocalize>().key = key;
             GameObject owner = new GameObject(typeof(T).Name);
@@ -95,7 +95,7 @@ namespace NeverAlone.Tests
             // shows; and the system that plays them.
             GameObject letters = new GameObject("Title");
             letters.SetActive(false);
-            MeshRenderer letter = Pages.Child(letters, "N").AddComponent<MeshRenderer>();
+            MeshRenderer letter = MenuPrefabs.Child(letters, "N").AddComponent<MeshRenderer>();
             TimedAlphaMorpher fade = letter.gameObject.AddComponent<TimedAlphaMorpher>();
             fade.m_Percentage = 1f;
             CauseAndEffectSystem ces = new GameObject("TitleSystem").AddComponent<CauseAndEffectSystem>();
@@ -141,7 +141,7 @@ namespace NeverAlone.Tests
             Pages.ToTitle();
             UIWidget prompt = Engine.CreatePrefab("PressToConfirm").AddComponent<UIWidget>();
             prompt.gameObject.AddComponent<TweenAlpha>().from = 0f;
-            Pages.Child(prompt.gameObject, "Label").AddComponent<UILabel>();
+            MenuPrefabs.Child(prompt.gameObject, "Label").AddComponent<UILabel>();
             GameObject go = new GameObject("AttractMode");
             Engine.Build(() => go.AddComponent<AttractMode>().m_pressToConfirmPrefab = prompt);
             Boot.Frames(1);

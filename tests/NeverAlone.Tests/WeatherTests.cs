@@ -79,9 +79,9 @@ namespace NeverAlone.Tests
             {
                 weather = new GameObject("Weather").AddComponent<WeatherManager>();
                 weather.transform.parent = zone.transform;
-                WorldScene.Set(weather, "m_weatherSystems", new[] { blizzard });
-                WorldScene.Set(weather, "m_particleAngleCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
-                WorldScene.Set(weather, "m_rumbleCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+                MenuPrefabs.Set(weather, "m_weatherSystems", new[] { blizzard });
+                MenuPrefabs.Set(weather, "m_particleAngleCurve", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+                MenuPrefabs.Set(weather, "m_rumbleCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
                 snow = WindBlown(weather.transform, "Snow");
                 flag = WindBlown(weather.transform, "Flag");
                 flag.gameObject.AddComponent<InteractiveCloth>();

@@ -20,7 +20,7 @@ namespace NeverAlone.Tests
             {
                 GameObject cave = new GameObject("Cave");
                 cave.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 40f);
-                WorldScene.Set(cave.AddComponent<MIVIRO.AudioReverbTrigger>(), "m_audioReverbZonePf", reverb);
+                MenuPrefabs.Set(cave.AddComponent<MIVIRO.AudioReverbTrigger>(), "m_audioReverbZonePf", reverb);
             });
             AudioReverbZone zone = Object.FindObjectOfType<AudioReverbZone>();
 

@@ -107,21 +107,6 @@ namespace NeverAlone.Tests
                 Xunit.Assert.False(line.StartsWith("Exception: "), line);
         }
 
-        // Sets a serialized field that the inspector shows but the code keeps private.
-        public static void Set(object target, string field, object value)
-        {
-            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new System.MissingFieldException(target.GetType().Name + "." + field);
-        }
-
         public static T Get<T>(object target, string field)
         {
             for (System.Type t = target.GetType(); t != null; t = t.BaseType)
