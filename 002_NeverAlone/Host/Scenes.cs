@@ -14,7 +14,7 @@ namespace NeverAlone.Host
     // the boot scene (the Game object with its prefabs, the logo screens and the title's zone),
     // the main menu, the chapters named by menus.txt and zonedefs.txt, and the UIManager prefab
     // that Game loads from Resources. Only the objects and values that the code looks up are made.
-    public static class Scenes
+    public static partial class Scenes
     {
         // Gives the build list and the prefabs; data is the folder for the profile and settings
         // (persistentDataPath), or null for a fresh one.
@@ -448,10 +448,14 @@ namespace NeverAlone.Host
             return go;
         }
 
-        // Sets a serialized field that the inspector shows but the code keeps private.
+        // Sets a serialized field that the inspector shows but the code keeps private (also one
+        // that a base class declares).
         static void Set(object target, string field, object value)
         {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+            System.Type t = target.GetType();
+            while (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null)
+                t = t.BaseType;
+            t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(target, value);
         }
     }
 }
