@@ -114,13 +114,15 @@ public class Game : GameObjectUniqueSingleton<Game>
 	void Awake()
 	{
 		// Only the first Game builds the supervisor and services, and it is kept over scene loads;
-		// a duplicate skips initialization entirely.
+		// a duplicate, such as the boot scene's when it is loaded again, goes.
 		if (SetInstance(this))
 		{
 			DontDestroyOnLoad(gameObject);
 			m_supervisor = new Supervisor<IAgent>();
 			Initialize();
 		}
+		else
+			Destroy(gameObject);
 	}
 
 

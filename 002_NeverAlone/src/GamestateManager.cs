@@ -388,6 +388,14 @@ public class GamestateManager : GameObjectSingleton<GamestateManager>
 			case Gamestate.IntroMovie:
 				SetGamestate(Gamestate.Playing);
 				break;
+			case Gamestate.Playing:
+				// The active player's Toggle switches to the other character.
+				CharacterAnimBase active = PlayerManager.GetComponent<CharacterAnimBase>(m_activePlayer);
+				if (active != null && active.IsToggleRequested())
+				{
+					ToggleActivePlayer(false);
+				}
+				break;
 			case Gamestate.DyingWait:
 				InputDevice device = InputSystem.MasterInputDevice;
 				if (device != null && device.GetActionDown(InputAction.Action.Jump))

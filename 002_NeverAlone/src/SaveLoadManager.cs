@@ -1315,7 +1315,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 			this.Init();
 
 			// Checkpoint 0 means a level start, so a new level start is recorded and hard-saved
-			// instead.
+			// instead, and its spawners make the players on the next Update, as after a death.
 			if (m_startAtCheckpointIndex > 0)
 			{
 				LoadLatestCheckpoint();
@@ -1326,6 +1326,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 				this.ChapterUnlocked(zoneManager.ActiveZone.ToString());
 				m_startAtCheckpointIndex = -1;
 				m_currentSaveSlot = -1;
+				m_initializePlayers = true;
 
 				// Inside a loading scene, the save points at the upcoming level instead of the
 				// loading scene.
@@ -1392,11 +1393,9 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 			return false;
 		}
 		
-		// IndexOf finds the first occurrence only, so an id that first appears inside a longer id
-		// fails the delimiter checks below even if it also appears on its own later. With list
-		// "12,2", looking up "2" hits index 1 inside "12", the preceding char is '1', and the
-		// method returns false.
-		int idIndex = list.IndexOf(id);
+		// The id is looked for with a delimiter on each side in the list with one at each end, so
+		// only a whole entry matches, at its index in the list: in "12,2", "2" at 3, not in "12".
+		int idIndex = (LIST_DELIM + list + LIST_DELIM).IndexOf(LIST_DELIM + id + LIST_DELIM);
 		if (idIndex == -1) {
 			return false;
 		}

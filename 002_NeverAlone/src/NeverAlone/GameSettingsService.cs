@@ -262,8 +262,8 @@ namespace NeverAlone
 			if (m_serializer.HasKey(s_joystickSensitivityKey))
 			{
 				m_settings.m_joystickSensitivity = (Mobile.VirtualGamepad.JoystickSensitivity)m_serializer.LoadInt(s_joystickSensitivityKey);
-				Mobile.VirtualGamepad.SetJoystickSensitivity(m_settings.m_joystickSensitivity);
 			}
+			Mobile.VirtualGamepad.SetJoystickSensitivity(m_settings.m_joystickSensitivity);
 		}
 
 

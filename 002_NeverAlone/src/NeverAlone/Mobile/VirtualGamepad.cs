@@ -105,8 +105,8 @@ namespace NeverAlone.Mobile
 		}
 		
 		/// <summary>
-		/// Acts on the active layout's joystick only. A layout switched in later keeps whatever
-		/// sensitivity it already had.
+		/// Acts on the active layout's joystick only. A layout switched in later is given it on the
+		/// layout change.
 		/// </summary>
 		private void UpdateJoystickSensitivity( JoystickSensitivity sens )
 		{
@@ -755,6 +755,7 @@ namespace NeverAlone.Mobile
 		    	case ((uint)SystemNotification.LayoutChange):
 		            activeLayout.joystick.JoystickMagnetizationEvent -= OnJoystickMagnetizationEvent;
 		            UpdateLayout(lastLayoutRequested);
+		            UpdateJoystickSensitivity(sensitivityPref);
 		            activeLayout.joystick.JoystickMagnetizationEvent += OnJoystickMagnetizationEvent;
 		            // Forced so that the new layout's buttons get the visibility flags even while
 		            // the pad is hidden or the flags are unchanged.
