@@ -39,7 +39,8 @@ namespace NeverAlone.Tests
             Boot.Start(data);
             Receiver receiver = Listen();
             Engine.Step(Boot.Dt);
-            Assert.Equal(new uint[] { SystemConstants.ProfileLoading, SystemConstants.ProfileLoaded }, receiver.m_heard);
+            // The loaded settings then give the touch pad's stick its sensitivity.
+            Assert.Equal(new uint[] { SystemConstants.ProfileLoading, SystemConstants.ProfileLoaded, SystemConstants.JOYSTICK_SENSITIVITY }, receiver.m_heard);
             UserProfile profile = Master();
             Assert.Equal(Path.Combine(data, "profile.dat"), Path.GetFullPath(profile.ProfilePath));
             Assert.Same(profile.GamestateSerializer, Game.AcquireComponent<SaveLoadManager>().GetSerializer());
@@ -48,7 +49,7 @@ namespace NeverAlone.Tests
             Assert.True(profile.RequestSave());
             Assert.False(profile.RequestDelete());
             Engine.Step(Boot.Dt);
-            Assert.Equal(SystemConstants.ProfileSaved, receiver.m_heard[2]);
+            Assert.Equal(SystemConstants.ProfileSaved, receiver.m_heard[3]);
             Assert.True(File.Exists(profile.ProfilePath));
 
             Boot.Start(data);
@@ -96,7 +97,7 @@ namespace NeverAlone.Tests
             Boot.Start(data);
             Receiver receiver = Listen();
             Engine.Step(Boot.Dt);
-            Assert.Equal(new uint[] { SystemConstants.ProfileLoading, SystemConstants.ProfileLoadFailedCorrupt, SystemConstants.ProfileLoaded }, receiver.m_heard);
+            Assert.Equal(new uint[] { SystemConstants.ProfileLoading, SystemConstants.ProfileLoadFailedCorrupt, SystemConstants.ProfileLoaded, SystemConstants.JOYSTICK_SENSITIVITY }, receiver.m_heard);
             Assert.True(Game.Acquire<NeverAlone.GameSettingsService>().GameplayHintsActive);
 
             Assert.True(Master().RequestDelete());
