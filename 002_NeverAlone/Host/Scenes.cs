@@ -153,16 +153,18 @@ namespace NeverAlone.Host
         }
 
         // The title page that the scene's initializer pushes onto the UIManager's canvas; Play
-        // on it shows the message page before a new game starts.
+        // on it (its button, or a controller's Jump) shows the message page, whose dismissal
+        // starts a new game.
         static TitleMenuUIPage TitlePage()
         {
-            TitleMenuUIPage title = Page<TitleMenuUIPage>("TitleMenu", "UI.Play");
-            Set(title, "m_bestExperiencePrefab", Page<MessageUIPage>("BestExperience", "UI.BestExperience"));
+            TitleMenuUIPage title = Page<TitleMenuUIPage>("TitleMenu", "UI.Play", "Play");
+            Set(title, "m_bestExperiencePrefab", Page<MessageUIPage>("BestExperience", "UI.BestExperience", "Dismiss"));
             return title;
         }
 
-        // A uGUI page prefab with one localized text.
-        static T Page<T>(string name, string text) where T : MenuUIPage
+        // A uGUI page prefab with one localized text; with a method named, the text is a button
+        // that calls that method of the page.
+        static T Page<T>(string name, string text, string click = null) where T : MenuUIPage
         {
             GameObject page = Engine.CreatePrefab(name);
             page.AddComponent<CanvasGroup>();
@@ -170,7 +172,17 @@ namespace NeverAlone.Host
             GameObject label = Child(page, "Text");
             label.AddComponent<UnityEngine.UI.Text>();
             Set(label.AddComponent<LocalizeText>(), "m_locId", text);
+            if (click != null)
+                TapButton(label, behaviour, click);
             return behaviour;
+        }
+
+        // A uGUI button on that graphic, as the editor binds it: a click (a tap) calls the
+        // target's method. Its rectangle is the RectTransform's default, 100 pixels square, in
+        // the middle of its page, which is the middle of the screen.
+        static void TapButton(GameObject graphic, Object target, string method)
+        {
+            Engine.AddPersistentListener(graphic.AddComponent<UnityEngine.UI.Button>().onClick, target, method);
         }
 
         static UIManager UIManagerPrefab()
@@ -211,9 +223,13 @@ namespace NeverAlone.Host
             GameObject progress = Child(page.gameObject, "InProgress");
             progress.AddComponent<UnityEngine.UI.Text>();
             Set(page, "m_inProgressBehavior", progress.AddComponent<LoadingInProgressBehavior>());
+            // The buttons, shown once the scene has loaded: the one that launches it.
             GameObject buttons = Child(page.gameObject, "Buttons");
             buttons.AddComponent<CanvasGroup>().alpha = 0f;
             Set(page, "m_buttonGroupFader", buttons.AddComponent<CanvasGroupFadingBehavior>());
+            GameObject launch = Child(buttons, "Launch");
+            launch.AddComponent<UnityEngine.UI.Image>();
+            TapButton(launch, page, "LaunchScene");
             Set(page, "m_newInsightsIcon", Child(page.gameObject, "NewInsights"));
             Set(ui, "m_loadingUIPagePrefab", page);
 

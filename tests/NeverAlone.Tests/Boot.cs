@@ -28,6 +28,16 @@ namespace NeverAlone.Tests
         // player's next run); setup may first set the platform or add resources.
         public static void Start(string data, System.Action setup = null)
         {
+            Reset();
+            NeverAlone.Host.Scenes.Register(data);
+            if (setup != null)
+                setup();
+            Engine.LoadScene(0);
+        }
+
+        // A fresh engine, and none of the last game's static state: as a new run of the program.
+        public static void Reset()
+        {
             Engine.Reset();
             Engine.EchoLog = false;
             // The game's NGUI menus keep their stack in a static field: a new game starts with none.
@@ -35,10 +45,6 @@ namespace NeverAlone.Tests
             // Nor the touch presses that its static list still holds from the last game's frames.
             System.Reflection.FieldInfo pressed = typeof(NeverAlone.Mobile.VirtualInput).GetField("m_pressAndReleaseButtons", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             pressed.SetValue(null, System.Activator.CreateInstance(pressed.FieldType, 16));
-            NeverAlone.Host.Scenes.Register(data);
-            if (setup != null)
-                setup();
-            Engine.LoadScene(0);
         }
 
         public static string NewDataFolder()

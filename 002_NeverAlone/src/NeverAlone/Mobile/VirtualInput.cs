@@ -59,10 +59,12 @@ namespace NeverAlone.Mobile
 
 		public static bool GetButtonDown(string button)
 		{
-			return GetPressFrame(button) == Time.frameCount;
+			// Down in the frame after the press, so that every Update sees it, before or after
+			// the one that pressed it: pressed on 10, down on 11.
+			return GetPressFrame(button) == Time.frameCount - 1;
 		}
 		/// <summary>
-		/// A faked button counts as held only on its press frame.
+		/// A faked button counts as held only on its down frame.
 		/// </summary>
 		public static bool GetButton(string button)
 		{
@@ -70,8 +72,8 @@ namespace NeverAlone.Mobile
 		}
 		public static bool GetButtonUp(string button)
 		{
-			// Release reads as the frame after the press: pressed on 10, up on 11.
-			return GetPressFrame(button) == Time.frameCount-1;
+			// Release reads as the frame after the down: pressed on 10, up on 12.
+			return GetPressFrame(button) == Time.frameCount-2;
 		}
 
 		private static int GetPressFrame(string button)
