@@ -58,11 +58,18 @@ namespace NeverAlone.Host
         static void Scene(int index, int zoneId, GameObject[] prefabs, TitleMenuUIPage title)
         {
             if (index == 0)
+            {
                 Set(new GameObject("Game").AddComponent<Game>(), "m_prefabs", prefabs);
+                // The analytics plug-in, whose tracker the game sends each checkpoint's frame
+                // rates through; it keeps the hits and sends nothing.
+                new GameObject("Analytics").AddComponent<Analytics>();
+            }
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
-            camera.AddComponent<ColorCorrectionCamera>();
+            // It puts the frame on the screen, through its linear-to-gamma material when the
+            // quality asks for that correction.
+            camera.AddComponent<ColorCorrectionCamera>().m_linearToGamma = new Material(Shader.Find("Hidden/LinearToGamma")) { name = "LinearToGamma" };
             if (index > 1 && zoneId != 0)
                 CameraRig(camera);
             GameObject events = new GameObject("EventSystem");
@@ -178,7 +185,7 @@ namespace NeverAlone.Host
             GameObject go = Engine.CreatePrefab("UIManager");
             UIManager ui = go.AddComponent<UIManager>();
             // ErrorHandler.Instance looks for the error handler beside the UIManager.
-            go.AddComponent<ErrorHandler>().m_errors = new ErrorHandler.ErrorDialogDef[0];
+            ErrorHandler errors = go.AddComponent<ErrorHandler>();
             // An NGUI root: the menus go under its menu root, which the pause menu clears; the
             // HUD's widgets and the credits beside it. The uGUI canvas is beside it, unscaled.
             GameObject ngui = Child(go, "NGUI");
@@ -225,6 +232,10 @@ namespace NeverAlone.Host
             GameObject skip = Child(canvas, "CinematicSkip");
             skip.AddComponent<CanvasGroup>().alpha = 0f;
             Set(ui, "m_cinematicSkipButton", skip.AddComponent<CinematicSkipButton>());
+            ErrorDialogs(errors, ngui);
+            CreditsPanel(ui, ngui);
+            // The sign-in prompt that showing the achievements on the desktop puts on the canvas.
+            ui.m_promptSocialLoginPagePrefab = Page<ErrorUIPage>("PromptSocialLogin", "UI.PromptSocialLogin");
             // The pause menu that a pause puts on the canvas.
             ui.m_pauseMenuPrefab = Page<PauseMenuUIPage>("PauseMenu", "UI.ResumeGame").transform;
             return ui;
@@ -265,6 +276,78 @@ namespace NeverAlone.Host
             ui.m_hardSaveIcon = Texture("HardSaveIcon");
 
             ui.m_controllerDisconnectedPagePrefab = Page<ErrorUIPage>("ControllerDisconnected", "UI.PressAToContinue");
+        }
+
+        // The error dialogs for what the game raises: a damaged profile, which only deleting it
+        // closes; no room to save; the key binding prompt, which Pause cancels. The dialog is an
+        // NGUI widget that fades in briefly under the root node, with its title, texts and button
+        // labels.
+        static void ErrorDialogs(ErrorHandler errors, GameObject ngui)
+        {
+            errors.m_errors = new[]
+            {
+                DialogDef(ErrorHandler.ErrorDialogType.CorruptSave, "UI.Error.CorruptSave", MenuPanel.MenuOptionAction.DeleteCorruptedData, "UI.Delete", MenuPanel.MenuOptionAction.Nothing, null),
+                DialogDef(ErrorHandler.ErrorDialogType.NoFreeSpace, "UI.Error.NoFreeSpace", MenuPanel.MenuOptionAction.Resume, "UI.Ok", MenuPanel.MenuOptionAction.Nothing, null),
+                DialogDef(ErrorHandler.ErrorDialogType.PromptForKeyBinding, "UI.Error.PromptForKeyBinding", MenuPanel.MenuOptionAction.Nothing, null, MenuPanel.MenuOptionAction.CancelRebind, "UI.Back"),
+            };
+            GameObject go = Engine.CreatePrefab("ErrorDialog");
+            go.AddComponent<UIWidget>().alpha = 0f;
+            TweenAlpha fade = go.AddComponent<TweenAlpha>();
+            fade.from = 0f;
+            fade.duration = 0.1f;
+            fade.enabled = false;
+            ErrorDialog dialog = go.AddComponent<ErrorDialog>();
+            dialog.m_title = Localized(go, "Title", true);
+            dialog.m_subtitle = Localized(go, "Subtitle", false);
+            dialog.m_extraTitle = Localized(go, "ExtraTitle", true);
+            dialog.m_extraSubtitle = Localized(go, "ExtraSubtitle", false);
+            dialog.m_confirm = Localized(go, "Confirm", true);
+            dialog.m_cancel = Localized(go, "Cancel", true);
+            errors.m_errorDialogPrefab = go;
+            errors.m_errorRootNode = Child(ngui, "Errors").AddComponent<UIWidget>();
+        }
+
+        // A dialog's title and text are key + ".Title" and key + ".Description".
+        static ErrorHandler.ErrorDialogDef DialogDef(ErrorHandler.ErrorDialogType type, string key, MenuPanel.MenuOptionAction confirmAction, string confirm, MenuPanel.MenuOptionAction cancelAction, string cancel)
+        {
+            return new ErrorHandler.ErrorDialogDef
+            {
+                m_type = type, m_title = key + ".Title", m_subtitle = key + ".Description",
+                m_confirmAction = confirmAction, m_confirm = confirm, m_cancelAction = cancelAction, m_cancel = cancel,
+            };
+        }
+
+        static LocalizeUpperCase Localized(GameObject parent, string name, bool upper)
+        {
+            LocalizeUpperCase localize = Label(parent, name).GetComponent<LocalizeUpperCase>();
+            localize.m_uppercase = upper;
+            localize.m_platformize = true;
+            return localize;
+        }
+
+        // The credits: an NGUI menu panel that fades in, its text in a label that rolls up the
+        // screen over the credits' minute (less on a lower screen); and the black screen that
+        // fades away after them or an insight video.
+        static void CreditsPanel(UIManager ui, GameObject ngui)
+        {
+            GameObject go = Engine.CreatePrefab("Credits");
+            go.AddComponent<UIWidget>().alpha = 0f;
+            TweenAlpha fade = go.AddComponent<TweenAlpha>();
+            fade.from = 0f;
+            fade.enabled = false;
+            ui.m_creditsMenuPrefab = go.AddComponent<MenuPanel>();
+            CreditsMenu credits = go.AddComponent<CreditsMenu>();
+            credits.m_credits = new TextAsset("NEVER ALONE\nKisima Ingitchuna\n\nThank you for playing");
+            credits.m_creditsLabel = Child(go, "Text").AddComponent<UILabel>();
+            TweenAnchoredPosition roll = credits.m_creditsLabel.gameObject.AddComponent<TweenAnchoredPosition>();
+            roll.enabled = false;
+            Set(credits, "m_tween", roll);
+
+            ui.m_simpleBlack = Child(ngui, "Black").AddComponent<UITexture>();
+            ui.m_simpleBlack.alpha = 0f;
+            TweenAlpha black = ui.m_simpleBlack.gameObject.AddComponent<TweenAlpha>();
+            black.to = 0f;
+            black.enabled = false;
         }
 
         // An NGUI widget that fades in and out.

@@ -89,41 +89,19 @@ namespace NeverAlone.Tests
             Assert.False(ui.UICanPause);
             Assert.True(GamestateManager.Instance.IsGamePaused());
         }
-        // The UIManager's credits: a container under the UI root and the credits menu prefab, its
-        // label scrolled by a tween for the given seconds.
-        static void Credits(UIManager ui, float seconds)
-        {
-            GameObject root = new GameObject("UIRoot");
-            root.AddComponent<UIRoot>();
-            ui.m_creditsContainer = new GameObject("Credits");
-            ui.m_creditsContainer.transform.parent = root.transform;
-            GameObject prefab = Engine.CreatePrefab("CreditsMenu");
-            prefab.AddComponent<UIWidget>();
-            prefab.AddComponent<TweenAlpha>();
-            MenuPanel panel = prefab.AddComponent<MenuPanel>();
-            CreditsMenu credits = prefab.AddComponent<CreditsMenu>();
-            credits.m_credits = new TextAsset("Thanks");
-            credits.m_duration = seconds;
-            GameObject label = new GameObject("Label");
-            label.transform.parent = prefab.transform;
-            credits.m_creditsLabel = label.AddComponent<UILabel>();
-            MenuPrefabs.Set(credits, "m_tween", label.AddComponent<TweenAnchoredPosition>());
-            ui.m_creditsMenuPrefab = panel;
-        }
-
         [Fact]
         public void AScriptRollsTheCreditsUntilTheyHaveScrolled()
         {
             Boot.Start();
             UIManager ui = Game.AcquireComponent<UIManager>();
-            Credits(ui, 0.3f);
             CesScript script = new CesScript();
             CES2Action rolling = script.Action(script.Task<CES2ActionTaskRollCredits>());
 
             Boot.Frames(2);
             Assert.True(ui.CreditsShowing);
             Assert.False(rolling.IsComplete);
-            Assert.True(CesScript.RunUntil(() => rolling.IsComplete, 1f));
+            Engine.Run(ui.m_creditsMenuPrefab.GetComponent<CreditsMenu>().m_duration * Screen.height / 1080f + 1f, 0.25f);
+            Assert.True(rolling.IsComplete);
             Boot.Frames(1);
             Assert.False(ui.CreditsShowing);
         }

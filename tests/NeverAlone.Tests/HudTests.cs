@@ -151,24 +151,15 @@ namespace NeverAlone.Tests
         {
             Pages.ToTitle();
             UIManager ui = Pages.UI;
-            // The credits menu: its text in a label that rolls up over a second.
-            MenuPanel prefab = Engine.CreatePrefab("Credits").AddComponent<MenuPanel>();
-            prefab.gameObject.AddComponent<UIWidget>();
-            prefab.gameObject.AddComponent<TweenAlpha>();
-            CreditsMenu credits = prefab.gameObject.AddComponent<CreditsMenu>();
-            credits.m_credits = new TextAsset("Never Alone\nKisima Ingitchuna");
-            credits.m_creditsLabel = MenuPrefabs.Child(prefab.gameObject, "Label").AddComponent<UILabel>();
-            MenuPrefabs.Set(credits, "m_tween", credits.m_creditsLabel.gameObject.AddComponent<TweenAnchoredPosition>());
-            credits.m_duration = 1f;
-            ui.m_creditsMenuPrefab = prefab;
-
             MenuPanel shown = ui.ShowCredits();
             Assert.Same(ui.m_creditsContainer.transform, shown.transform.parent);
             Assert.True(ui.CreditsShowing);
             Assert.Null(ui.ShowCredits());
             Boot.Frames(2);
-            Assert.Equal("Never Alone\nKisima Ingitchuna", shown.GetComponentInChildren<UILabel>().text);
-            Boot.Frames(60);
+            CreditsMenu credits = shown.GetComponent<CreditsMenu>();
+            Assert.Equal(credits.m_credits.text, credits.m_creditsLabel.text);
+            // They roll for their duration, shorter on a lower screen.
+            Engine.Run(credits.m_duration * Screen.height / 1080f + 1f, 0.25f);
             Assert.False(ui.CreditsShowing);
             Assert.True(shown == null);
         }

@@ -39,7 +39,6 @@ namespace NeverAlone.Tests
 
             MenuPanelRuntimeSetup panel = Panel<MenuPanelRuntimeSetup>("KeyBindings", options);
             panel.gameObject.AddComponent<KeyBindingsMenu>().m_keyBindingsMenu = panel;
-            ErrorDialogs(Error(ErrorHandler.ErrorDialogType.PromptForKeyBinding, MenuPanel.MenuOptionAction.Nothing, MenuPanel.MenuOptionAction.CancelRebind));
             MenuPanel.MenuOption push = Option(MenuPanel.MenuOptionAction.PushMenu, "UI.KeyBindings");
             push.m_pushMenu = panel;
             GamestateManager.Instance.SetPaused(true);

@@ -5,7 +5,7 @@ namespace NeverAlone.Tests
 {
     // The NGUI menu prefabs that the game's scenes would hold, made with the real components and
     // their inspector values: a panel (fading in and out, its items in a grid), its button, list
-    // and slider items, and the error dialog.
+    // and slider items.
     static class MenuPrefabs
     {
         public static T Panel<T>(string name, params MenuPanel.MenuOption[] options) where T : MenuPanel
@@ -79,48 +79,6 @@ namespace NeverAlone.Tests
             slider.m_slider.foregroundWidget = Child(bar, "Fore").AddComponent<UIWidget>();
             slider.m_slider.foregroundWidget.gameObject.AddComponent<TweenColor>().enabled = false;
             return slider;
-        }
-
-        // The error dialogs that the UIManager prefab's error handler holds: their definitions,
-        // the dialog prefab (a fading widget with its title, texts and button labels) and the node
-        // they open under.
-        public static ErrorHandler ErrorDialogs(params ErrorHandler.ErrorDialogDef[] defs)
-        {
-            GameObject go = Engine.CreatePrefab("ErrorDialog");
-            go.AddComponent<UIWidget>().alpha = 0f;
-            Fade(go);
-            ErrorDialog dialog = go.AddComponent<ErrorDialog>();
-            dialog.m_title = Localized(go, "Title", true);
-            dialog.m_subtitle = Localized(go, "Subtitle", false);
-            dialog.m_extraTitle = Localized(go, "ExtraTitle", true);
-            dialog.m_extraSubtitle = Localized(go, "ExtraSubtitle", false);
-            dialog.m_confirm = Localized(go, "Confirm", true);
-            dialog.m_cancel = Localized(go, "Cancel", true);
-
-            UIManager ui = Game.AcquireComponent<UIManager>();
-            ErrorHandler errors = ui.GetComponent<ErrorHandler>();
-            errors.m_errors = defs;
-            errors.m_errorDialogPrefab = go;
-            errors.m_errorRootNode = Child(ui.gameObject, "Errors").AddComponent<UIWidget>();
-            return errors;
-        }
-
-        public static ErrorHandler.ErrorDialogDef Error(ErrorHandler.ErrorDialogType type, MenuPanel.MenuOptionAction confirm, MenuPanel.MenuOptionAction cancel)
-        {
-            return new ErrorHandler.ErrorDialogDef
-            {
-                m_type = type, m_title = "UI.Play", m_subtitle = "UI.BestExperience",
-                m_confirmAction = confirm, m_confirm = "UI.Yes", m_cancelAction = cancel, m_cancel = "UI.No",
-            };
-        }
-
-        static LocalizeUpperCase Localized(GameObject parent, string name, bool upper)
-        {
-            GameObject go = Label(parent, name).gameObject;
-            LocalizeUpperCase localize = go.AddComponent<LocalizeUpperCase>();
-            localize.m_uppercase = upper;
-            localize.m_platformize = true;
-            return localize;
         }
 
         // The keyboard as player 1's device, as a PC build's input system has it: the Android

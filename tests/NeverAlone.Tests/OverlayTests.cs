@@ -135,7 +135,6 @@ namespace NeverAlone.Tests
             WorldScene.Chapter();
             ColorCorrectionCamera correction = Camera.main.GetComponent<ColorCorrectionCamera>();
             AmplifyColorEffect lut = correction.gameObject.AddComponent<AmplifyColorEffect>();
-            correction.m_linearToGamma = new Material(Shader.Find("Hidden/LinearToGamma"));
             // The world camera renders into the composition that the main camera puts on screen.
             RenderTexture composition = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.Default);
             GameObject world = new GameObject("WorldCamera");
@@ -143,10 +142,10 @@ namespace NeverAlone.Tests
             world.AddComponent<ColorCorrectionParticipantCamera>().SetColorCorrectionTexture(composition);
             correction.SetColorCorrectionTexture(composition);
             Assert.Same(composition, world.GetComponent<Camera>().targetTexture);
-            // The quality settings ask for linear-to-gamma correction.
+            // The quality settings ask for linear-to-gamma correction, through the camera's material.
             Boot.Frames(1);
             Assert.Equal(ColorCorrectionCamera.Mode.LinearToGamma, ColorCorrectionCamera.mode);
-            Assert.Same(correction.m_linearToGamma, Blitted(composition));
+            Assert.Equal("Hidden/LinearToGamma", Blitted(composition).shader.name);
             Assert.False(lut.enabled);
 
             ColorCorrectionCamera.ToggleOverrideMode();

@@ -55,14 +55,12 @@ namespace NeverAlone.Tests
             Boot.Start(Boot.NewDataFolder(), () => Application.platform = RuntimePlatform.OSXPlayer);
             Boot.Frames(2);
             Assert.IsType<LocalOnlineService>(Game.Acquire<SystemServices>().OnlineService);
-            // The UIManager's sign-in prompt page.
             UIManager ui = Game.AcquireComponent<UIManager>();
-            GameObject page = Engine.CreatePrefab("PromptSocialLogin");
-            page.AddComponent<CanvasGroup>();
-            ui.m_promptSocialLoginPagePrefab = page.AddComponent<ErrorUIPage>();
 
             GameEventManager.Instance.FireEvent(GameEvent.ShowAchievements);
-            Assert.IsType<ErrorUIPage>(ui.m_uiStack.Peek());
+            Boot.Frames(1);
+            ErrorUIPage prompt = Assert.IsType<ErrorUIPage>(ui.m_uiStack.Peek());
+            Assert.Equal("Sign in to see your achievements.", prompt.GetComponentInChildren<UnityEngine.UI.Text>().text);
             Assert.Equal(Achievement.Invalid, AchievementUtils.ConvertStringToAchievement("NoSuchAchievement"));
         }
 
@@ -130,31 +128,24 @@ namespace NeverAlone.Tests
         }
 
         [Fact]
-        public void EachCheckpointKeepsItsFramerateStatsOrSendsThemToAnalytics()
+        public void EachCheckpointSendsItsFramerateStatsToTheAnalyticsTracker()
         {
             SaveTests.Start(Boot.NewDataFolder());
             ZoneManager.Instance.LoadScene(13, true, false);
             Zone zone = SaveTests.Enter("Chapter1");
             GameObject girl = PlayerManager.GetPlayer(ActorType.Girl);
-            FPSStatsService fps = Game.Acquire<FPSStatsService>();
-            fps.ResetStats();
+            Game.Acquire<FPSStatsService>().ResetStats();
             Boot.Frames(20);
             Engine.Run(0.5f, 0.1f);
+            // The boot scene's tracker gets the frames since the last checkpoint, by frame rate.
             SaveTests.Checkpoint(zone, 1).DoCheckpoint(girl);
-            FPSStatsService.ZoneAreaStats stats = Assert.Single(fps.completedCheckpointStats);
-            Assert.Equal("Chapter1", stats.zone);
-            Assert.Equal("Checkpoint1", stats.area);
-            Assert.Equal(25, stats.nFramesTotal);
-            Assert.Equal(20, stats.nFrames30to60fps);
-            Assert.Equal(5, stats.nFrames0to12fps);
-
-            // With the analytics tracker in the scene, the next checkpoint's frames go to it.
-            new GameObject("Analytics").AddComponent<Analytics>();
             Boot.Frames(10);
             SaveTests.Checkpoint(zone, 2).DoCheckpoint(girl);
-            string hit = Assert.Single(Analytics.gua.SentHits);
-            Assert.StartsWith("t=event&ec=Chapter1&ea=Checkpoint2&el=Chapter1&ev=10&cd3=android&cd1=Chapter1&cd2=Checkpoint2&cm5=0&cm1=10", hit);
-            Assert.Single(fps.completedCheckpointStats);
+            Assert.Equal(new[]
+            {
+                "t=event&ec=Chapter1&ea=Checkpoint1&el=Chapter1&ev=25&cd3=android&cd1=Chapter1&cd2=Checkpoint1&cm5=0&cm1=20&cm2=0&cm3=0&cm4=5",
+                "t=event&ec=Chapter1&ea=Checkpoint2&el=Chapter1&ev=10&cd3=android&cd1=Chapter1&cd2=Checkpoint2&cm5=0&cm1=10&cm2=0&cm3=0&cm4=0",
+            }, Analytics.gua.SentHits);
         }
 
         // The next datagram that reaches the socket, as JSON, or null after two seconds.
