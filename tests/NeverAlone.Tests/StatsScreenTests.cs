@@ -36,6 +36,9 @@ namespace NeverAlone.Tests
         public void TheStatsScreensShowEachAreasFramerateBandsInOrderAndTheVariablesAreListed()
         {
             Pages.ToTitle();
+            // With no analytics tracker, which would take each checkpoint's frames first, the
+            // stats service keeps them.
+            Analytics.gua = null;
             // Through area B at 50 frames a second, area A at 25, then on at 10.
             PlayTo("AreaB", 0.02f, 40);
             PlayTo("AreaA", 0.04f, 30);
