@@ -1313,9 +1313,11 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 		if (ZoneManager.Instance.InDefaultZone == false)
 		{
 			this.Init();
+			// The spawners make the players on the next Update, as after a death.
+			m_initializePlayers = true;
 
 			// Checkpoint 0 means a level start, so a new level start is recorded and hard-saved
-			// instead, and its spawners make the players on the next Update, as after a death.
+			// instead.
 			if (m_startAtCheckpointIndex > 0)
 			{
 				LoadLatestCheckpoint();
@@ -1326,7 +1328,6 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 				this.ChapterUnlocked(zoneManager.ActiveZone.ToString());
 				m_startAtCheckpointIndex = -1;
 				m_currentSaveSlot = -1;
-				m_initializePlayers = true;
 
 				// Inside a loading scene, the save points at the upcoming level instead of the
 				// loading scene.
