@@ -225,8 +225,12 @@ namespace NeverAlone.Host
             GameObject skip = Child(canvas, "CinematicSkip");
             skip.AddComponent<CanvasGroup>().alpha = 0f;
             Set(ui, "m_cinematicSkipButton", skip.AddComponent<CinematicSkipButton>());
-            // The pause menu that a pause puts on the canvas.
-            ui.m_pauseMenuPrefab = Page<PauseMenuUIPage>("PauseMenu", "UI.ResumeGame").transform;
+            // The pause menu that a pause puts on the canvas, its quit popup, the insights menu that
+            // the loading page opens and the insight video (Menus.cs).
+            ui.m_pauseMenuPrefab = PauseMenu().transform;
+            ui.m_confirmQuitPagePrefab = Confirm("ConfirmQuit");
+            ui.m_insightsMenuPrefab = InsightsMenu().transform;
+            ui.m_inightVideo = InsightVideo();
             return ui;
         }
 

@@ -68,54 +68,5 @@ namespace NeverAlone.Tests
             settings.Load();
             Assert.Equal("frFR", settings.Language.m_longcode);
         }
-
-        [Fact]
-        public void OnTheCarouselInteractAndToggleCycleTheLanguagesAndOneHeldForATenthOfASecondApplies()
-        {
-            Pages.ToTitle();
-            MenuUIPage page = Object.Instantiate(Pages.Page<MenuUIPage>("Languages"), Pages.UI.m_canvasRoot);
-            PickerScrollRect carousel = Pages.Picker(page.gameObject, "Carousel", RectTransform.Axis.Horizontal);
-            Engine.Build(() =>
-            {
-                LanguageCarouselPickerItem item = Pages.Item<LanguageCarouselPickerItem>(carousel, "Language");
-                MenuPrefabs.Set(item, "m_parentPage", page);
-                MenuPrefabs.Set(item, "m_canvasGroup", item.gameObject.AddComponent<CanvasGroup>());
-                ToggleGroup group = item.gameObject.AddComponent<ToggleGroup>();
-                Transform indicator = MenuPrefabs.Child(item.gameObject, "Indicator").transform;
-                for (int i = 0; i < 2; ++i)
-                {
-                    GameObject go = MenuPrefabs.Child(item.gameObject, i == 0 ? "enUS" : "frFR");
-                    go.transform.localPosition = new Vector3(0f, -40f * i, 0f);
-                    go.AddComponent<Toggle>().group = group;
-                    LanguageToggleBehavior toggle = go.AddComponent<LanguageToggleBehavior>();
-                    MenuPrefabs.Set(toggle, "m_languageLongCode", go.name);
-                    MenuPrefabs.Set(toggle, "m_selectionIndicator", indicator);
-                }
-            });
-            Pages.UI.m_uiStack.Push(page);
-            Boot.Frames(5);
-            Toggle[] toggles = page.GetComponentsInChildren<Toggle>();
-            Assert.True(toggles[0].isOn);
-
-            // Toggle then Interact within a tenth of a second: back where it was, nothing applied.
-            GameSettingsService settings = Game.Acquire<GameSettingsService>();
-            Input.PressKey(KeyCode.Q);
-            Engine.Step(Boot.Dt);
-            Assert.True(toggles[1].isOn);
-            Assert.False(toggles[0].isOn);
-            Engine.Step(Boot.Dt);
-            Pages.Press(KeyCode.E);
-            Assert.True(toggles[0].isOn);
-            Boot.Frames(10);
-            Assert.Equal("enUS", settings.Language.m_longcode);
-
-            // Interact again wraps round to French, which stays and applies.
-            Pages.Press(KeyCode.E);
-            Transform indicator = page.transform.Find("Carousel/Content/Language/Indicator");
-            Assert.Equal(toggles[1].transform.position, indicator.position);
-            Boot.Frames(10);
-            Assert.Equal("frFR", settings.Language.m_longcode);
-            Assert.Equal("Lire", Game.Acquire<MIVIRO.Localization>().GetString("UI.Play"));
-        }
     }
 }

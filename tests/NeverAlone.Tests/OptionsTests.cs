@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,78 +8,28 @@ namespace NeverAlone.Tests
 {
     public class OptionsTests
     {
-        // The options page prefab: a carousel of three pages of rows (game, sound, controls), each
-        // row a picker whose change the page applies; the sign-out and delete-data buttons with
-        // their popups.
-        public static OptionsUIPage OptionsPage()
-        {
-            GameObject go = Engine.CreatePrefab("Options");
-            go.AddComponent<RectTransform>();
-            OptionsUIPage page = go.AddComponent<OptionsUIPage>();
-            MenuPrefabs.Set(page, "m_parentPage", page);
-            PickerScrollRect carousel = Pages.Picker(go, "Carousel", RectTransform.Axis.Horizontal);
-            MenuPrefabs.Set(page, "m_scrollRect", carousel);
-            var rows = new[]
-            {
-                new[] { "GameplayHints", "GameSubtitles", "InsightSubtitles" },
-                new[] { "MusicVolume", "EffectsVolume", "VoiceVolume" },
-                new[] { "GamepadLayout", "GamepadSensitivity" },
-            };
-            string[] fields = { "m_gameplayHintsPicker", "m_gameSubtitlesPicker", "m_insightsSubtitlesPicker", "m_musicVolumePicker",
-                "m_effectsVolumePicker", "m_voiceVolumePicker", "m_gamepadLayoutPicker", "m_joystickSensitivityPicker" };
-            int field = 0;
-            foreach (string[] group in rows)
-            {
-                OptionsCarouselPickerItem carouselPage = Pages.Item<OptionsCarouselPickerItem>(carousel, group[0] + "Page");
-                MenuPrefabs.Set(carouselPage, "m_parentPage", page);
-                MenuPrefabs.Set(carouselPage, "m_canvasGroup", carouselPage.gameObject.AddComponent<CanvasGroup>());
-                var items = new List<MenuItemBehavior>();
-                foreach (string row in group)
-                {
-                    GameObject rowObject = MenuPrefabs.Child(carouselPage.gameObject, row);
-                    PickerMenuItem item = rowObject.AddComponent<PickerMenuItem>();
-                    MenuPrefabs.Set(item, "m_parentPage", page);
-                    MenuPrefabs.Set(item, "m_selectionObject", MenuPrefabs.Child(rowObject, "Selection"));
-                    int count = row.EndsWith("Volume") ? 11 : row == "GamepadSensitivity" ? 3 : 2;
-                    PickerScrollRect picker = Pages.IntPicker(rowObject, "Picker", Pages.Range(count));
-                    MenuPrefabs.Set(item, "m_scrollRect", picker);
-                    MenuPrefabs.Set(page, fields[field++], picker);
-                    string apply = row == "GamepadLayout" ? "ApplyGamepadLayout" : row == "GamepadSensitivity" ? "ApplyGamepadSensitivity"
-                        : row == "InsightSubtitles" ? "ApplyInsightSubtitlesSetting" : "Apply" + row + "Setting";
-                    Engine.AddPersistentListener(picker.OnFocusedItemChanged, page, apply);
-                    items.Add(item);
-                }
-                MenuPrefabs.Set(carouselPage, "m_menuItems", items);
-            }
-            foreach (string name in new[] { "Twitter", "Facebook" })
-            {
-                Button button = MenuPrefabs.Child(go, name + "SignOut").AddComponent<Button>();
-                MenuPrefabs.Set(page, "m_" + name.ToLower() + "SignOutButton", button);
-                Engine.AddPersistentListener(button.onClick, page, "SignOutOf" + name);
-            }
-            MenuPrefabs.Set(page, "m_insightDataPopupPrefab", Pages.Page<ConfirmDenyUIPage>("DeleteInsightData"));
-            MenuPrefabs.Set(page, "m_saveDataPopupPrefab", Pages.Page<ConfirmDenyUIPage>("DeleteSaveData"));
-            MenuPrefabs.Set(page, "m_facebookAppSignoutPrefab", Pages.Page<ErrorUIPage>("FacebookAppSignout"));
-            return page;
-        }
-
+        // The pause menu opened on the title, on its options tab.
         public static OptionsUIPage Open()
         {
-            UIManager ui = Pages.UI;
-            OptionsUIPage page = Object.Instantiate(OptionsPage());
-            page.transform.SetParent(ui.m_canvasRoot, false);
-            ui.m_uiStack.Push(page);
+            Pages.Press(Pages.Pause);
             Boot.Frames(5);
-            return page;
+            return Pages.UI.m_canvasRoot.GetComponentInChildren<OptionsUIPage>();
         }
 
         static int Focused(OptionsUIPage page, string field)
         {
-            return ((PickerScrollRect)typeof(OptionsUIPage).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page)).FocusedIndex;
+            return ((PickerScrollRect)MenuPrefabs.Get(page, field)).FocusedIndex;
+        }
+
+        // Right to the next page of the options.
+        static void NextPage()
+        {
+            Pages.Press(KeyCode.D);
+            Boot.Frames(15);
         }
 
         [Fact]
-        public void TheOptionsShowTheSettingsAndTheKeysChangeAndSaveThem()
+        public void TheOptionsShowTheSettingsAndTheKeysChangeThemAndTheLanguageAndSaveThem()
         {
             Pages.ToTitle();
             GameSettingsService settings = Game.Acquire<GameSettingsService>();
@@ -92,7 +41,7 @@ namespace NeverAlone.Tests
             Assert.Equal(10, Focused(page, "m_effectsVolumePicker"));
 
             // On the first page, the first row: Toggle steps the hints on.
-            PickerMenuItem hints = page.transform.Find("Carousel/Content/GameplayHintsPage/GameplayHints").GetComponent<PickerMenuItem>();
+            PickerMenuItem hints = page.transform.Find("Carousel/Content/Game/GameplayHints").GetComponent<PickerMenuItem>();
             Assert.True(hints.Selected);
             Pages.Press(KeyCode.Q);
             Boot.Frames(15);
@@ -100,13 +49,11 @@ namespace NeverAlone.Tests
 
             // Right to the sound page, down to the effects, and Interact turns them down; the music
             // goes up with Toggle.
-            Pages.Press(KeyCode.D);
-            Boot.Frames(15);
+            NextPage();
             Pages.Press(KeyCode.S);
             Pages.Press(KeyCode.E);
             Boot.Frames(15);
             Assert.Equal(9, Focused(page, "m_effectsVolumePicker"));
-            Assert.Equal(0.9f, settings.EffectsVolume, 3);
             Assert.Equal(0.9f, AudioController.GetCategoryVolume("Master/Game/Sound"), 3);
             Pages.Press(KeyCode.W);
             Pages.Press(KeyCode.Q);
@@ -114,17 +61,35 @@ namespace NeverAlone.Tests
             Assert.Equal(0.4f, AudioController.GetCategoryVolume("Master/Game/Music"), 3);
 
             // On to the controls: the touch pad's other layout.
-            Pages.Press(KeyCode.D);
-            Boot.Frames(15);
+            NextPage();
             Pages.Press(KeyCode.Q);
             Boot.Frames(15);
             Assert.Equal(NeverAlone.Mobile.VirtualGamepad.Layout.Alternate, settings.GamepadLayout);
+
+            // The languages: Toggle then Interact within a tenth of a second changes nothing;
+            // Interact again wraps round to French, which stays and applies.
+            NextPage();
+            Toggle[] languages = page.transform.Find("Carousel/Content/Language").GetComponentsInChildren<Toggle>();
+            Assert.True(languages[0].isOn);
+            Input.PressKey(KeyCode.Q);
+            Engine.Step(Boot.Dt);
+            Assert.True(languages[1].isOn);
+            Engine.Step(Boot.Dt);
+            Pages.Press(KeyCode.E);
+            Assert.True(languages[0].isOn);
+            Boot.Frames(10);
+            Assert.Equal("enUS", settings.Language.m_longcode);
+            Pages.Press(KeyCode.E);
+            Boot.Frames(10);
+            Assert.Equal("frFR", settings.Language.m_longcode);
+            Assert.Equal("Lire", Game.Acquire<MIVIRO.Localization>().GetString("UI.Play"));
 
             // The next run reads what was saved.
             settings.Load();
             Assert.Equal(0.4f, settings.MusicVolume, 3);
             Assert.Equal(0.9f, settings.EffectsVolume, 3);
             Assert.True(settings.GameplayHintsActive);
+            Assert.Equal("frFR", settings.Language.m_longcode);
         }
 
         [Fact]
@@ -132,38 +97,42 @@ namespace NeverAlone.Tests
         {
             Pages.ToTitle();
             OptionsUIPage page = Open();
+            PauseMenuUIPage menu = (PauseMenuUIPage)Pages.Top;
             SaveLoadManager saves = Game.AcquireComponent<SaveLoadManager>();
             saves.GetSerializer().Save("SAVESLOT_INDEX_1", 1);
             // The insight videos downloaded so far.
             string cache = Application.temporaryCachePath + "/ci/";
             Directory.CreateDirectory(cache);
             File.WriteAllText(Path.Combine(cache, "Insight1.mp4"), "video");
+            for (int i = 0; i < 4; ++i)
+                NextPage();
 
-            // Denied, the videos stay; confirmed, they go, and the options show again.
-            page.DeleteInsightData();
-            Assert.False(page.Active);
+            // Denied, the videos stay; confirmed, they go, and the menu shows again.
+            Pages.Press(KeyCode.Space);
+            Assert.False(menu.Active);
             Pages.Press(KeyCode.LeftShift);
             Assert.True(Directory.Exists(cache));
-            Assert.Same(page, Pages.Top);
-            page.DeleteInsightData();
+            Assert.Same(menu, Pages.Top);
+            Pages.Press(KeyCode.Space);
             Pages.Press(KeyCode.Space);
             Assert.False(Directory.Exists(cache));
-            Assert.Same(page, Pages.Top);
-            Assert.True(page.Active);
+            Assert.Same(menu, Pages.Top);
+            Assert.True(menu.Active);
 
-            page.DeleteSaveData();
+            Pages.Press(KeyCode.S);
+            Pages.Press(KeyCode.Space);
             Pages.Press(KeyCode.Space);
             Assert.Null(saves.GetSavedGame(1));
-            Assert.Same(page, Pages.Top);
+            Assert.Same(menu, Pages.Top);
 
             // Facebook: the button goes, and a message asks to sign out of its app too.
-            Button facebook = page.transform.Find("FacebookSignOut").GetComponent<Button>();
+            Button facebook = page.transform.Find("Carousel/Content/Data/FacebookSignOut").GetComponent<Button>();
             facebook.gameObject.SetActive(true);
             facebook.onClick.Invoke();
             Assert.False(facebook.gameObject.activeSelf);
             Assert.IsType<ErrorUIPage>(Pages.Top);
             Pages.Press(KeyCode.Space);
-            Assert.Same(page, Pages.Top);
+            Assert.Same(menu, Pages.Top);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using NeverAlone.UI;
@@ -80,20 +79,6 @@ namespace NeverAlone.Tests
             go.AddComponent<RectTransform>();
             go.AddComponent<Image>();
             return go.AddComponent<T>();
-        }
-
-        // A picker of whole numbers.
-        public static PickerScrollRect IntPicker(GameObject parent, string name, params int[] values)
-        {
-            PickerScrollRect picker = Picker(parent, name, RectTransform.Axis.Horizontal);
-            foreach (int value in values)
-                MenuPrefabs.Set(Item<IntPickerItem>(picker, "Item" + value), "m_value", value);
-            return picker;
-        }
-
-        public static int[] Range(int count)
-        {
-            return System.Linq.Enumerable.Range(0, count).ToArray();
         }
     }
 }

@@ -46,7 +46,6 @@ namespace NeverAlone.Tests
         public void InteractOnTheTitleOpensThePauseMenuAndPauseClosesIt()
         {
             TitleMenuUIPage title = Pages.ToTitle();
-            Pages.UI.m_pauseMenuPrefab = PauseMenuTests.PauseMenu().transform;
             Pages.Press(KeyCode.E);
             Assert.True(GamestateManager.Instance.IsGamePaused());
             Assert.True(Pages.UI.IsPauseMenuShowing);
