@@ -13,74 +13,24 @@ namespace NeverAlone.Tests
             Boot.Frames(frames + 1);
         }
 
-        // Chapter 2 (scene 14, zone 2) is unlocked, played and saved in slot 1; the keyboard is
-        // player 1's.
-        static void PlayChapter2()
-        {
-            Boot.Start();
-            Boot.Frames(2);
-            ZoneManager.Instance.LoadScene(14, true, false);
-            Boot.Frames(5);
-            SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
-            slm.ChapterUnlocked("2");
-            slm.HardSave();
-            Keyboard();
-        }
-
-        static ChapterSelectCarouselItem Chapter(GameObject content, UIPageBehavior pause, int index, int zone, bool always)
-        {
-            GameObject go = Rect(content, "Chapter" + index, 400f, 300f);
-            ChapterSelectCarouselItem item = go.AddComponent<ChapterSelectCarouselItem>();
-            Set(item, "m_parentPage", pause);
-            Set(item, "m_chapterIndex", index);
-            Set(item, "m_zoneId", zone);
-            Set(item, "m_alwaysUnlocked", always);
-            Set(item, "m_loadConfirmationPrefab", ConfirmPage("LoadConfirm"));
-            GameObject reset = Rect(go, "Reset", 40f, 40f);
-            reset.SetActive(false);
-            Set(item, "m_resetButtonObject", reset);
-            GameObject icons = Rect(go, "Insights", 200f, 20f);
-            Set(item, "m_insightDisplayLayoutGroup", icons.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>());
-            GameObject icon = Rect(null, "InsightIcon", 20f, 20f);
-            ChapterSelectInsightIconBehavior iconBehaviour = icon.AddComponent<ChapterSelectInsightIconBehavior>();
-            Set(iconBehaviour, "m_image", icon.AddComponent<UnityEngine.UI.Image>());
-            Set(iconBehaviour, "m_unlockedSprite", new Sprite { name = "Unlocked" });
-            Set(iconBehaviour, "m_lockedSprite", new Sprite { name = "Locked" });
-            Set(item, "m_insightIconPrefab", iconBehaviour);
-            return item;
-        }
-
-        // The pause menu page with its chapter select tab: a carousel of the three chapters.
+        // The pause menu's chapter select: the previous tab from the options.
         static ChapterSelectUIPage OpenChapterSelect()
         {
-            MenuUIPage pause = Page<MenuUIPage>("PauseMenu");
-            GameObject chapters = Rect(pause.gameObject, "Chapters", 1024f, 576f);
-            chapters.SetActive(false);
-            ChapterSelectUIPage page = chapters.AddComponent<ChapterSelectUIPage>();
-            PickerScrollRect picker = Picker(chapters);
-            Set(page, "m_scrollRect", picker);
-            Set(page, "m_parentPage", pause);
-            Set(page, "m_resetConfirmationPrefab", ConfirmPage("ResetConfirm"));
-            Set(page, "m_pageControl", PageControl(chapters, picker, 3));
-            GameObject content = picker.content.gameObject;
-            Chapter(content, pause, 13, 1756512083, true);
-            Chapter(content, pause, 14, 2, false);
-            Chapter(content, pause, 15, 1538092569, false);
-            ToolbarTabBehavior tab = Child(pause.gameObject, "ChapterTab").AddComponent<ToolbarTabBehavior>();
-            Set(tab, "m_uiPage", page);
-            Set(tab, "m_type", ToolbarTabBehavior.TabType.ChapterSelect);
-
-            GamestateManager.Instance.SetPaused(true);
-            MenuUIPage open = Push(pause);
-            open.GetComponentInChildren<ToolbarTabBehavior>().OnValueChanged(true);
+            Pages.Press(Pages.Pause);
+            Pages.Press(KeyCode.Joystick1Button4);
             Boot.Frames(5);
-            return open.GetComponentInChildren<ChapterSelectUIPage>();
+            return Pages.UI.m_canvasRoot.GetComponentInChildren<ChapterSelectUIPage>();
         }
 
         [Fact]
         public void TheCarouselShowsTheUnlockedChaptersStartsAtTheSavedOneAndLoadsTheChosenChapter()
         {
-            PlayChapter2();
+            // On the title, chapter 2 (scene 14, zone 2) unlocked and saved in slot 1.
+            Pages.ToTitle();
+            SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
+            slm.ChapterUnlocked("2");
+            slm.GetSerializer().Save("SAVESLOT_INDEX_1", 1);
+            slm.GetSerializer().Save("ZONE_ID_1", 2);
             ChapterSelectUIPage page = OpenChapterSelect();
             ChapterSelectCarouselItem[] items = page.GetComponentsInChildren<ChapterSelectCarouselItem>(true);
             PickerScrollRect picker = page.GetComponentInChildren<PickerScrollRect>();
@@ -95,23 +45,36 @@ namespace NeverAlone.Tests
             Assert.True(items[1].Focused);
             Assert.True(Assert.Single(items[1].GetComponentsInChildren<ChapterSelectInsightIconBehavior>()).Unlocked);
 
-            // To chapter 1; Interact there is refused, as it is not the zone being played.
+            // To chapter 1; Interact there is refused, as it is not a zone being played.
             PressKey(KeyCode.A, 20);
             Assert.True(items[0].Focused);
             PressKey(KeyCode.E, 5);
-            Assert.Equal(1, Game.AcquireComponent<UIManager>().m_uiStack.Count);
+            Assert.IsType<PauseMenuUIPage>(Pages.Top);
 
             PressKey(KeyCode.Space, 5);
-            ConfirmDenyUIPage confirm = Object.FindObjectOfType<ConfirmDenyUIPage>();
-            Assert.NotNull(confirm);
+            Assert.IsType<ConfirmDenyUIPage>(Pages.Top);
             PressKey(KeyCode.Space, 5);
             Assert.Equal(13, ZoneManager.Instance.UpcomingScene);
             Assert.False(GamestateManager.Instance.IsGamePaused());
         }
-            [Fact]
+
+        [Fact]
         public void InteractOnTheChapterBeingPlayedConfirmsAndRestartsItFromItsCheckpoint()
         {
-            PlayChapter2();
+            // Chapter 2 unlocked and saved, launched from its loading screen.
+            Boot.Start();
+            Boot.Frames(2);
+            Pages.Pad();
+            ZoneManager.Instance.LoadScene(14, true, false);
+            Boot.Frames(5);
+            SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
+            slm.ChapterUnlocked("2");
+            slm.HardSave();
+            Pages.Press(KeyCode.Space);
+            // Playing, as the chapter's first checkpoint leaves it, with its players.
+            GamestateManager.Instance.SetGamestate(GamestateManager.Gamestate.Playing);
+            WorldScene.Player(ActorType.Girl, Vector3.zero);
+            WorldScene.Player(ActorType.Companion, Vector3.zero);
             int restarts = 0;
             GameEventManager.Instance.Subscribe((e, s, a) => ++restarts, GameEvent.GameRestart);
             ChapterSelectUIPage page = OpenChapterSelect();
@@ -119,13 +82,14 @@ namespace NeverAlone.Tests
             Assert.True(current.transform.Find("Reset").gameObject.activeSelf);
 
             PressKey(KeyCode.E, 5);
-            Assert.NotNull(Object.FindObjectOfType<ConfirmDenyUIPage>());
+            Assert.IsType<ConfirmDenyUIPage>(Pages.Top);
             PressKey(KeyCode.Space, 5);
             Assert.Equal(1, restarts);
-            Assert.Equal(0, Game.AcquireComponent<UIManager>().m_uiStack.Count);
+            Assert.Equal(0, Pages.UI.m_uiStack.Count);
             Assert.False(GamestateManager.Instance.IsGamePaused());
             Assert.Equal(-1, ZoneManager.Instance.UpcomingScene);
         }
+
             static void Press(string button, int frames = 1)
         {
             Input.PressButton(button);

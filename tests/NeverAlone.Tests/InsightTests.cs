@@ -37,9 +37,9 @@ namespace NeverAlone.Tests
             info.GetField("SUBTITLED_DOWNLOAD_URL_FORMAT").SetValue(null, subtitled);
         }
 
-        // Starts the game with the video server and the connection check pointed at a server of
-        // the test's own: both insights' videos, insight 1's also with English subtitles. Both
-        // insights are unlocked, subtitles are on, and the thumbnails are there.
+        // Points the video server and the connection check at a server of the test's own: both
+        // insights' videos, insight 1's also with English subtitles; a game started then has a
+        // fresh network service.
         static void WithVideoServer(System.Action<LocalServer> test)
         {
             string[] urls = NeverAlone.DefaultNetworkServiceImpl.TEST_URLS;
@@ -56,15 +56,7 @@ namespace NeverAlone.Tests
                     server.Serve("/Insight02.mp4", Video2);
                     NeverAlone.DefaultNetworkServiceImpl.TEST_URLS = new[] { server.Address };
                     SetVideoServer(server.Address + "/{0}.mp4", server.Address + "/subtitled/{1}/{0}.mp4");
-                    Boot.Start();
                     FreshNetworkService();
-                    Boot.Frames(2);
-                    SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
-                    slm.InsightUnlocked("1");
-                    slm.InsightUnlocked("2");
-                    Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(true);
-                    foreach (string thumbnail in new[] { "CI_DEFAULT", "CI_LOCKED", "Insight01_Unlocked", "Insight02_Unlocked" })
-                        Engine.AddResource("Thumbnails/" + thumbnail + "_Thumbnail", new Texture2D(8, 8) { name = thumbnail });
                     test(server);
                 }
                 finally
@@ -73,6 +65,19 @@ namespace NeverAlone.Tests
                     SetVideoServer(plain, subtitled);
                 }
             }
+        }
+
+        // The game started, both insights unlocked, subtitles on, and the thumbnails there.
+        static void StartWithInsights()
+        {
+            Boot.Start();
+            Boot.Frames(2);
+            SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();
+            slm.InsightUnlocked("1");
+            slm.InsightUnlocked("2");
+            Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(true);
+            foreach (string thumbnail in new[] { "CI_DEFAULT", "CI_LOCKED", "Insight01_Unlocked", "Insight02_Unlocked" })
+                Engine.AddResource("Thumbnails/" + thumbnail + "_Thumbnail", new Texture2D(8, 8) { name = thumbnail });
         }
 
         static string Cached(string name)
@@ -115,6 +120,7 @@ namespace NeverAlone.Tests
         {
             WithVideoServer(server =>
             {
+                StartWithInsights();
                 GamestateManager.Instance.SetPaused(true);
                 NeverAlone.CulturalInsightsMenu menu = Open(InsightsPanel());
                 Boot.Frames(15);
@@ -143,41 +149,58 @@ namespace NeverAlone.Tests
             Boot.Frames(frames + 1);
         }
 
-        static NeverAlone.UI.CulturalInsightCarouselItem[] Items(NeverAlone.UI.CulturalInsightsUIPage page)
+        // A new game's loading screen, where Interact opens the insights menu; the videos are asked
+        // for without subtitles.
+        static void ToLoadingScreen()
         {
-            return page.GetComponentsInChildren<NeverAlone.UI.CulturalInsightCarouselItem>();
+            Pages.ToTitle();
+            Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(false);
+            Pages.Press(KeyCode.Space);
+            Pages.Press(KeyCode.Space);
+            Boot.Frames(5);
+        }
+
+        static NeverAlone.UI.CulturalInsightCarouselItem[] OpenGallery()
+        {
+            PressKey(KeyCode.E, 5);
+            Assert.IsType<NeverAlone.UI.CulturalInsightsMenuUIPage>(Pages.Top);
+            return Pages.UI.m_canvasRoot.GetComponentsInChildren<NeverAlone.UI.CulturalInsightCarouselItem>();
         }
 
         [Fact]
-        public void TheCarouselSizesDownloadsPlaysAndMarksViewedEachInsightsVideo()
+        public void OnTheLoadingScreenInteractOpensTheGalleryWhichSizesDownloadsPlaysAndMarksViewedEachVideoAndSpecialClosesIt()
         {
             WithVideoServer(server =>
             {
-                Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(false);
-                Keyboard();
-                NeverAlone.UI.CulturalInsightsUIPage page = OpenInsightsPage();
-                NeverAlone.UI.CulturalInsightCarouselItem[] items = Items(page);
-                // Both unlocked and new; it opens on the one unlocked last, and asks its size.
-                Assert.True(items[0].IsUnlocked && items[0].IsNew);
-                Assert.True(items[1].IsUnlocked && items[1].IsNew && items[1].Focused);
+                ToLoadingScreen();
+                NeverAlone.UI.CulturalInsightCarouselItem[] items = OpenGallery();
+                // Both unlocked and new; it opens on chapter 1's, unlocked last, and asks the sizes.
+                Assert.True(items[0].IsUnlocked && items[0].IsNew && items[0].Focused);
+                Assert.True(items[1].IsUnlocked && items[1].IsNew);
                 Assert.True(FramesUntil(() => items[1].transform.Find("Size").GetComponent<UnityEngine.UI.Text>().text == "1.5 mb"));
-                Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, items[1].Status);
+                Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, items[0].Status);
 
-                PressKey(KeyCode.Space);
-                Assert.True(FramesUntil(() => items[1].Status == NeverAlone.DownloadStatus.DOWNLOADED));
-                Assert.Equal(Video2, File.ReadAllBytes(Cached("Insight02")));
-                Assert.True(items[1].transform.Find("Play").gameObject.activeSelf);
-                PressKey(KeyCode.Space, 5);
-                Assert.Equal("file://" + Cached("Insight02"), Assert.Single(Handheld.Movies).path);
-                Assert.False(items[1].IsNew);
-                Assert.Contains("2", Game.AcquireComponent<SaveLoadManager>().GetViewedInsightIds());
-
-                // The other one, saved beside the first.
-                PressKey(KeyCode.A, 20);
-                Assert.True(items[0].Focused);
                 PressKey(KeyCode.Space);
                 Assert.True(FramesUntil(() => items[0].Status == NeverAlone.DownloadStatus.DOWNLOADED));
                 Assert.Equal(Video1, File.ReadAllBytes(Cached("Insight01")));
+                Assert.True(items[0].transform.Find("Play").gameObject.activeSelf);
+                PressKey(KeyCode.Space, 5);
+                Assert.Equal("file://" + Cached("Insight01"), Assert.Single(Handheld.Movies).path);
+                Assert.False(items[0].IsNew);
+                Assert.Contains("1", Game.AcquireComponent<SaveLoadManager>().GetViewedInsightIds());
+
+                // The other one, saved beside the first.
+                PressKey(KeyCode.D, 20);
+                Assert.True(items[1].Focused);
+                PressKey(KeyCode.Space);
+                Assert.True(FramesUntil(() => items[1].Status == NeverAlone.DownloadStatus.DOWNLOADED));
+                Assert.Equal(Video2, File.ReadAllBytes(Cached("Insight02")));
+
+                // Special closes the menu, back to the loading screen; Interact opens it again.
+                PressKey(KeyCode.LeftShift, 5);
+                Assert.IsType<NeverAlone.UI.LoadingUIPage>(Pages.Top);
+                Assert.False(Pages.UI.InsightsMenuShowing);
+                OpenGallery();
             });
         }
             static UnityEngine.UI.Button Shown(NeverAlone.UI.CulturalInsightCarouselItem item, string button)
@@ -191,11 +214,9 @@ namespace NeverAlone.Tests
         {
             WithVideoServer(server =>
             {
-                Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(false);
-                Keyboard();
-                server.Hold("/Insight02.mp4");
-                NeverAlone.UI.CulturalInsightsUIPage page = OpenInsightsPage();
-                NeverAlone.UI.CulturalInsightCarouselItem item = Items(page)[1];
+                ToLoadingScreen();
+                server.Hold("/Insight01.mp4");
+                NeverAlone.UI.CulturalInsightCarouselItem item = OpenGallery()[0];
 
                 PressKey(KeyCode.Space, 10);
                 Assert.Equal(NeverAlone.DownloadStatus.IN_PROGRESS, item.Status);
@@ -205,7 +226,7 @@ namespace NeverAlone.Tests
                 Assert.Equal(NeverAlone.DownloadStatus.NON_DOWNLOADED, item.Status);
                 Assert.NotNull(Shown(item, "Download"));
                 Assert.Empty(NeverAlone.NetworkService.activeRequests);
-                Assert.False(File.Exists(Cached("Insight02")));
+                Assert.False(File.Exists(Cached("Insight01")));
 
                 server.Release();
                 server.Dispose();
@@ -221,13 +242,11 @@ namespace NeverAlone.Tests
         {
             WithVideoServer(server =>
             {
-                Game.Acquire<NeverAlone.GameSettingsService>().ApplyInsightsSubtitlesSetting(false);
-                Keyboard();
+                ToLoadingScreen();
                 // A file where the cache folder would go: the folder cannot be made.
                 Directory.CreateDirectory(Application.temporaryCachePath);
                 File.WriteAllText(Path.Combine(Application.temporaryCachePath, "ci"), "");
-                NeverAlone.UI.CulturalInsightsUIPage page = OpenInsightsPage();
-                NeverAlone.UI.CulturalInsightCarouselItem item = Items(page)[1];
+                NeverAlone.UI.CulturalInsightCarouselItem item = OpenGallery()[0];
 
                 PressKey(KeyCode.Space);
                 Assert.True(FramesUntil(() => Game.AcquireComponent<UIManager>().m_uiStack.Peek() is NeverAlone.UI.ErrorUIPage));
@@ -241,6 +260,7 @@ namespace NeverAlone.Tests
         {
             WithVideoServer(server =>
             {
+                StartWithInsights();
                 GamestateManager.Instance.SetPaused(true);
                 NeverAlone.CulturalInsightsMenu menu = Open(InsightsPanel());
                 Boot.Frames(15);

@@ -12,37 +12,13 @@ namespace NeverAlone.Tests
             Boot.Frames(frames + 1);
         }
 
-        // The UIManager's insight video: a fading, scaling widget with the movie, its controls,
-        // the close prompt and the play and back labels.
-        static VideoPlayback VideoPrefab()
-        {
-            GameObject go = Engine.CreatePrefab("InsightVideo");
-            go.AddComponent<UIWidget>().alpha = 0f;
-            Fade(go);
-            go.AddComponent<TweenScale>().enabled = false;
-            VideoPlayback video = go.AddComponent<VideoPlayback>();
-            video.m_overlay = new Texture2D(4, 4) { name = "Overlay" };
-            video.m_videoMaterial = new Material(Shader.Find("Unlit/Texture")) { name = "Video" };
-            video.m_moviePlayer = Child(go, "Movie").AddComponent<UITexture>();
-            video.m_moviePlayer.mainTexture = video.m_overlay;
-            GameObject controls = Child(go, "Controls");
-            controls.AddComponent<UIWidget>().alpha = 0f;
-            video.m_controls = Fade(controls);
-            video.m_play = Label(controls, "Play");
-            video.m_back = Label(controls, "Back");
-            video.m_movieClose = Child(go, "Close").AddComponent<UIWidget>();
-            video.m_movieClose.alpha = 0f;
-            Fade(video.m_movieClose.gameObject);
-            return video;
-        }
-
         // The menu's list of insights (insight 1, of 10 seconds, first), on which Enter plays one.
         static MenuPanel PlayInsight1()
         {
             Boot.Start();
             Boot.Frames(2);
             Game.AcquireComponent<SaveLoadManager>().InsightUnlocked("1");
-            Overlays().m_inightVideo = VideoPrefab();
+            Overlays();
             MenuPanel.MenuOption list = Option(MenuPanel.MenuOptionAction.Insight, "UI.CulturalInsights", MenuPanel.MenuOptionStyle.List);
             list.m_listType = MenuList.MenuListAction.Insights;
             GamestateManager.Instance.SetPaused(true);

@@ -230,28 +230,6 @@ namespace NeverAlone.Tests
             return picker;
         }
 
-        // The dots under a carousel, a lock icon each.
-        public static NeverAlone.UI.DynamicPageControl PageControl(GameObject page, NeverAlone.UI.PickerScrollRect picker, int icons)
-        {
-            GameObject go = Rect(page, "PageControl", 200f, 20f);
-            NeverAlone.UI.DynamicPageControl control = go.AddComponent<NeverAlone.UI.DynamicPageControl>();
-            Set(control, "m_scrollRect", picker);
-            for (int i = 0; i < icons; ++i)
-            {
-                GameObject icon = Rect(go, "Icon" + i, 20f, 20f);
-                icon.AddComponent<UnityEngine.UI.Image>();
-                NeverAlone.UI.DynamicPageControlIconBehavior behaviour = icon.AddComponent<NeverAlone.UI.DynamicPageControlIconBehavior>();
-                Set(behaviour, "m_unlockedSprite", new Sprite { name = "Unlocked" });
-                Set(behaviour, "m_lockedSprite", new Sprite { name = "Locked" });
-            }
-            return control;
-        }
-
-        public static NeverAlone.UI.ConfirmDenyUIPage ConfirmPage(string name)
-        {
-            return Page<NeverAlone.UI.ConfirmDenyUIPage>(name);
-        }
-
         // Pushes a page prefab's copy onto the UIManager's stack, under its canvas.
         public static T Push<T>(T prefab) where T : Component, MIVIRO.UI.IUIPage
         {
@@ -260,56 +238,6 @@ namespace NeverAlone.Tests
             page.transform.SetParent(ui.m_canvasRoot, false);
             ui.m_uiStack.Push(page);
             return page;
-        }
-
-        public static NeverAlone.UI.ErrorUIPage Popup(string name)
-        {
-            return Page<NeverAlone.UI.ErrorUIPage>(name);
-        }
-
-        static NeverAlone.UI.CulturalInsightCarouselItem InsightItem(GameObject content, NeverAlone.UI.UIPageBehavior menu, int id, string name, NeverAlone.UI.ShareInsightUIPage share)
-        {
-            GameObject go = Rect(content, name, 400f, 300f);
-            NeverAlone.UI.CulturalInsightCarouselItem item = go.AddComponent<NeverAlone.UI.CulturalInsightCarouselItem>();
-            Set(item, "m_parentPage", menu);
-            Set(item, "m_insightId", id);
-            Set(item, "m_insightName", name);
-            Set(item, "m_newIconImage", Rect(go, "New", 20f, 20f).AddComponent<UnityEngine.UI.RawImage>());
-            Set(item, "m_thumbnailImage", Rect(go, "Thumbnail", 300f, 200f).AddComponent<UnityEngine.UI.RawImage>());
-            Set(item, "m_lockedTexture", new Texture2D(4, 4) { name = "Locked" });
-            Set(item, "m_unlockedTexture", new Texture2D(4, 4) { name = name });
-            Set(item, "m_memoryPopupPrefab", Popup("NoRoom"));
-            Set(item, "m_downloadBackground", Rect(go, "DownloadBackground", 100f, 40f).AddComponent<UnityEngine.UI.Image>());
-            Set(item, "m_playButton", Rect(go, "Play", 40f, 40f).AddComponent<UnityEngine.UI.Button>());
-            Set(item, "m_downloadButton", Rect(go, "Download", 40f, 40f).AddComponent<UnityEngine.UI.Button>());
-            GameObject bar = Rect(go, "Progress", 100f, 10f);
-            NeverAlone.UI.ProgressBar progress = bar.AddComponent<NeverAlone.UI.ProgressBar>();
-            Set(progress, "m_fillImage", bar.AddComponent<UnityEngine.UI.Image>());
-            Set(item, "m_downloadProgressBar", progress);
-            Set(item, "m_shareButton", Rect(go, "Share", 40f, 40f).AddComponent<UnityEngine.UI.Button>());
-            Set(item, "m_fileSizeText", Rect(go, "Size", 100f, 20f).AddComponent<UnityEngine.UI.Text>());
-            Set(item, "m_shareInsightPopupPrefab", share);
-            return item;
-        }
-
-        // The insights menu page as the UIManager opens it: its carousel of the two insights, the
-        // dots under it and the popups it shows.
-        public static NeverAlone.UI.CulturalInsightsUIPage OpenInsightsPage(NeverAlone.UI.ShareInsightUIPage share = null)
-        {
-            NeverAlone.UI.CulturalInsightsMenuUIPage menu = Page<NeverAlone.UI.CulturalInsightsMenuUIPage>("CulturalInsightsMenu");
-            GameObject insights = Rect(menu.gameObject, "Insights", 1024f, 576f);
-            NeverAlone.UI.CulturalInsightsUIPage page = insights.AddComponent<NeverAlone.UI.CulturalInsightsUIPage>();
-            NeverAlone.UI.PickerScrollRect picker = Picker(insights);
-            Set(page, "m_scrollRect", picker);
-            Set(page, "m_parentPage", menu);
-            Set(page, "m_connectionErrorPrefab", Popup("NoConnection"));
-            Set(page, "m_pageControl", PageControl(insights, picker, 2));
-            InsightItem(picker.content.gameObject, menu, 1, "Insight01", share);
-            InsightItem(picker.content.gameObject, menu, 2, "Insight02", share);
-            GamestateManager.Instance.SetPaused(true);
-            NeverAlone.UI.CulturalInsightsMenuUIPage open = Push(menu);
-            Boot.Frames(5);
-            return open.GetComponentInChildren<NeverAlone.UI.CulturalInsightsUIPage>();
         }
 
         // The network service keeps its implementation, an object kept over scene loads, in a

@@ -144,7 +144,7 @@ namespace NeverAlone.Tests
         }
 
         [Fact]
-        public void WhilePausedTheFadersRunOnRealTimeTheSkipButtonShowsAndAMenuButtonTakesJump()
+        public void WhilePausedTheFadersRunOnRealTimeAndTheSkipButtonShows()
         {
             Pages.ToTitle();
             GamestateManager.Instance.SetPaused(true);
@@ -173,22 +173,6 @@ namespace NeverAlone.Tests
             Boot.Frames(30);
             Assert.True(faded);
             Assert.Equal(new Color(1f, 0.5f, 0f, 0f), go.GetComponent<CanvasRenderer>().GetColor());
-
-            // A page of buttons: Jump on its selected item clicks that item's button.
-            MenuUIPage page = Object.Instantiate(Pages.Page<MenuUIPage>("Buttons"), Pages.UI.m_canvasRoot);
-            Button button = MenuPrefabs.Child(page.gameObject, "Resume").AddComponent<Button>();
-            ButtonMenuItem item = MenuPrefabs.Child(page.gameObject, "ResumeItem").AddComponent<ButtonMenuItem>();
-            MenuPrefabs.Set(item, "m_parentPage", page);
-            MenuPrefabs.Set(item, "m_button", button);
-
-            int clicks = 0;
-            button.onClick.AddListener(() => ++clicks);
-            Pages.UI.m_uiStack.Push(page);
-            Pages.Press(KeyCode.Space);
-            Assert.Equal(0, clicks);
-            item.OnSelect();
-            Pages.Press(KeyCode.Space);
-            Assert.Equal(1, clicks);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using NeverAlone.UI;
 using Prime31;
 using UnityEngine;
@@ -13,27 +12,15 @@ namespace NeverAlone.Tests
         const string Link = "https://youtu.be/Bx2vGgCyT0M";
 
         // The game started as the Android build, whose social service shares on Twitter and
-        // Facebook; the player taps the buttons. The insights page is open with its share popup.
+        // Facebook; the player taps the buttons. The pause menu is open on its insights.
         static CulturalInsightCarouselItem[] OpenInsightsOnAndroid()
         {
-            Engine.Reset();
-            Engine.EchoLog = false;
-            MenuPanel.ClearMenuStack();
-            Application.platform = RuntimePlatform.Android;
-            NeverAlone.Host.Scenes.Register(Path.Combine(Path.GetTempPath(), "neveralone-test-" + System.Guid.NewGuid().ToString("N")));
-            Engine.LoadScene(0);
             FreshNetworkService();
+            Boot.Start(Boot.NewDataFolder(), () => Application.platform = RuntimePlatform.Android);
             Boot.Frames(2);
-
-            ShareInsightUIPage share = Page<ShareInsightUIPage>("Share");
-            TweetSheetUIPage tweet = Page<TweetSheetUIPage>("TweetSheet");
-            Set(tweet, "m_inputField", Rect(tweet.gameObject, "Message", 300f, 100f).AddComponent<MIVIRO.UI.InputField>());
-            Text permanent = Rect(tweet.gameObject, "Tag", 100f, 20f).AddComponent<Text>();
-            permanent.text = "#NeverAlone";
-            Set(tweet, "m_permanentText", permanent);
-            Set(tweet, "m_charCountText", Rect(tweet.gameObject, "Count", 40f, 20f).AddComponent<Text>());
-            Set(share, "m_tweetSheetPopupPrefab", tweet);
-            return OpenInsightsPage(share).GetComponentsInChildren<CulturalInsightCarouselItem>();
+            Game.AcquireComponent<UIManager>().ShowInsights(true);
+            Boot.Frames(5);
+            return Game.AcquireComponent<UIManager>().m_canvasRoot.GetComponentsInChildren<CulturalInsightCarouselItem>();
         }
 
         static MIVIRO.UI.IUIPage Top()
@@ -55,7 +42,7 @@ namespace NeverAlone.Tests
             FacebookAndroid.CompleteLogin();
             Assert.Equal(Link, Assert.Single(FacebookAndroid.Shares)["link"]);
             Boot.Frames(2);
-            Assert.IsType<CulturalInsightsMenuUIPage>(Top());
+            Assert.IsType<PauseMenuUIPage>(Top());
         }
 
         [Fact]
@@ -81,7 +68,7 @@ namespace NeverAlone.Tests
             Assert.Empty(TwitterAndroid.Posts);
             TwitterAndroid.CompleteLogin("player");
             Assert.Equal(message.text + "\n" + Link, Assert.Single(TwitterAndroid.Posts));
-            Assert.IsType<CulturalInsightsMenuUIPage>(Top());
+            Assert.IsType<PauseMenuUIPage>(Top());
         }
 
         [Fact]
@@ -91,7 +78,7 @@ namespace NeverAlone.Tests
             items[0].ShareInsight();
             ((ShareInsightUIPage)Top()).Cancel();
             Boot.Frames(2);
-            Assert.IsType<CulturalInsightsMenuUIPage>(Top());
+            Assert.IsType<PauseMenuUIPage>(Top());
 
             items[0].ShareInsight();
             ((ShareInsightUIPage)Top()).PostToFacebook();
