@@ -62,9 +62,7 @@ namespace NeverAlone.Tests
         public void InteractOnTheChapterBeingPlayedConfirmsAndRestartsItFromItsCheckpoint()
         {
             // Chapter 2 unlocked and saved, launched from its loading screen.
-            Boot.Start();
-            Boot.Frames(2);
-            Pages.Pad();
+            Pages.ToTitle();
             ZoneManager.Instance.LoadScene(14, true, false);
             Boot.Frames(5);
             SaveLoadManager slm = Game.AcquireComponent<SaveLoadManager>();

@@ -10,27 +10,26 @@ namespace NeverAlone.Tests
     // the game started to its title, and the page prefabs that the UIManager prefab holds.
     static class Pages
     {
+        // The pad connected as the host's --pad has it; its first button press makes it player
+        // 1's device through the game's own polling.
         public static InputDevice Pad()
         {
             Input.SetJoystickNames("Pad");
-            InputSystemBase input = Game.Acquire<InputSystem>().InputInterface;
-            InputDevice pad = new InputDevice("Pad", 1, input.Bindings);
-            pad.MapDeviceByKeyCode(KeyCode.Joystick1Button0);
-            input.AddDeviceEx(pad, false);
-            Game.Acquire<SessionManager>().AddUser(pad.ID);
-            return pad;
+            Press(KeyCode.Joystick1Button0);
+            return InputSystem.MasterInputDevice;
         }
 
         public const KeyCode Pause = KeyCode.Joystick1Button7;
 
-        // The game from its start to the title page, the logos skipped with the pad's Jump.
+        // The game from its start to the title page, the logos skipped with a key, and the pad
+        // connected there.
         public static TitleMenuUIPage ToTitle()
         {
             Boot.Start();
             Boot.Frames(10);
-            Pad();
             Press(KeyCode.Space);
             Boot.Frames(60);
+            Pad();
             return (TitleMenuUIPage)Game.AcquireComponent<UIManager>().m_uiStack.Peek();
         }
 
