@@ -40,7 +40,7 @@ namespace NeverAlone.Tests
         // Points the video server and the connection check at a server of the test's own: both
         // insights' videos, insight 1's also with English subtitles; a game started then has a
         // fresh network service.
-        static void WithVideoServer(System.Action<LocalServer> test)
+        internal static void WithVideoServer(System.Action<LocalServer> test)
         {
             string[] urls = NeverAlone.DefaultNetworkServiceImpl.TEST_URLS;
             System.Type info = typeof(NeverAlone.NetworkService).Assembly.GetType("NeverAlone.VideoInfo");
