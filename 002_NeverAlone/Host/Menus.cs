@@ -94,7 +94,7 @@ namespace NeverAlone.Host
             TweetSheetUIPage tweet = Popup<TweetSheetUIPage>("TweetSheet", "OnConfirmed", "OnCancelled");
             Set(tweet, "m_inputField", Child(tweet.gameObject, "Message").AddComponent<MIVIRO.UI.InputField>());
             Text tag = Child(tweet.gameObject, "Tag").AddComponent<Text>();
-            tag.text = "#NeverAlone";
+            tag.text = "#MyInsights";
             Set(tweet, "m_permanentText", tag);
             Set(tweet, "m_charCountText", Child(tweet.gameObject, "Count").AddComponent<Text>());
             Set(share, "m_tweetSheetPopupPrefab", tweet);

@@ -357,7 +357,7 @@ namespace NeverAlone.Host
             fade.enabled = false;
             ui.m_creditsMenuPrefab = go.AddComponent<MenuPanel>();
             CreditsMenu credits = go.AddComponent<CreditsMenu>();
-            credits.m_credits = new TextAsset("NEVER ALONE\nKisima Ingitchuna\n\nThank you for playing");
+            credits.m_credits = new TextAsset("CREDITS\n\nThank you for playing");
             credits.m_creditsLabel = Child(go, "Text").AddComponent<UILabel>();
             TweenAnchoredPosition roll = credits.m_creditsLabel.gameObject.AddComponent<TweenAnchoredPosition>();
             roll.enabled = false;
