@@ -1395,32 +1395,8 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 		}
 		
 		// The id is looked for with a delimiter on each side in the list with one at each end, so
-		// only a whole entry matches, at its index in the list: in "12,2", "2" at 3, not in "12".
-		int idIndex = (LIST_DELIM + list + LIST_DELIM).IndexOf(LIST_DELIM + id + LIST_DELIM);
-		if (idIndex == -1) {
-			return false;
-		}
-		int endOfId = idIndex + id.Length;
-		// Avoid partial match my making sure substring lies within delimiters
-		
-		int listLength = list.Length;
-		
-		// Check against overrun
-		if (id.Length > listLength) {
-			return false;
-		}
-		
-		// Check beginning delim
-		if ( idIndex != 0 && list[idIndex - 1] != LIST_DELIM ) {
-			return false;
-		}
-		
-		// Check ending delim
-		if ( endOfId < listLength && list[endOfId] != LIST_DELIM ) {
-			return false;
-		}
-		
-		return true;
+		// only a whole entry matches: in "12,2", "2" is found, not the "2" in "12".
+		return (LIST_DELIM + list + LIST_DELIM).IndexOf(LIST_DELIM + id + LIST_DELIM) != -1;
 	}
 	
 	// PUBLIC METHODS FROM HERE DOWN
