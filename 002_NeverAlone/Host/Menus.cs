@@ -51,12 +51,8 @@ namespace NeverAlone.Host
         // no room, and the share popup.
         static CulturalInsightsUIPage InsightsPage(GameObject parent, UIPageBehavior menu)
         {
-            GameObject go = Child(parent, "Insights");
-            go.AddComponent<RectTransform>();
-            CulturalInsightsUIPage page = go.AddComponent<CulturalInsightsUIPage>();
-            PickerScrollRect carousel = Picker(go, "Carousel");
-            Set(page, "m_scrollRect", carousel);
-            Set(page, "m_parentPage", menu);
+            PickerScrollRect carousel;
+            CulturalInsightsUIPage page = CarouselPage<CulturalInsightsUIPage>(parent, "Insights", menu, out carousel);
             Set(page, "m_connectionErrorPrefab", Popup<ErrorUIPage>("NoConnection", "OnConfirm"));
             ErrorUIPage noRoom = Popup<ErrorUIPage>("NoRoom", "OnConfirm");
             ShareInsightUIPage share = SharePopup();
@@ -82,7 +78,7 @@ namespace NeverAlone.Host
                 Set(item, "m_fileSizeText", Child(i, "Size").AddComponent<Text>());
                 Set(item, "m_shareInsightPopupPrefab", share);
             }
-            Set(page, "m_pageControl", PageControl(go, carousel));
+            Set(page, "m_pageControl", PageControl(page.gameObject, carousel));
             return page;
         }
 
@@ -106,12 +102,8 @@ namespace NeverAlone.Host
         // dots under it; a chapter loads, or restarts from its checkpoint, after a confirmation.
         static ChapterSelectUIPage ChapterSelectPage(UIPageBehavior menu)
         {
-            GameObject go = Child(menu.gameObject, "ChapterSelect");
-            go.AddComponent<RectTransform>();
-            ChapterSelectUIPage page = go.AddComponent<ChapterSelectUIPage>();
-            PickerScrollRect carousel = Picker(go, "Carousel");
-            Set(page, "m_scrollRect", carousel);
-            Set(page, "m_parentPage", menu);
+            PickerScrollRect carousel;
+            ChapterSelectUIPage page = CarouselPage<ChapterSelectUIPage>(menu.gameObject, "ChapterSelect", menu, out carousel);
             Set(page, "m_resetConfirmationPrefab", Confirm("ResetConfirmation"));
             ConfirmDenyUIPage load = Confirm("LoadConfirmation");
             GameObject icon = Engine.CreatePrefab("InsightIcon");
@@ -134,7 +126,7 @@ namespace NeverAlone.Host
                 Set(item, "m_insightDisplayLayoutGroup", Child(item.gameObject, "Insights").AddComponent<HorizontalLayoutGroup>());
                 Set(item, "m_insightIconPrefab", insightIcon);
             });
-            Set(page, "m_pageControl", PageControl(go, carousel));
+            Set(page, "m_pageControl", PageControl(page.gameObject, carousel));
             return page;
         }
 
@@ -145,12 +137,8 @@ namespace NeverAlone.Host
         // sign-out buttons show for the networks signed in to; the credits page rolls the credits.
         static OptionsUIPage OptionsPage(UIPageBehavior menu)
         {
-            GameObject go = Child(menu.gameObject, "Options");
-            go.AddComponent<RectTransform>();
-            OptionsUIPage page = go.AddComponent<OptionsUIPage>();
-            PickerScrollRect carousel = Picker(go, "Carousel");
-            Set(page, "m_scrollRect", carousel);
-            Set(page, "m_parentPage", menu);
+            PickerScrollRect carousel;
+            OptionsUIPage page = CarouselPage<OptionsUIPage>(menu.gameObject, "Options", menu, out carousel);
 
             GameObject group = null;
             void Group(string name)
@@ -221,6 +209,18 @@ namespace NeverAlone.Host
             CreditsCarouselItem credits = Item<CreditsCarouselItem>(carousel, "Credits", menu);
             ButtonTo(credits.gameObject, "ShowCredits", credits, "ShowCredits");
             Set(credits, "m_creditsUIPagePrefab", Popup<CreditsUIPage>("Credits"));
+            return page;
+        }
+
+        // A page under parent that shows a carousel and knows the menu it is on.
+        static T CarouselPage<T>(GameObject parent, string name, UIPageBehavior menu, out PickerScrollRect carousel) where T : Component
+        {
+            GameObject go = Child(parent, name);
+            go.AddComponent<RectTransform>();
+            T page = go.AddComponent<T>();
+            carousel = Picker(go, "Carousel");
+            Set(page, "m_scrollRect", carousel);
+            Set(page, "m_parentPage", menu);
             return page;
         }
 

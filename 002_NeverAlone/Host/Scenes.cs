@@ -311,11 +311,7 @@ namespace NeverAlone.Host
                 DialogDef(ErrorHandler.ErrorDialogType.PromptForKeyBinding, "UI.Error.PromptForKeyBinding", MenuPanel.MenuOptionAction.Nothing, null, MenuPanel.MenuOptionAction.CancelRebind, "UI.Back"),
             };
             GameObject go = Engine.CreatePrefab("ErrorDialog");
-            go.AddComponent<UIWidget>().alpha = 0f;
-            TweenAlpha fade = go.AddComponent<TweenAlpha>();
-            fade.from = 0f;
-            fade.duration = 0.1f;
-            fade.enabled = false;
+            FadeIn(go);
             ErrorDialog dialog = go.AddComponent<ErrorDialog>();
             dialog.m_title = Localized(go, "Title", true);
             dialog.m_subtitle = Localized(go, "Subtitle", false);
