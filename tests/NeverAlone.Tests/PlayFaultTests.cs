@@ -9,25 +9,13 @@ namespace NeverAlone.Tests
     // the touch stick's sensitivity.
     public class PlayFaultTests
     {
-        // Runs frames until the scene is in, touching the loading page's button once it offers it.
-        static void Launch(int scene)
-        {
-            for (int i = 0; i < 300 && Application.loadedLevel != scene; ++i)
-            {
-                NeverAlone.UI.LoadingUIPage page = Object.FindObjectOfType<NeverAlone.UI.LoadingUIPage>();
-                if (page != null)
-                    page.LaunchScene();
-                Engine.Step(Boot.Dt);
-            }
-        }
-
         [Fact]
         public void ANewGamesChapterStartsWithTheGirlAndTheFoxAtTheirSpawners()
         {
             Pages.ToTitle();
             Pages.Press(KeyCode.Space);
             Pages.Press(KeyCode.Space);
-            Launch(WorldScene.Chapter1);
+            SaveTests.Launch("Chapter1");
             // The level's spawners under its zone, each with its player's prefab.
             Zone zone = Object.FindObjectOfType<Zone>();
             Engine.Build(() =>
@@ -72,7 +60,7 @@ namespace NeverAlone.Tests
             Engine.LoadScene(ZoneManager.Instance.Levels[ZoneManager.Instance.Levels.Count - 1].m_index);
             Boot.Frames(2);
             ZoneManager.Instance.LoadNextZone();
-            Launch(0);
+            SaveTests.Launch("Boot");
             Boot.Frames(10);
             Assert.Same(game, Assert.Single(Object.FindObjectsOfType<Game>()));
             WorldScene.NoExceptions();

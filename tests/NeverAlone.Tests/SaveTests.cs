@@ -30,10 +30,8 @@ namespace NeverAlone.Tests
             return Game.AcquireComponent<SaveLoadManager>();
         }
 
-        // Runs frames until the scene is in, touching the loading page's button once it offers
-        // it, then gives the chapter what its level holds: the camera rig, the girl's spawner, two
-        // checkpoints and the fade that starts play. Play starts and the level's girl spawns.
-        internal static Zone Enter(string scene)
+        // Runs frames until the scene is in, touching the loading page's button once it offers it.
+        internal static void Launch(string scene)
         {
             for (int i = 0; i < 300 && Application.loadedLevelName != scene; ++i)
             {
@@ -42,6 +40,14 @@ namespace NeverAlone.Tests
                     page.LaunchScene();
                 Engine.Step(Boot.Dt);
             }
+        }
+
+        // Launches the scene, then gives the chapter what its level holds: the camera rig, the
+        // girl's spawner, two checkpoints and the fade that starts play. Play starts and the
+        // level's girl spawns.
+        internal static Zone Enter(string scene)
+        {
+            Launch(scene);
             Assert.Equal(scene, Application.loadedLevelName);
             Zone zone = UnityEngine.Object.FindObjectOfType<Zone>();
             Engine.Build(() =>
