@@ -56,6 +56,7 @@ public class RabbitAI : PreyAI
 		base.GotoState(stateId);
 		if (stateId == RabbitStateId.AlertTrapped)
 		{
+			ShouldUpdatePath = false;
 			StopMoving();
 			PlayPanicAnimation(true);
 		}

@@ -134,11 +134,9 @@ namespace NeverAlone.Tests
             Assert.Empty(shark.m_attacks);
         }
 
-        [Fact]
-        public void ARabbitFleesAheadOfTheGirlPanicsWhenCorneredAndEscapesAtTheEndOfItsRun()
+        // A rabbit at x 3 with its animator's escape, watching the girl, and a rock at x 6.
+        static RabbitAI Rabbit(GameObject girl)
         {
-            Boot.Start();
-            GameObject girl = new GameObject("Nuna");
             RabbitAI rabbit = null;
             Engine.Build(() =>
             {
@@ -156,10 +154,19 @@ namespace NeverAlone.Tests
                 rabbit = go.AddComponent<RabbitAI>();
                 rabbit.m_targetList.Add(girl);
             });
-            Animator anim = rabbit.GetComponent<Animator>();
             GameObject rock = new GameObject("Rock");
             rock.transform.position = new Vector3(6f, 0f, 0f);
             rock.AddComponent<BoxCollider>();
+            return rabbit;
+        }
+
+        [Fact]
+        public void ARabbitFleesAheadOfTheGirlPanicsWhenCorneredAndEscapesAtTheEndOfItsRun()
+        {
+            Boot.Start();
+            GameObject girl = new GameObject("Nuna");
+            RabbitAI rabbit = Rabbit(girl);
+            Animator anim = rabbit.GetComponent<Animator>();
 
             // She is near: it runs from her toward 6 m past her, until the rock corners it.
             Boot.Frames(2);
@@ -183,6 +190,27 @@ namespace NeverAlone.Tests
             Assert.InRange(rabbit.transform.position.x, 0f, 0.2f);
             Boot.Frames(40);
             Assert.True(rabbit == null);
+        }
+
+        [Fact]
+        public void ARabbitCorneredAsItsFlightIsRenewedStaysTrappedBeforeTheRock()
+        {
+            Pages.ToTitle();
+            Pages.Press(KeyCode.Space);
+            Pages.Press(KeyCode.Space);
+            SaveTests.Enter("Chapter1");
+            GameObject girl = PlayerManager.GetPlayer(ActorType.Girl);
+            girl.transform.position = Vector3.zero;
+            RabbitAI rabbit = Rabbit(girl);
+            // In the chapter its flight is renewed in the frame the rock's face comes in reach.
+            for (int i = 0; i < 120 && !rabbit.IsInState(RabbitAI.RabbitStateId.AlertTrapped); ++i)
+                Boot.Frames(1);
+            float cornered = rabbit.transform.position.x;
+            Assert.InRange(cornered, 4.9f, 5.1f);
+            Boot.Frames(15);
+            Assert.True(rabbit.IsInState(RabbitAI.RabbitStateId.AlertTrapped));
+            Assert.True(rabbit.GetComponent<Animator>().GetBool("Panic"));
+            Assert.Equal(cornered, rabbit.transform.position.x);
         }
 
         [Fact]
