@@ -551,10 +551,10 @@ namespace NeverAlone.Host
         // that a base class declares).
         static void Set(object target, string field, object value)
         {
-            System.Type t = target.GetType();
-            while (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) == null)
-                t = t.BaseType;
-            t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly).SetValue(target, value);
+            FieldInfo info = null;
+            for (System.Type t = target.GetType(); info == null; t = t.BaseType)
+                info = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            info.SetValue(target, value);
         }
     }
 }
