@@ -77,6 +77,27 @@ namespace AdvTex4.Tests
         }
 
         [Fact]
+        public void AManagerThatStartsBeforeItsTerrainSendsNothingAndThenTheChanges()
+        {
+            Engine.Reset();
+            Engine.EchoLog = false;
+            QualityManager manager = null;
+            Engine.Build(() =>
+            {
+                manager = new GameObject("Quality").AddComponent<QualityManager>();
+                manager.m_qualitySettingsXML = Resources.Load<TextAsset>("QualitySettings");
+                GameObject terrain = new GameObject("Terrain");
+                terrain.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Terrain"));
+                terrain.AddComponent<TextureBlending>();
+            });
+            Engine.Step(0.02f);
+
+            Assert.DoesNotContain(Engine.Log, line => line.StartsWith("Exception"));
+            manager.qualityLevel = QualityTypes.Quality._High;
+            Assert.True(TerrainMaterial().IsKeywordEnabled("SELF_SHADOWING"));
+        }
+
+        [Fact]
         public void PanelDrawsTheLevelsInOneRowTheToggleAndTheFps()
         {
             Demo.Start("ExternallyGeneratedTerrain");

@@ -117,8 +117,10 @@ namespace AdvTex4 {
         private void SetQuality()
         {
             QualityArgs args = new QualityArgs(m_attributes[(int)m_qualityLevel], m_useFallbackShader);
-            // Throws if nothing has subscribed, since the event is invoked without a null check.
-            QualityEvent(this, args);
+            // Does nothing if no listener has subscribed yet.
+            QualityHandler handler = QualityEvent;
+            if (handler != null)
+                handler(this, args);
         }
     }
 
