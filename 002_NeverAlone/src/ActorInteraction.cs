@@ -318,13 +318,17 @@ public class ActorInteraction : MonoBehaviour
             return;
         }
 
-        // The behavior is enabled before Begin; if Begin returns false, it stays enabled and set
-        // as active.
+        // The behavior is enabled before Begin; if Begin returns false, the interaction is ended
+        // again.
         m_activeBehavior = m_behaviors[(int)trigger.m_interactionType];
         if (m_activeBehavior)
         {
             m_activeBehavior.enabled = true;
-            m_activeBehavior.Begin(m_currentInteractiveObj, trigger);
+            if (!m_activeBehavior.Begin(m_currentInteractiveObj, trigger))
+            {
+                EndInteraction();
+                return;
+            }
 
 			// Turn off the IK points when interacting with anything - it's not pretty!
 			GirlAnimController animController = m_animCtrl.gameObject.GetComponent<GirlAnimController>();
