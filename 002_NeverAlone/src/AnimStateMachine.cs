@@ -262,10 +262,15 @@ public class AnimStateMachine
 	}
 	
 	/// <summary>
-	/// No null check on the Animator here, unlike the handlers above.
+	/// Returns early without an Animator, like the handlers above.
 	/// </summary>
 	public void OnCapsuleHit(ActorControllerHit hit)
 	{
+		if (m_anim == null)
+		{
+			return;
+		}
+		
 		AnimState curState;
 		if (m_animStates.TryGetValue(m_currentAnimHash, out curState))
 		{
@@ -281,6 +286,11 @@ public class AnimStateMachine
 	
 	public void OnCapsuleIntersection()
 	{
+		if (m_anim == null)
+		{
+			return;
+		}
+		
 		AnimState curState;
 		if (m_animStates.TryGetValue(m_currentAnimHash, out curState))
 		{
