@@ -17,7 +17,10 @@ public class BoxColliderRenderer : MonoBehaviour
     {
         m_cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
         m_cube.name = "BoxCollider_visual";
-        Destroy ( m_cube.GetComponent<Collider>( ) );
+        if (Application.isPlaying)
+            Destroy ( m_cube.GetComponent<Collider>( ) );
+        else
+            DestroyImmediate ( m_cube.GetComponent<Collider>( ) );
         m_cube.transform.position = transform.position;
         m_cube.transform.rotation = transform.rotation;
         m_cube.GetComponent<Renderer>().material.color = Color.red;
@@ -33,8 +36,16 @@ public class BoxColliderRenderer : MonoBehaviour
     {
         if (m_cube != null)
         {
-            Destroy(m_cube.GetComponent<Renderer>().material);
-            Destroy(m_cube);
+            if (Application.isPlaying)
+            {
+                Destroy(m_cube.GetComponent<Renderer>().material);
+                Destroy(m_cube);
+            }
+            else
+            {
+                DestroyImmediate(m_cube.GetComponent<Renderer>().sharedMaterial);
+                DestroyImmediate(m_cube);
+            }
         }
     }
 }
