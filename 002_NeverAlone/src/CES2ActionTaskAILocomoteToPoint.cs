@@ -141,7 +141,7 @@ public class CES2ActionTaskAILocomoteToPoint : CESActionTask
 	public override void OnInterrupt()
 	{
 		// Interrupting stops the AI in place and counts as completion.
-		m_theSubject.StopMoving();
+		if(m_theSubject) m_theSubject.StopMoving();
 		m_parent.ActionCompleted = true;
 	}
 }
