@@ -50,8 +50,9 @@ public class CES2ActionTaskAnimationLayer : CESActionTask
 
 	public override void DoWork()
 	{
+		if (m_theSubject)
 		{
-			// There is no null check, so DoWork throws if no subject was resolved.
+			// DoWork does nothing if no subject was resolved.
 			int layerID = m_theSubject.GetLayerIndex(m_layerName);
 			// Index 0, presumably the base layer, and negative lookups are skipped. In that case
 			// the action never completes.
