@@ -16,6 +16,7 @@ public class CES2ActionTaskApplyForce : CESActionTask
 	public bool			m_perpetualForce = false;
 	public float		m_forceDuration = 0.0f;
 	private Vector3		m_theForce;
+	private Vector3		m_rolledFromForce;
 	private Timer		m_timer;
 	private Rigidbody	m_theSubject;
 
@@ -96,12 +97,9 @@ public class CES2ActionTaskApplyForce : CESActionTask
 		}
 		
 		m_parent.UpdateSubscriptions();
-		// The variance is rolled once per activation. The constant force then reuses the same
-		// vector every physics step.
-		m_theForce = m_appliedForce;
-		m_theForce.x = MathUtils.RandomAdjustByPercentage(m_theForce.x, m_forceVariance.x);
-		m_theForce.y = MathUtils.RandomAdjustByPercentage(m_theForce.y, m_forceVariance.y);
-		m_theForce.z = MathUtils.RandomAdjustByPercentage(m_theForce.z, m_forceVariance.z);
+		// The variance is rolled once per activation, and again only when a subscription changes
+		// the force. The constant force otherwise reuses the same vector every physics step.
+		RollForce();
 		
 		// Perpetual forces don't timeout, they're released.
 		if (m_constantForce)
@@ -133,6 +131,10 @@ public class CES2ActionTaskApplyForce : CESActionTask
 		if (m_timer.IsTiming() || (m_constantForce && m_perpetualForce))
 		{
 			m_parent.UpdateSubscriptions();
+			if (m_appliedForce != m_rolledFromForce)
+			{
+				RollForce();
+			}
 			
 			if (m_constantForce)
 			{
@@ -153,6 +155,15 @@ public class CES2ActionTaskApplyForce : CESActionTask
 	{
 		m_timer.StopTiming();
 		m_parent.ActionCompleted = true;
+	}
+
+	private void RollForce()
+	{
+		m_rolledFromForce = m_appliedForce;
+		m_theForce = m_appliedForce;
+		m_theForce.x = MathUtils.RandomAdjustByPercentage(m_theForce.x, m_forceVariance.x);
+		m_theForce.y = MathUtils.RandomAdjustByPercentage(m_theForce.y, m_forceVariance.y);
+		m_theForce.z = MathUtils.RandomAdjustByPercentage(m_theForce.z, m_forceVariance.z);
 	}
 	/// <summary>
 	/// Perpetual forces still show a bar if m_forceDuration is above 0, even though they never time
