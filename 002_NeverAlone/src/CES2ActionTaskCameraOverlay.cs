@@ -27,8 +27,8 @@ public class CES2ActionTaskCameraOverlay : CESActionTask
 	{
 		base.Init(parent);
 
-		// Init reads the last key, so the fade curve must be non-null with at least one key.
-		m_maxTime = m_camerafadeCurve.keys[m_camerafadeCurve.keys.Length-1].time;
+		// Init reads the last key when the fade curve is non-null with at least one key.
+		m_maxTime = (m_camerafadeCurve != null && m_camerafadeCurve.keys.Length > 0) ? m_camerafadeCurve.keys[m_camerafadeCurve.keys.Length-1].time : 0.0f;
 		CameraManager camManager = Game.Acquire<CameraManager>();
 		GameObject cam =  camManager.ActiveCameraObject;
 		GUICamera guiCam = cam.GetComponentInChildren<GUICamera>();
