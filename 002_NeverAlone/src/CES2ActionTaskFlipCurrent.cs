@@ -32,7 +32,7 @@ public class CES2ActionTaskFlipCurrent : CESActionTask
     public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)
     {
         // Check for duplicates to avoid errors in the middle of saves
-        m_currentTrigger = theObject.ValidateCESMapping<SurfaceCurrentTrigger>("m_otherSwimSubject", m_currentTrigger);
+        m_currentTrigger = theObject.ValidateCESMapping<SurfaceCurrentTrigger>("m_currentTrigger", m_currentTrigger);
 
         if (m_currentTrigger)
         {
