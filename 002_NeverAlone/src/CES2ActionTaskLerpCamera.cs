@@ -29,9 +29,9 @@ public class CES2ActionTaskLerpCamera : CESActionTask
     public override void Init(CES2Action parent)
     {
         base.Init(parent);
-        // Init needs the target camera and an active camera to already exist, since both are
-        // dereferenced here without checks.
-        m_dof = m_lerpToCamera.GetComponent<DepthOfField34>();
+        // Init needs an active camera to already exist, since it is dereferenced here without
+        // checks.
+        m_dof = m_lerpToCamera != null ? m_lerpToCamera.GetComponent<DepthOfField34>() : null;
 
         // The controller is taken from the camera active at Init. A camera switch before DoWork is
         // not seen.

@@ -130,5 +130,24 @@ namespace NeverAlone.Tests
             Assert.True(CesScript.RunUntil(() => restoring.IsComplete, 1f));
             Assert.False(rig.GetComponent<DynamicCamera>().CalculateValuesOnly);
         }
+
+        [Fact]
+        public void AnOverlayWithoutKeysAndALerpWithoutACameraCompleteAndTheScriptRunsOn()
+        {
+            Boot.Start();
+            GameObject girl = CesPlayerTaskTests.Girl();
+            CameraRig(girl.transform);
+            Boot.Frames(1);
+
+            CesScript script = new CesScript();
+            CES2ActionTaskCameraOverlay overlay = script.Task<CES2ActionTaskCameraOverlay>();
+            overlay.m_camerafadeCurve = new AnimationCurve();
+            CES2Action overlaying = script.Action(overlay);
+            CES2Action lerping = script.Action(script.Task<CES2ActionTaskLerpCamera>());
+            CES2Action zooming = script.Action(script.Task<CES2ActionTaskCameraZoom>());
+
+            Assert.True(CesScript.RunUntil(() => overlaying.IsComplete && lerping.IsComplete && zooming.IsComplete, 1f));
+            WorldScene.NoExceptions();
+        }
     }
 }
