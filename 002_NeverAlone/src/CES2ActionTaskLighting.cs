@@ -94,7 +94,10 @@ public class CES2ActionTaskLighting : CESActionTask
     public override void DoWork()
     {
         if ((!m_useAmbientLight) && (m_light == null) )
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         // Start as done so a channel that does not fade does not block completion.
         m_colorDone = true;
@@ -127,6 +130,10 @@ public class CES2ActionTaskLighting : CESActionTask
                     m_originalColor = m_light.color;
                 m_timerColor.StartTiming();
             }
+            else if (m_useAmbientLight)
+                RenderSettings.ambientLight = m_lightingColor;
+            else if (m_light)
+                m_light.color = m_lightingColor;
             // Ambient light has no intensity, so an intensity fade applies only to a light.
             if ((!m_useAmbientLight) && (m_lightingIntensityDuration > 0.0f))
             {
@@ -134,6 +141,8 @@ public class CES2ActionTaskLighting : CESActionTask
                 m_originalIntensity = m_light.intensity;
                 m_timerIntensity.StartTiming();
             }
+            else if ((!m_useAmbientLight) && m_light)
+                m_light.intensity = m_lightingIntensity;
         }
     }
 

@@ -92,5 +92,25 @@ namespace NeverAlone.Tests
             Assert.Equal(0.7f, WeatherManager.WindIntensity, 1);
             Assert.Equal(1f, Time.timeScale);
         }
+
+        [Fact]
+        public void ALightingActionWithoutALightCompletesAndAChannelThatDoesNotFadeTakesItsTarget()
+        {
+            Boot.Start();
+            CesScript script = new CesScript();
+            CES2Action unlit = script.Action(script.Task<CES2ActionTaskLighting>());
+            Light lamp = new GameObject("Lamp").AddComponent<Light>();
+            CES2ActionTaskLighting dim = script.Task<CES2ActionTaskLighting>();
+            dim.m_light = lamp;
+            dim.m_lightingColor = Color.red;
+            dim.m_lightingIntensity = 0.2f;
+            dim.m_lightingIntensityDuration = 0.3f;
+            dim.m_lightingIntensityCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            script.Action(dim);
+
+            Boot.Frames(2);
+            Assert.Equal(Color.red, lamp.color);
+            Assert.True(CesScript.RunUntil(() => unlit.IsComplete, 1f));
+        }
     }
 }
