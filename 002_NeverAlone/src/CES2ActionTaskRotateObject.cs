@@ -116,7 +116,7 @@ public class CES2ActionTaskRotateObject : CESActionTask
 		else
 		{
 			m_initialRot = m_theSubject.rotation;
-			m_finalRot = m_theSubject.rotation * Quaternion.AngleAxis(m_rotateAngle, GetRotateAxis());
+			m_finalRot = Quaternion.AngleAxis(m_rotateAngle, GetRotateAxis()) * m_theSubject.rotation;
 		}
 	}
 

@@ -124,6 +124,16 @@ namespace NeverAlone.Tests
             rotate.m_rotateAngle = 90f;
             rotate.m_rotateDuration = 0.5f;
             CES2Action opening = OnObject(script, rotate);
+            // A hatch lying flat swings a quarter turn about the world's up axis.
+            Transform hatch = new GameObject("Hatch").transform;
+            hatch.rotation = Quaternion.Euler(90f, 0f, 0f);
+            CES2ActionTaskRotateObject swing = script.Task<CES2ActionTaskRotateObject>();
+            swing.m_objectToRotate = hatch;
+            swing.m_localRotation = false;
+            swing.m_rotateAxis = MathUtils.AxisDirection.Y_Axis;
+            swing.m_rotateAngle = 90f;
+            swing.m_rotateDuration = 0.5f;
+            CES2Action swinging = OnObject(script, swing);
 
             Transform statue = new GameObject("Statue").transform;
             Transform behind = new GameObject("Behind").transform;
@@ -196,12 +206,13 @@ namespace NeverAlone.Tests
             Assert.False(capture.IsOccupied);
             Assert.Equal(capture.m_expelVelocity, ball.velocity);
 
-            Assert.True(CesScript.RunUntil(() => opening.IsComplete && facing.IsComplete && lifting.IsComplete && rafting.IsComplete && dropping.IsComplete && spinning.IsComplete, 1f));
+            Assert.True(CesScript.RunUntil(() => opening.IsComplete && swinging.IsComplete && facing.IsComplete && lifting.IsComplete && rafting.IsComplete && dropping.IsComplete && spinning.IsComplete, 1f));
             Assert.False(log.isKinematic);
             Assert.InRange(wheel.transform.eulerAngles.y, 1f, 90f);
             // The frame that reaches the distance moves no further.
             Assert.InRange(lift.position.y, 1.85f, 2f);
             Assert.Equal(90f, door.eulerAngles.y, 2);
+            Assert.InRange(Quaternion.Angle(Quaternion.Euler(90f, 90f, 0f), hatch.rotation), 0f, 0.5f);
             Assert.Equal(180f, statue.eulerAngles.y, 2);
             Assert.Equal(new Vector3(3f, 0f, 0f), raft.transform.position);
         }
