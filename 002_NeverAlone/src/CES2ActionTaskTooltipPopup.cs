@@ -89,13 +89,12 @@ public class CES2ActionTaskTooltipPopup : CESActionTask
                 // hints.
                 if( device != null && device is MouseAndKeyboardInputDevice )
                 {
-                    // Keys are always looked up on the primary device, even when the secondary one
-                    // was chosen.
-                    KeyCode theCode = primaryDevice.FindPrimaryKeyCode( m_tooltipActionL, m_tooltipActionValL );
+                    // Keys are looked up on the chosen device.
+                    KeyCode theCode = device.FindPrimaryKeyCode( m_tooltipActionL, m_tooltipActionValL );
                     string theKey1 =(theCode == KeyCode.None) ? string.Empty : KeyCodeUtils.GetKeyFriendlyName( theCode, true );
-                    theCode = primaryDevice.FindPrimaryKeyCode( m_tooltipActionR, m_tooltipActionValR );
+                    theCode = device.FindPrimaryKeyCode( m_tooltipActionR, m_tooltipActionValR );
                     string theKey2 = (theCode == KeyCode.None) ? string.Empty : KeyCodeUtils.GetKeyFriendlyName( theCode, true );
-                    theCode = primaryDevice.FindPrimaryKeyCode( m_tooltipActionC, m_tooltipActionValC );
+                    theCode = device.FindPrimaryKeyCode( m_tooltipActionC, m_tooltipActionValC );
                     string theKey3 = (theCode == KeyCode.None) ? string.Empty : KeyCodeUtils.GetKeyFriendlyName( theCode, true );
 
                     // The C key goes first, then L and R.
