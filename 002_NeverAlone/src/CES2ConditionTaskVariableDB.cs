@@ -43,6 +43,12 @@ public class CES2ConditionTaskVariableDB : CESConditionTask
         if (m_varDB == null)
             AcquireVarDB();
 
+        if (m_varDB == null)
+        {
+            m_parent.ConditionSatisfied = false;
+            return;
+        }
+
         // An unhandled type leaves the previous result unchanged.
         switch (m_varType)
         {
