@@ -79,7 +79,7 @@ public class CES2ConditionTaskVelocity : CESConditionTask
 
         // Reference Setup
         m_validReference = false;
-        // The reference is checked the same way, but m_validReference is not consulted before
+        // The reference is checked the same way, and m_validReference is consulted before
         // reading it.
         if (m_theReference != null)
         {
@@ -93,7 +93,7 @@ public class CES2ConditionTaskVelocity : CESConditionTask
 
     public override void CheckConditions()
     {
-        if (!m_validSubject)
+        if (!m_validSubject || (m_useVelocityReference && !m_validReference))
         {
             m_parent.ConditionSatisfied = false;
             return;
