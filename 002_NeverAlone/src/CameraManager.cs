@@ -176,7 +176,7 @@ public class CameraManager : GameSystem
 		
 		GameObject playerObj = GamestateManager.Instance.GetActivePlayer();
 		
-		if (playerObj != null)
+		if (playerObj != null && m_masterCamera != null)
 		{						
 			// Focus is set to the active player's transform, and is refreshed whenever a zone
 			// enables or a player is added.
@@ -235,6 +235,10 @@ public class CameraManager : GameSystem
 		if (camera != null)
 		{
 			// swapping to external camera
+			if (m_externalCamera != null && m_externalCamera != camera)
+			{
+				m_externalCamera.SetActive(false);
+			}
 			m_masterCamera.gameObject.SetActive(false);
 			camera.SetActive(true);
 		}

@@ -33,7 +33,13 @@ namespace NeverAlone.Tests
             cameras.ActivateCamera(cutscene);
             Assert.Same(cutscene, cameras.ActiveCameraObject);
             Assert.False(master.activeSelf);
+            // A second one takes over from the first.
+            GameObject closeUp = new GameObject("CloseUpCamera");
+            closeUp.AddComponent<Camera>();
+            cameras.ActivateCamera(closeUp);
+            Assert.False(cutscene.activeSelf);
             cameras.ActivateCamera(null);
+            Assert.False(closeUp.activeSelf);
             Assert.Same(master, cameras.ActiveCameraObject);
             Assert.False(cutscene.activeSelf);
             WorldScene.NoExceptions();
