@@ -131,7 +131,7 @@ public class ControlsMenu : MonoBehaviour
 
     private void ToggleLabels(bool on)
     {
-        UILabel[] labels = GetComponentsInChildren<UILabel>();
+        UILabel[] labels = GetComponentsInChildren<UILabel>(true);
         for (int i = 0; i < labels.Length; i++)
         {
             labels[i].gameObject.SetActive(on);

@@ -68,6 +68,13 @@ namespace NeverAlone.Tests
             Assert.Equal("Pad frFR", controls.m_controlTexture.mainTexture.name);
             Assert.False(controls.m_jump.gameObject.activeSelf);
             Assert.Equal("", controls.m_jump.text);
+
+            // Shown again for a second player on the keyboard, the key names come back.
+            Keyboard();
+            controls.m_controlsMenu.m_isMenuPlayer2 = true;
+            controls.m_controlsMenu.Init();
+            Assert.True(controls.m_jump.gameObject.activeSelf);
+            Assert.Equal("SPACE", controls.m_jump.text);
         }
     }
 }
