@@ -117,6 +117,16 @@ public class DamageTrigger : TriggerBase
             m_stuck.Remove(c.GetComponent<Rigidbody>());
             c.GetComponent<Rigidbody>().isKinematic = false;
 
+            // Remove the joint to the dummy kinematic rigidbody, and the dummy itself
+            foreach (FixedJoint joint in c.GetComponents<FixedJoint>())
+            {
+                if (joint.connectedBody != null && joint.connectedBody.transform.parent == transform)
+                {
+                    Destroy(joint.connectedBody.gameObject);
+                    Destroy(joint);
+                }
+            }
+
             if (m_stickyVector != null)
             {
                 // Push the trigger colliding object forwards
