@@ -218,6 +218,8 @@ public class DevStatClient
         {
             if (shutdown || context.forceShutdown)
             {
+                connected = false;
+                running = false;
                 return;
             }
 
@@ -225,6 +227,7 @@ public class DevStatClient
             {
                 // connection attempts means we are reset when we restart the browsing process
                 context.connectionAttempts = 0;
+                context.server = null;
                 context.resetConnection = false;
                 m_programState.ActiveState = ProgramState.Browsing;
             }
@@ -236,6 +239,7 @@ public class DevStatClient
             }
             else if (!connected && context.connectionAttempts++ >= 10)
             {
+                running = false;
                 return;
             }
 
