@@ -374,7 +374,10 @@ public class DialogManager : GameSystem
                 // audio in the same frame. The event is raised with conversation 0 and dialog 0.
                 Stop();
                 // We've finished - report!
-                AudioClipFinished(this, new AudioClipArgs(null, null, 0, 0));
+                if (AudioClipFinished != null)
+                {
+                    AudioClipFinished(this, new AudioClipArgs(null, null, 0, 0));
+                }
 
                 // clear in case we play another audio source this frame ..
                 m_isPlaying = false;
