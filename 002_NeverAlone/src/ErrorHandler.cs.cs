@@ -194,7 +194,10 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                             }
                         }
                         InputDevice deviceById = InputSystem.GetDevicebyId(mID);
-                        this.HandleAction(deviceById, mDialogDef);
+                        if (this.m_acceptInput)
+                        {
+                            this.HandleAction(deviceById, mDialogDef);
+                        }
                     }
                 }
                 return;
