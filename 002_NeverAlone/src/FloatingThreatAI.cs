@@ -218,6 +218,10 @@ public abstract class FloatingThreatAI : NonPlayerAI
         for (var i = 0; i < m_targetList.Count; i++)
         {
             GameObject targetObj = m_targetList[i];
+            if (targetObj == null)
+            {
+                continue;
+            }
             Targetable target = targetObj.GetComponent<Targetable>();
 
             if (target == null)
@@ -309,7 +313,11 @@ public abstract class FloatingThreatAI : NonPlayerAI
                     continue;
                 }
 
-                var attackPt = m_attackPoints[0];
+                var attackPt = m_attackPoints.Count > 0 ? m_attackPoints[0] : null;
+                if (attackPt == null)
+                {
+                    continue;
+                }
                 Vector3 distToObj = (targetObj.transform.position - attackPt.position);
                 if (distToObj.sqrMagnitude < MathUtils.Square(m_updatePathDistanceCutoff))
                 {

@@ -134,6 +134,21 @@ namespace NeverAlone.Tests
             Assert.Empty(shark.m_attacks);
         }
 
+        [Fact]
+        public void AnAggressiveThreatWithAnEmptySlotInItsTargetsChasesTheNext()
+        {
+            Boot.Start();
+            GameObject diver = Diver(new Vector3(0f, -20f, 0f));
+            Shark shark = Threat(FloatingThreatBehaviorType.Aggressive, new Vector3(0f, 2f, 0f), diver);
+            shark.m_targetList.Insert(0, null);
+            Boot.Frames(2);
+
+            diver.transform.position = new Vector3(4f, 0f, 0f);
+            Boot.Frames(2);
+            Assert.True(shark.IsInState(SharkAIState.Chase));
+            WorldScene.NoExceptions();
+        }
+
         // A rabbit at x 3 with its animator's escape, watching the girl, and a rock at x 6.
         static RabbitAI Rabbit(GameObject girl)
         {
