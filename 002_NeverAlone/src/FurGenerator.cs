@@ -104,8 +104,8 @@ public class FurGenerator : SceneObject
 			return false; // Nothing to cache in this model.
 		}
 		
-		// Cached shells are rebound to this object's skeleton, so this path expects a
-		// SkinnedMeshRenderer on both this object and the cached shell.
+		// Cached shells are rebound to this object's skeleton when both this object and the
+		// cached shell have a SkinnedMeshRenderer.
 		SkinnedMeshRenderer parentRend = transform.GetComponent<SkinnedMeshRenderer>();
 		// Cleared before the search, so a partial match leaves the shells found so far in the list
 		// for the caller to destroy.
@@ -119,8 +119,10 @@ public class FurGenerator : SceneObject
 			
 			if(obj != null) {
 				SkinnedMeshRenderer rend = obj.GetComponent<SkinnedMeshRenderer>();
-				rend.bones = parentRend.bones;
-				rend.rootBone = parentRend.rootBone;
+				if(rend != null && parentRend != null) {
+					rend.bones = parentRend.bones;
+					rend.rootBone = parentRend.rootBone;
+				}
 				 
 				// Give it the right parent
 				obj.transform.parent = transform;

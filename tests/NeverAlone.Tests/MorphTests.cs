@@ -279,6 +279,38 @@ namespace NeverAlone.Tests
         }
 
         [Fact]
+        public void ASecondSealThatCachesItsFurTakesTheFirstOnesShells()
+        {
+            Boot.Start();
+            Application.platform = RuntimePlatform.Android;
+            SystemInfo.graphicsShaderLevel = 50;
+            var furs = new List<FurGenerator>();
+            foreach (string name in new[] { "Seal", "Pup" })
+            {
+                Engine.Build(() =>
+                {
+                    GameObject seal = new GameObject(name);
+                    Mesh skin = new Mesh();
+                    skin.vertices = new[] { Vector3.zero, Vector3.right, Vector3.forward };
+                    skin.normals = new[] { Vector3.up, Vector3.up, Vector3.up };
+                    skin.triangles = new[] { 0, 2, 1 };
+                    seal.AddComponent<MeshFilter>().sharedMesh = skin;
+                    seal.AddComponent<MeshRenderer>();
+                    FurGenerator fur = seal.AddComponent<FurGenerator>();
+                    fur.layers = 3;
+                    fur.furMaterial = new Material((Shader)null);
+                    fur.m_cacheFur = true;
+                    furs.Add(fur);
+                });
+                Boot.Frames(2);
+            }
+
+            Assert.Equal(3, furs[1].furShells.Count);
+            Assert.Same(furs[1].transform, furs[1].furShells[0].transform.parent);
+            WorldScene.NoExceptions();
+        }
+
+        [Fact]
         public void ACharactersAbilityControllerTicksItsSpiritRevealWhichStaysReadyAndOff()
         {
             Boot.Start();
