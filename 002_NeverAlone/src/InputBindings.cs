@@ -214,6 +214,9 @@ public class InputBindings
 		{
 			// Compares entry by entry at the same index, so the same bindings in a different order
 			// count as different.
+			if (m_bindings.Count != bindings.Count)
+				return false;
+
 			for (int i = 0; i < m_bindings.Count; i ++)
 			{
 				if (i >= bindings.Count)
