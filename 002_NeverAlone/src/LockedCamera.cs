@@ -59,8 +59,12 @@ public class LockedCamera : MonoBehaviour
 				// Set actualgameplay camera transforms.
 				transform.position = PositionLock;
 				transform.LookAt(LookatLock);
-				// RotationLock is refreshed only when the transform is actually driven.
+				// RotationLock follows the transform when the transform is actually driven.
 				RotationLock = transform.localRotation;
+			}
+			else
+			{
+				RotationLock = Quaternion.LookRotation(LookatLock - PositionLock);
 			}
 			
 			m_prevLookat = LookatLock;
