@@ -180,11 +180,11 @@ namespace MIVIRO.Unity.Utils
 		{
 			if ((curTime = curTime / (duration / 2.0f)) < 1.0f)
 			{
-				return 0.5f * Mathf.Sin(Mathf.PI * curTime / 2.0f);
+				return -0.5f * (Mathf.Cos(Mathf.PI * curTime / 2.0f) - 1.0f);
 			}
 			
-			// At the halfway point the cosine equals 1, giving 0.5, which meets the first half.
-			return -0.5f * (Mathf.Cos(Mathf.PI * (curTime - 1) / 2) - 2.0f);
+			// At the halfway point the cosine equals 0, giving 0.5, which meets the first half.
+			return -0.5f * (Mathf.Cos(Mathf.PI * curTime / 2.0f) - 1.0f);
 		}
 		
 		
