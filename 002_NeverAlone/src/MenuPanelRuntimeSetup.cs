@@ -139,7 +139,7 @@ public class MenuPanelRuntimeSetup : MenuPanel
         }
         
         // fix title height if not still set via anchors
-        UIWidget widget = m_menuTitleInstance.GetComponent<UIWidget>();
+        UIWidget widget = m_menuTitleInstance != null ? m_menuTitleInstance.GetComponent<UIWidget>() : null;
         if ( widget != null )
         {
             if ( widget.topAnchor.target == null && widget.bottomAnchor.target == null )
@@ -530,7 +530,7 @@ public class MenuPanelRuntimeSetup : MenuPanel
         menuButton.m_insight = item.m_insight;
         menuButton.m_option = item;
         
-        if ( item.m_showOnPerformanceWarning && uiManager.PerformanceWarning )
+        if ( item.m_showOnPerformanceWarning && uiManager != null && uiManager.PerformanceWarning )
         {
             menuButton.SetNew(true);
         }
@@ -553,19 +553,19 @@ public class MenuPanelRuntimeSetup : MenuPanel
             label.depth = top ? m_confirmTopButtonLayer : m_topButtonLayer;
         }
         
-        if ( item.m_type == MenuOptionAction.AchievementChapters )
+        if ( item.m_type == MenuOptionAction.AchievementChapters && saveLoadManager != null )
         {
             localize.enabled = false;
             float percentageUnlocked = saveLoadManager.GetTotalChapterPercentageUnlocked();
             label.text = "GAME COMPLETE: " + (int)(percentageUnlocked*100.0f) + "%";
         }
-        if ( item.m_type == MenuOptionAction.AchievementInsights )
+        if ( item.m_type == MenuOptionAction.AchievementInsights && saveLoadManager != null )
         {
             localize.enabled = false;
             float percentageWatched = saveLoadManager.GetTotalInsightPercentageWatched();
             label.text = "INSIGHTS WATCHED: " + (int)(percentageWatched*100.0f) + "%";
         }
-        if ( item.m_type == MenuOptionAction.TotalPlaytime )
+        if ( item.m_type == MenuOptionAction.TotalPlaytime && saveLoadManager != null )
         {
             localize.enabled = false;
             saveLoadManager.SavePlayTime();
