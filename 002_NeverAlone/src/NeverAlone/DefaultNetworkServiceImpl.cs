@@ -140,6 +140,7 @@ namespace NeverAlone
             if( t > m_nextCheckTimeoutsTime )
             {
                 float next = float.MaxValue;
+                m_nextCheckTimeoutsTime = float.MaxValue;
 
                 if( m_activeRequests.Count > 0 )
                 {
@@ -163,7 +164,8 @@ namespace NeverAlone
                 }
 
                 // reset next target check time after all requests have been checked
-                m_nextCheckTimeoutsTime = next;
+                if( next < m_nextCheckTimeoutsTime )
+                    m_nextCheckTimeoutsTime = next;
             }
         }
 
