@@ -112,6 +112,13 @@ namespace NeverAlone.Tests
             Finger(start + new Vector2(60f, 0f), TouchPhase.Moved);
             Finger(start + new Vector2(60f, 0f), TouchPhase.Stationary);
             Assert.Equal(1f, device.GetActionValue(InputAction.Action.Horizontal), 3);
+            // A diagonal past the pull toward horizontal: the curve alone sets the strength.
+            Finger(start + new Vector2(48f, 48f), TouchPhase.Moved);
+            Finger(start + new Vector2(48f, 48f), TouchPhase.Stationary);
+            float diagonal = stick.m_inputCurves[(int)stick.Sensitivity].Evaluate(new Vector2(48f, 48f).magnitude / 80f);
+            Assert.Equal(diagonal * Mathf.Sqrt(0.5f), device.GetActionValue(InputAction.Action.Horizontal), 3);
+            Finger(start + new Vector2(60f, 0f), TouchPhase.Moved);
+            Finger(start + new Vector2(60f, 0f), TouchPhase.Stationary);
 
             // A second finger presses A while the stick is held.
             Input.SetTouches(new Touch { fingerId = 0, position = start + new Vector2(60f, 0f), phase = TouchPhase.Stationary },

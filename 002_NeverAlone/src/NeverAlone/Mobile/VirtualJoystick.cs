@@ -229,6 +229,10 @@ namespace NeverAlone.Mobile
 						JoystickMagnetizationEvent(new JoystickMagnetizationArgs(adjustedDir));
 					}
 				}
+				else
+				{
+					adjustedDir.Normalize();
+				}
 			}
 			else
 			{
