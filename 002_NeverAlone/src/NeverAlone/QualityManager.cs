@@ -198,8 +198,8 @@ namespace NeverAlone {
 			}
 
 			// Halves both sides when the longer side is above 1800 pixels.
-			if(Mathf.Max(Screen.width, Screen.height) > 1800) {
-				ResizeScreenTo(Screen.width / 2, Screen.height / 2);
+			if(Mathf.Max(renderScreenSize.x, renderScreenSize.y) > 1800) {
+				ResizeScreenTo((int)renderScreenSize.x / 2, (int)renderScreenSize.y / 2);
 			}
 		}
 
