@@ -34,8 +34,9 @@ namespace NeverAlone.UI
 
 			m_inProgressBehavior.gameObject.SetActive(true);
 
-			// m_loaded is not reset here, so a page pushed again may still hold true from an
+			// m_loaded is reset here, so a page pushed again does not hold true from an
 			// earlier load.
+			m_loaded = false;
 			m_launching = false;
 		}
 
