@@ -11,7 +11,7 @@ namespace NeverAlone.UI
 		{
 			base.Awake();
 			// Set after base.Awake so this id replaces whatever the base assigned.
-			LocalizationId = m_androidLocId;
+			LocalizationId = Application.platform == RuntimePlatform.IPhonePlayer ? m_iOSLocId : m_androidLocId;
 		}
 	}
 }
