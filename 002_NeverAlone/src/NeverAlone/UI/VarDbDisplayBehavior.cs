@@ -33,9 +33,9 @@ namespace NeverAlone.UI
 			for (int i = 0; i < keys.Length; ++i)
 			{
 				VarDbEntryBehavior entry = Instantiate(m_entryPrefab) as VarDbEntryBehavior;
-				// SetParent is called without false, so the entry keeps its world position while
-				// the layout group arranges it.
-				entry.transform.SetParent(m_entryGroup.transform);
+				// SetParent is called with false, so the entry keeps its local scale and position
+				// while the layout group arranges it.
+				entry.transform.SetParent(m_entryGroup.transform, false);
 				entry.Name = keys[i];
 				entry.Value = db.GetStringValue(entry.Name);
 				entry.Type = db.GetType(entry.Name).ToString();
