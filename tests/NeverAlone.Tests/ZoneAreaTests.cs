@@ -69,6 +69,15 @@ namespace NeverAlone.Tests
             Assert.True(there.isActive);
             Engine.Run(1f, Boot.Dt);
             Assert.False(there.isActive);
+            // Two warps a second apart: it turns off three seconds after the second.
+            TeleportPlayer.TeleportPlayersToMarker(marker);
+            Engine.Run(1f, Boot.Dt);
+            TeleportPlayer.TeleportPlayersToMarker(marker);
+            girl.transform.position = fox.transform.position = Vector3.zero;
+            Engine.Run(2.5f, Boot.Dt);
+            Assert.True(there.isActive);
+            Engine.Run(1f, Boot.Dt);
+            Assert.False(there.isActive);
             WorldScene.NoExceptions();
         }
 

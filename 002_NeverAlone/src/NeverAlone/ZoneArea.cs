@@ -129,16 +129,29 @@ public class ZoneArea : MonoBehaviour
 				StartCoroutine( DoForceActiveFor( duration ) );
 		}
 
+		private ActivationConditions m_forceActiveSave;
+		private bool m_forceActivePending;
+		private int m_forceActiveToken;
+
 		IEnumerator DoForceActiveFor(float duration)
 		{
 				// The previous conditions are restored after the wait. If two of these overlap,
-				// the second saves FORCE_ACTIVE and brings it back at its end.
-				ActivationConditions save = this.m_activationConditions;
+				// the first saved conditions are kept and restored when the latest one ends.
+				if( !m_forceActivePending )
+				{
+						m_forceActiveSave = this.m_activationConditions;
+						m_forceActivePending = true;
+				}
+				int token = ++m_forceActiveToken;
 				SetActivationConditions( ActivationConditions.FORCE_ACTIVE );
 				
 				yield return new WaitForSeconds(duration);
 				
-				SetActivationConditions( save );
+				if( token == m_forceActiveToken )
+				{
+						m_forceActivePending = false;
+						SetActivationConditions( m_forceActiveSave );
+				}
 		}
 		
 		public bool isActive{ get{ return gameObject.activeSelf; } }
