@@ -154,7 +154,7 @@ public class ZoneAreaObjectGroup : MonoBehaviour
                                 existingBranch = newXform;
                                 // Keeps curFromBranch on the source side at the same depth as
                                 // existingBranch, so the rebuild loop below knows where to stop.
-                                curFromBranch = curFromBranch.FindChild( childXform.name );
+                                curFromBranch = childXform;
                         }
                 }
 
