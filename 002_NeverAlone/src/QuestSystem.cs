@@ -33,6 +33,8 @@ public class QuestSystem : Singleton<QuestSystem>
 
 		bool completed = false;
 		QuestItem qi = ActiveQuest;
+		if (qi == null)
+			return;
 
 		// Only a change to the active quest's current-value key can complete it. A change to its
 		// max key alone never does.

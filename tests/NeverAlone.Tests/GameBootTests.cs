@@ -96,6 +96,9 @@ namespace NeverAlone.Tests
             Boot.Start();
             Game.Acquire<VariableDatabase>().SetInt("Test.Counter", 5);
             Singleton<QuestSystem>.Instance.ActiveQuestID = 7;
+            // No quest 7 is listed, and a variable still changes under it.
+            Game.Acquire<VariableDatabase>().SetInt("Test.Counter", 6);
+            Assert.Equal(6, Game.Acquire<VariableDatabase>().GetIntValue("Test.Counter"));
 
             new GameObject("Reset").AddComponent<GameReset>();
             Assert.Equal(-1, Singleton<QuestSystem>.Instance.ActiveQuestID);
