@@ -253,10 +253,13 @@ public class RestoreSupport : MonoBehaviour
 			{
 				if (!(this.m_originalRestorable[j] == null))
 				{
-					// This assumes the live related object still exists whenever its backup does.
-					this.m_relatedRestorableObjects[j].IsDeleting = true;
-					this.m_relatedRestorableObjects[j].gameObject.SetActive(false);
-					UnityEngine.Object.Destroy(this.m_relatedRestorableObjects[j].gameObject);
+					// The live related object may already be gone; the backup is still copied.
+					if (this.m_relatedRestorableObjects[j] != null)
+					{
+						this.m_relatedRestorableObjects[j].IsDeleting = true;
+						this.m_relatedRestorableObjects[j].gameObject.SetActive(false);
+						UnityEngine.Object.Destroy(this.m_relatedRestorableObjects[j].gameObject);
+					}
 					GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(this.m_originalRestorable[j].gameObject);
 					gameObject2.GetComponent<UniqueObject>().IsOriginalReference = false;
 					gameObject2.transform.parent = this.m_originalRestorable[j].transform.parent;
@@ -333,11 +336,14 @@ public class RestoreSupport : MonoBehaviour
 		{
 			MonoBehaviour monoBehaviour = array[i];
 			// The check is on ISerializable<MonoBehaviour> but the cast is to a different generic
-			// type, so a component that passes only the check adds null to the list.
+			// type, so a component that passes only the check is skipped.
 			if (monoBehaviour is ISerializable<MonoBehaviour>)
 			{
 				ISerializable<ISerializer<MonoBehaviour>> serializable = monoBehaviour as ISerializable<ISerializer<MonoBehaviour>>;
-				list.Add(serializable.GetSerializer());
+				if (serializable != null)
+				{
+					list.Add(serializable.GetSerializer());
+				}
 			}
 		}
 		return list;
