@@ -272,7 +272,7 @@ public class SessionManager : GameSystem, IMonoBehaviourProxy
     public void RemoveUserAtIndex(int index)
     {
         // Bad indices are ignored silently.
-        if (index < 0 || index == m_users.Count || index >= MAX_USERS)
+        if (index < 0 || index >= m_users.Count || index >= MAX_USERS)
         {
             return;
         }
