@@ -232,7 +232,7 @@ public class SkeletalMeshMorpher : MeshMorpher
 
         //  Morph the vertex positions.
         //  Our arrays are already segregated by key mesh, so we're just evaluating between them!
-        if ( m_morphVertexPositionLocked )
+        if ( m_morphVertexPositionLocked && m_vertexLists != null )
         {
             Vector3[] v0    = m_vertexLists[a];
             Vector3[] v1    = m_vertexLists[a+1];
@@ -249,7 +249,7 @@ public class SkeletalMeshMorpher : MeshMorpher
         }
 
         //  Morph the vertex colors.
-        if ( m_morphVertexColors )
+        if ( m_morphVertexColors && m_colorLists != null )
         {
             Color32[] v0    = m_colorLists[a];
             Color32[] v1    = m_colorLists[a+1];

@@ -279,6 +279,26 @@ namespace NeverAlone.Tests
         }
 
         [Fact]
+        public void ASkeletalMorpherWithOneKeyMeshLeavesItsMeshAsItIs()
+        {
+            Boot.Start();
+            SkinnedMeshRenderer drift = null;
+            Engine.Build(() =>
+            {
+                drift = new GameObject("Drift").AddComponent<SkinnedMeshRenderer>();
+                drift.sharedMesh = Triangle(1f);
+                drift.gameObject.AddComponent<MeshFilter>();
+                SkeletalMeshMorpher skeletal = drift.gameObject.AddComponent<SkeletalMeshMorpher>();
+                skeletal.m_Meshes = new[] { Triangle(3f) };
+                skeletal.m_morphCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            });
+            Boot.Frames(3);
+
+            Assert.Equal(1f, drift.sharedMesh.vertices[2].y);
+            WorldScene.NoExceptions();
+        }
+
+        [Fact]
         public void ASecondSealThatCachesItsFurTakesTheFirstOnesShells()
         {
             Boot.Start();
