@@ -113,9 +113,12 @@ public class SystemLanguageUtils
     private static bool IsSystemLangTraditionalChinese()
     {
         string locale = String.Empty;
-        AndroidJavaClass jo = new AndroidJavaClass("com.albedor.unityplugins.SystemLanguage");
-        // The check below treats an empty locale as not Traditional Chinese.
-        locale = jo.CallStatic<string>("GetLocale");
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            AndroidJavaClass jo = new AndroidJavaClass("com.albedor.unityplugins.SystemLanguage");
+            // The check below treats an empty locale as not Traditional Chinese.
+            locale = jo.CallStatic<string>("GetLocale");
+        }
 
         //Just in case it's not android.
         if (locale.Length == 0)
