@@ -182,10 +182,13 @@ public abstract class TriggerBase : MonoBehaviour
 			int actorCount = LocalActorsInsideCount;
 			if (m_trackActors)
 			{
-				// Entries are not null-checked here, unlike in IsTrackedActorShared.
+				// Null or destroyed entries are skipped, as in IsTrackedActorShared.
 				foreach (TriggerBase trigger in m_sharedTriggers)
 				{
-					actorCount += trigger.LocalActorsInsideCount;
+					if (trigger != null)
+					{
+						actorCount += trigger.LocalActorsInsideCount;
+					}
 				}
 			}
 			return actorCount; 
