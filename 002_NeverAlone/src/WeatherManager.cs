@@ -43,7 +43,8 @@ public class WeatherManager : MonoBehaviour, NeverAlone.Restorable
         intensity = Mathf.Clamp(Mathf.Abs(intensity), 0f, 1f); 
         // Unlike wind, this does not raise the controller count, so it mixes against the count
         // wind has already reached this frame.
-        s_audioIntensityAverage = ((s_audioIntensityAverage * s_numWindControllers) + intensity)/s_numWindControllers;
+        int count = Mathf.Max(s_numWindControllers, 1);
+        s_audioIntensityAverage = ((s_audioIntensityAverage * (count - 1)) + intensity)/count;
     }
 
     public static float WindSpeed

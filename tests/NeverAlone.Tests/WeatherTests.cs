@@ -91,12 +91,12 @@ namespace NeverAlone.Tests
             weather.SetWeatherSystemValue(blizzard, 0.7f);
             Assert.Equal(0.7f, weather.GetWeatherSystemValue(blizzard), 3);
 
-            // Two weather effects report wind each frame, 0.2 and 0.6, and the sound at half.
+            // Two weather effects each report their wind, 0.2 and 0.6, then their sound at half.
             for (int i = 0; i < 10; ++i)
             {
                 WeatherManager.AccumulateWindIntensity(0.2f);
-                WeatherManager.AccumulateWindIntensity(0.6f);
                 WeatherManager.AccumulateAudioIntensity(0.5f);
+                WeatherManager.AccumulateWindIntensity(0.6f);
                 WeatherManager.AccumulateAudioIntensity(0.5f);
                 Boot.Frames(1);
             }
