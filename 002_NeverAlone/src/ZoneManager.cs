@@ -507,7 +507,7 @@ public class ZoneManager : GameSystem
 	/// </summary>
 	public void LoadScene(int sceneIndex, bool autoLaunch, bool loadIntermediateScene)
 	{
-		if (m_loadSceneOperation != null)
+		if (m_loadSceneOperation != null || IsLoadingScene)
 		{
 			if (Logging.logErrors)
 			{
