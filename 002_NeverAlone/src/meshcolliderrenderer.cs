@@ -51,11 +51,11 @@ public class MeshColliderRenderer : MonoBehaviour
 		
 		// Can't use the collider's lossyScale because that also inherits it's parents scale.  The mesh object is
 		// parented to the collider because I don't want it deactivated if the collider is disabled, and will
-		// therefore have the same question of it's parents affecting it's scale.  So I'm going to set it from
-		// the localScale.  Ideally parenting issues for the collider's scale, specifically negative scales, need
+		// therefore have the same question of it's parents affecting it's scale.  So I'm going to set it to
+		// one, since the collider's scale is inherited.  Ideally parenting issues for the collider's scale, specifically negative scales, need
 		// to be taken into account for proper wire rendering, but the below will work for a bunch of cases and
 		// is a lot simpler and lower resource usage.
-		m_meshObject.transform.localScale = mCollider.transform.localScale;
+		m_meshObject.transform.localScale = Vector3.one;
 		
 		m_meshObject.AddComponent<MeshFilter>();
 		// Only submesh 0 is drawn.
@@ -127,8 +127,16 @@ public class MeshColliderRenderer : MonoBehaviour
 		MeshRenderer mr = m_meshObject.GetComponent<MeshRenderer>();
 		// The material was made with new Material, so destroying the GameObject alone would leave
 		// it behind.
-		Material mat = mr.material;
-		Destroy( mat );
-		Destroy( m_meshObject );
+		Material mat = mr.sharedMaterial;
+		if( Application.isPlaying )
+		{
+			Destroy( mat );
+			Destroy( m_meshObject );
+		}
+		else
+		{
+			DestroyImmediate( mat );
+			DestroyImmediate( m_meshObject );
+		}
 	}
 }
