@@ -15,6 +15,7 @@ public class CES2ActionTaskApplyTorque : CESActionTask
 	public float m_torqueDuration;
 	
 	private Vector3 m_theTorque;
+	private Vector3 m_rolledFromTorque;
 	private Timer m_timer;
 	private Rigidbody m_theSubject;
 	public Vector3 m_originalTorque;
@@ -102,12 +103,9 @@ public class CES2ActionTaskApplyTorque : CESActionTask
 			m_theSubject.constraints = RigidbodyConstraints.FreezePositionZ;
 		}
 		
-		// Variance is rolled once per DoWork, so a constant torque keeps the same randomised
-		// vector for its whole run.
-		m_theTorque = m_appliedTorque;
-		m_theTorque.x = MathUtils.RandomAdjustByPercentage(m_theTorque.x, m_torqueVariance.x);
-		m_theTorque.y = MathUtils.RandomAdjustByPercentage(m_theTorque.y, m_torqueVariance.y);
-		m_theTorque.z = MathUtils.RandomAdjustByPercentage(m_theTorque.z, m_torqueVariance.z);
+		// Variance is rolled once per DoWork, and again only when a subscription changes the
+		// torque, so a constant torque otherwise keeps the same randomised vector.
+		RollTorque();
 
 		if (m_constantTorque)
 		{
@@ -133,6 +131,10 @@ public class CES2ActionTaskApplyTorque : CESActionTask
 		if (m_timer.IsTiming() || (m_constantTorque && m_perpetualTorque))
 		{
 			m_parent.UpdateSubscriptions();
+			if (m_appliedTorque != m_rolledFromTorque)
+			{
+				RollTorque();
+			}
 
 			if (m_constantTorque)
 			{
@@ -151,6 +153,15 @@ public class CES2ActionTaskApplyTorque : CESActionTask
 	{
 		m_timer.StopTiming();
 		m_parent.ActionCompleted = true;
+	}
+
+	private void RollTorque()
+	{
+		m_rolledFromTorque = m_appliedTorque;
+		m_theTorque = m_appliedTorque;
+		m_theTorque.x = MathUtils.RandomAdjustByPercentage(m_theTorque.x, m_torqueVariance.x);
+		m_theTorque.y = MathUtils.RandomAdjustByPercentage(m_theTorque.y, m_torqueVariance.y);
+		m_theTorque.z = MathUtils.RandomAdjustByPercentage(m_theTorque.z, m_torqueVariance.z);
 	}
 
 	public override bool UsesProgressBar ()

@@ -84,6 +84,41 @@ namespace NeverAlone.Tests
         }
 
         [Fact]
+        public void AForceAndATorqueThatRunFollowTheirPublisher()
+        {
+            Boot.Start();
+            CesScript script = new CesScript();
+            CES2Publisher strength = script.Add(Publisher(script, 1f));
+            Rigidbody body = new GameObject("Sled").AddComponent<Rigidbody>();
+            body.useGravity = false;
+            CES2ActionTaskApplyForce push = script.Task<CES2ActionTaskApplyForce>();
+            push.m_applyForceRigidBody = body;
+            push.m_appliedForce = new Vector3(10f, 0f, 0f);
+            push.m_constantForce = push.m_perpetualForce = true;
+            CES2Action pushing = script.Action(push);
+            pushing.m_subjectType = CESSubjectType.Other;
+            pushing.m_subscriptionPairings.Add(new SubscriptionPairing("Force", strength.m_cesID, PublisherUpdateMethod.Scaled));
+            CES2ActionTaskApplyTorque spin = script.Task<CES2ActionTaskApplyTorque>();
+            spin.m_applyTorqueRigidBody = body;
+            spin.m_appliedTorque = new Vector3(0f, 10f, 0f);
+            spin.m_constantTorque = spin.m_perpetualTorque = true;
+            CES2Action spinning = script.Action(spin);
+            spinning.m_subjectType = CESSubjectType.Other;
+            spinning.m_subscriptionPairings.Add(new SubscriptionPairing("Torque", strength.m_cesID, PublisherUpdateMethod.Scaled));
+
+            Boot.Frames(5);
+            Assert.True(body.velocity.x > 0f);
+            Assert.True(WorldScene.Get<Vector3>(body, "m_angularVelocity").y > 0f);
+            // The publisher drops to nothing, and so do the force and the torque.
+            ((PublishedValue)strength.Task).m_value = 0f;
+            Boot.Frames(2);
+            Vector3 velocity = body.velocity, spinRate = WorldScene.Get<Vector3>(body, "m_angularVelocity");
+            Boot.Frames(5);
+            Assert.Equal(velocity.x, body.velocity.x, 3);
+            Assert.Equal(spinRate.y, WorldScene.Get<Vector3>(body, "m_angularVelocity").y, 3);
+        }
+
+        [Fact]
         public void AScaledDurationScalesTheDurationSetOnTheTask()
         {
             Boot.Start();
