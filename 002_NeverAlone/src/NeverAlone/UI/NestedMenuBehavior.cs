@@ -31,7 +31,7 @@ namespace NeverAlone.UI
 		public void PushUIPage ( GameObject uiPagePrefab )
 		{
 			GameObject uiPage = GameObject.Instantiate(uiPagePrefab) as GameObject;
-			uiPage.transform.SetParent(transform);
+			uiPage.transform.SetParent(transform, false);
 			m_uiStack.Push(uiPage.GetComponent<UIPageBehavior>());
 	    }
 	}
