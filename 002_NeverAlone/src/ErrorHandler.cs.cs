@@ -46,8 +46,8 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
     {
         get
         {
-            UIManager uIManager = Game.AcquireComponent<UIManager>();
-            return uIManager.GetComponent<ErrorHandler>();
+            UIManager uiManager = Game.AcquireComponent<UIManager>();
+            return uiManager.GetComponent<ErrorHandler>();
         }
     }
 
@@ -55,8 +55,8 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
     {
         get
         {
-            UIManager uIManager = Game.AcquireComponent<UIManager>();
-            ErrorHandler errorHandler = uIManager.GetComponent<ErrorHandler>();
+            UIManager uiManager = Game.AcquireComponent<UIManager>();
+            ErrorHandler errorHandler = uiManager.GetComponent<ErrorHandler>();
             return errorHandler.m_errorStack.Count > 0;
         }
     }
@@ -227,9 +227,9 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         // Peek throws on an empty stack, so callers must only pop while a dialog is showing.
         ErrorDialog errorDialog = this.m_errorStack.Peek();
         this.m_acceptInput = false;
-        TweenAlpha component = errorDialog.GetComponent<TweenAlpha>();
-        EventDelegate.Add(component.onFinished, new EventDelegate.Callback(this.DestroyMenu));
-        component.PlayReverse();
+        TweenAlpha tween = errorDialog.GetComponent<TweenAlpha>();
+        EventDelegate.Add(tween.onFinished, new EventDelegate.Callback(this.DestroyMenu));
+        tween.PlayReverse();
         // m_poppedDialog holds only one dialog. A second pop before the first fade finishes
         // overwrites it.
         this.m_poppedDialog = this.m_errorStack.Pop();
@@ -254,10 +254,10 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         {
             return;
         }
-        TweenAlpha component = this.m_poppedDialog.GetComponent<TweenAlpha>();
-        if (component != null)
+        TweenAlpha tween = this.m_poppedDialog.GetComponent<TweenAlpha>();
+        if (tween != null)
         {
-            EventDelegate.Remove(component.onFinished, new EventDelegate.Callback(this.DestroyMenu));
+            EventDelegate.Remove(tween.onFinished, new EventDelegate.Callback(this.DestroyMenu));
         }
         this.m_poppedDialog.transform.parent = null;
         NGUITools.Destroy(this.m_poppedDialog.gameObject);
@@ -327,29 +327,29 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         {
             List<Resolution> resolutions = new List<Resolution>();
             VideoSettings.GetValidScreenResolutions(ref resolutions);
-            int num = -1;
-            int num1 = int.MaxValue;
+            int closestIndex = -1;
+            int closestDistance = int.MaxValue;
             for (int i = 0; i < resolutions.Count; i++)
             {
                 // Example: heights 600, 768 and 1080 give distances 120, 48 and 360, so 768 is
                 // chosen. A tie keeps the earlier entry.
-                int num2 = Mathf.Abs(resolutions[i].height - 720);
-                if (num2 < num1)
+                int distance = Mathf.Abs(resolutions[i].height - 720);
+                if (distance < closestDistance)
                 {
-                    num = i;
-                    num1 = num2;
+                    closestIndex = i;
+                    closestDistance = distance;
                 }
             }
-            if (num >= 0)
+            if (closestIndex >= 0)
             {
-                Resolution item = resolutions[num];
+                Resolution closest = resolutions[closestIndex];
                 // The resolution is only ever lowered. If the chosen height is not below the
                 // current screen height, nothing changes and no resolution is saved.
-                if (item.height < Screen.currentResolution.height)
+                if (closest.height < Screen.currentResolution.height)
                 {
-                    Screen.SetResolution(item.width, item.height, Screen.fullScreen);
-                    serializer.Save(VideoSettings.VIDEO_RESOLUTION_HEIGHT, item.height);
-                    serializer.Save(VideoSettings.VIDEO_RESOLUTION_WIDTH, item.width);
+                    Screen.SetResolution(closest.width, closest.height, Screen.fullScreen);
+                    serializer.Save(VideoSettings.VIDEO_RESOLUTION_HEIGHT, closest.height);
+                    serializer.Save(VideoSettings.VIDEO_RESOLUTION_WIDTH, closest.width);
                 }
             }
         }
@@ -372,11 +372,11 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
 
     private void OnPostPlayerControlPromptConfirm(bool p1)
     {
-        UIManager uIManager = Game.AcquireComponent<UIManager>();
-        UILabel[] componentsInChildren = uIManager.GetComponentsInChildren<UILabel>(true);
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        UIManager uiManager = Game.AcquireComponent<UIManager>();
+        UILabel[] labels = uiManager.GetComponentsInChildren<UILabel>(true);
+        for (int i = 0; i < labels.Length; i++)
         {
-            PlatformUtils.PlatformLocalize(componentsInChildren[i], false);
+            PlatformUtils.PlatformLocalize(labels[i], false);
         }
     }
 
@@ -406,8 +406,8 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
     }
 
     /// <summary>
-    /// Acts on the top dialog. flag decides whether the dialog closes; when it stays false, the
-    /// dialog stays open for another answer.
+    /// Acts on the top dialog. closeDialog decides whether the dialog closes; when it stays
+    /// false, the dialog stays open for another answer.
     /// </summary>
     private void ProcessAction(InputDevice input, MenuPanel.MenuOptionAction action)
     {
@@ -416,28 +416,28 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
             return;
         }
         ErrorDialog errorDialog = this.m_errorStack.Peek();
-        UIManager uIManager = Game.AcquireComponent<UIManager>();
-        bool flag = false;
+        UIManager uiManager = Game.AcquireComponent<UIManager>();
+        bool closeDialog = false;
         switch (errorDialog.m_dialogDef.m_type)
         {
             case ErrorHandler.ErrorDialogType.ControllerDisconnect:
                 {
                     if (action == MenuPanel.MenuOptionAction.Resume)
                     {
-                        bool flag1 = false;
+                        bool fromMaster = false;
                         InputDevice masterInputDevice = InputSystem.MasterInputDevice;
                         if (masterInputDevice != null && input == masterInputDevice)
                         {
-                            flag1 = true;
+                            fromMaster = true;
                         }
                         // Resume from a device other than the master still closes the dialog. Only
                         // the master pressing it, outside companion-AI mode, also removes the
                         // extra users.
-                        if (!flag1)
+                        if (!fromMaster)
                         {
                             if (masterInputDevice != null)
                             {
-                                flag = true;
+                                closeDialog = true;
                             }
                         }
                         else
@@ -451,7 +451,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                                 }
                             }
                         }
-                        flag = true;
+                        closeDialog = true;
                     }
                     break;
                 }
@@ -459,7 +459,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                 {
                     if (action == MenuPanel.MenuOptionAction.DeleteCorruptedData)
                     {
-                        flag = true;
+                        closeDialog = true;
                         SystemServices systemService = Game.Acquire<SystemServices>();
                         if (systemService == null)
                         {
@@ -483,7 +483,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                 {
                     if (action == MenuPanel.MenuOptionAction.Resume)
                     {
-                        flag = true;
+                        closeDialog = true;
                     }
                     break;
                 }
@@ -494,7 +494,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                     if (action == MenuPanel.MenuOptionAction.StartGame)
                     {
                         GameObjectSingleton<GamestateManager>.Instance.SetPaused(false, true);
-                        uIManager.HidePauseMenu();
+                        uiManager.HidePauseMenu();
                         if (MIVIRO.Build.PreviewBuild)
                         {
                             MenuPanel.InitLevelLoad();
@@ -506,7 +506,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                             ZoneManager.Instance.LoadScene(this.m_defaultLevelIndex);
                         }
                     }
-                    flag = true;
+                    closeDialog = true;
                     break;
                 }
             case ErrorHandler.ErrorDialogType.SignInChange:
@@ -515,19 +515,19 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                     {
                         GameObjectSingleton<GamestateManager>.Instance.DumpAllUsersAndDevices();
                         GameObjectSingleton<GamestateManager>.Instance.SetPaused(false, true);
-                        uIManager.HidePauseMenu();
+                        uiManager.HidePauseMenu();
                         // Scene 1 is loaded only when ForceUserToMainMenu returns true.
-                        if (uIManager.ForceUserToMainMenu())
+                        if (uiManager.ForceUserToMainMenu())
                         {
                             Application.LoadLevel(1);
                         }
-                        flag = true;
+                        closeDialog = true;
                     }
                     break;
                 }
             case ErrorHandler.ErrorDialogType.SignInforHelp:
                 {
-                    flag = true;
+                    closeDialog = true;
                     break;
                 }
             case ErrorHandler.ErrorDialogType.InadequateFramerate:
@@ -536,7 +536,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                     {
                         MenuPanel.PushSpecialMenu(errorDialog.m_dialogDef.m_pushMenuPrefab);
                     }
-                    flag = true;
+                    closeDialog = true;
                     break;
                 }
             case ErrorHandler.ErrorDialogType.InadequateTitleFramerate:
@@ -549,7 +549,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                     {
                         this.OnPostInadequateFramerateConfirm();
                     }
-                    flag = true;
+                    closeDialog = true;
                     break;
                 }
             case ErrorHandler.ErrorDialogType.PromptForPlayer1Control:
@@ -562,7 +562,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                     {
                         this.OnPostPlayerControlPromptConfirm(true);
                     }
-                    flag = true;
+                    closeDialog = true;
                     break;
                 }
             case ErrorHandler.ErrorDialogType.PromptForPlayer2Control:
@@ -575,16 +575,16 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
                     {
                         this.OnPostPlayerControlPromptConfirm(false);
                     }
-                    flag = true;
+                    closeDialog = true;
                     break;
                 }
             default:
                 {
-                    flag = true;
+                    closeDialog = true;
                     break;
                 }
         }
-        if (flag)
+        if (closeDialog)
         {
             this.PopMenu();
         }
@@ -617,29 +617,28 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         }
         GameObject gameObject = NGUITools.AddChild(this.m_errorRootNode.gameObject, this.m_errorDialogPrefab);
         gameObject.name = "Error Dialog";
-        ErrorDialog component = gameObject.GetComponent<ErrorDialog>();
-        component.m_dialogDef = errorDef;
-        component.m_extraTitle.Localize(string.Empty, string.Empty, false);
-        component.m_extraSubtitle.Localize(string.Empty, string.Empty, false);
-        component.m_title.Localize(errorDef.m_title, string.Empty, false);
-        component.m_subtitle.Localize(errorDef.m_subtitle, string.Empty, false);
-        bool flag = false;
+        ErrorDialog dialog = gameObject.GetComponent<ErrorDialog>();
+        dialog.m_dialogDef = errorDef;
+        dialog.m_extraTitle.Localize(string.Empty, string.Empty, false);
+        dialog.m_extraSubtitle.Localize(string.Empty, string.Empty, false);
+        dialog.m_title.Localize(errorDef.m_title, string.Empty, false);
+        dialog.m_subtitle.Localize(errorDef.m_subtitle, string.Empty, false);
         // A confirm action of Nothing blanks the label. Outside the default zone, SignInforHelp
         // leaves its confirm label as the prefab set it.
         if (errorDef.m_confirmAction == MenuPanel.MenuOptionAction.Nothing)
         {
-            component.m_confirm.Localize(string.Empty, string.Empty, false);
+            dialog.m_confirm.Localize(string.Empty, string.Empty, false);
         }
         else if (!ZoneManager.Instance.InDefaultZone)
         {
             if (errorDef.m_type != ErrorHandler.ErrorDialogType.SignInforHelp)
             {
-                component.m_confirm.Localize(errorDef.m_confirm, "xb1-A ", flag);
+                dialog.m_confirm.Localize(errorDef.m_confirm, "xb1-A ", false);
             }
         }
         else
         {
-            component.m_confirm.Localize(errorDef.m_confirm, "xb1-A ", flag);
+            dialog.m_confirm.Localize(errorDef.m_confirm, "xb1-A ", false);
         }
         if (errorDef.m_cancelAction != MenuPanel.MenuOptionAction.Nothing)
         {
@@ -647,16 +646,16 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
             // exists. Every other case gets "xb1-B ".
             if (errorDef.m_cancelAction != MenuPanel.MenuOptionAction.CancelRebind || !(InputSystem.MasterInputDevice != null))
             {
-                component.m_cancel.Localize(errorDef.m_cancel, "xb1-B ", false);
+                dialog.m_cancel.Localize(errorDef.m_cancel, "xb1-B ", false);
             }
             else
             {
-                component.m_cancel.Localize(errorDef.m_cancel, "pc-esc ", false);
+                dialog.m_cancel.Localize(errorDef.m_cancel, "pc-esc ", false);
             }
         }
         else
         {
-            component.m_cancel.Localize(string.Empty, string.Empty, false);
+            dialog.m_cancel.Localize(string.Empty, string.Empty, false);
         }
         UIManager.AnchorToParent(gameObject.GetComponent<UIWidget>());
         gameObject.GetComponent<TweenAlpha>().PlayForward();
@@ -681,7 +680,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
             LocalizeUpperCase component1 = uILabel.GetComponent<LocalizeUpperCase>();
             // Only the confirm label of defs with m_detectConnectedController follows gamepad
             // presence. All other labels use the non-gamepad form.
-            if (component.m_dialogDef.m_detectConnectedController && component1 == component.m_confirm)
+            if (dialog.m_dialogDef.m_detectConnectedController && component1 == dialog.m_confirm)
             {
                 PlatformUtils.PlatformLocalize(uILabel, InputSystem.IsGamepadConnected());
             }
@@ -692,7 +691,7 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         }
         // The push happens after setup so the label loop and the fade of the previous top see the
         // old stack.
-        this.m_errorStack.Push(component);
+        this.m_errorStack.Push(dialog);
         MenuPanel.m_blockInputDueToError = true;
         this.m_acceptInput = true;
         this.m_inputDelayTimer.StartTiming();
