@@ -49,20 +49,19 @@ public class HintItemInHUD : MonoBehaviour
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
 		}
-		Vector3 vector3 = this.m_gameCam.WorldToViewportPoint(this.m_target.position);
-		this.m_pos = vector3;
+		this.m_pos = this.m_gameCam.WorldToViewportPoint(this.m_target.position);
 		// Visible only when the target is in front of the camera (z > 0) and strictly inside the
 		// 0..1 viewport on both axes.
-		bool flag = (this.m_pos.z <= 0f || this.m_pos.x <= 0f || this.m_pos.x >= 1f || this.m_pos.y <= 0f ? false : this.m_pos.y < 1f);
+		bool visible = (this.m_pos.z <= 0f || this.m_pos.x <= 0f || this.m_pos.x >= 1f || this.m_pos.y <= 0f ? false : this.m_pos.y < 1f);
 		// Widgets are toggled only when visibility changes, so GetComponentsInChildren is not
 		// called every frame.
-		if (this.m_visible != flag)
+		if (this.m_visible != visible)
 		{
-			this.m_visible = flag;
-			UIWidget[] componentsInChildren = base.gameObject.GetComponentsInChildren<UIWidget>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			this.m_visible = visible;
+			UIWidget[] widgets = base.gameObject.GetComponentsInChildren<UIWidget>();
+			for (int i = 0; i < widgets.Length; i++)
 			{
-				componentsInChildren[i].enabled = this.m_visible;
+				widgets[i].enabled = this.m_visible;
 			}
 		}
 		if (this.m_visible)
