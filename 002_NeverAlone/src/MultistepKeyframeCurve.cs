@@ -229,22 +229,22 @@ public abstract class MultistepKeyframeCurve<T> : MonoBehaviour, IMultistepKeyfr
                 break;
         }
         int i = GetKeyframeIndex(time);
-        // Wraps to 0 only when i + 1 is larger than the key count, so the last index gives num2 ==
-        // Count; the data-object check below then sets it to 0.
-        int num2 = ((i + 1) > m_transitionKeyframes.Count) ? 0 : (i + 1);
-        if (num2 >= m_dataObjects.Count)
+        // Wraps to 0 only when i + 1 is larger than the key count, so the last index gives
+        // nextIndex == Count; the data-object check below then sets it to 0.
+        int nextIndex = ((i + 1) > m_transitionKeyframes.Count) ? 0 : (i + 1);
+        if (nextIndex >= m_dataObjects.Count)
         {
-            num2 = 0;
+            nextIndex = 0;
         }
 
         // Calling SetNextObject twice loads the current object first and then the one after it.
         SetNextObject(m_dataObjects[i]);
-        SetNextObject(m_dataObjects[num2]);
+        SetNextObject(m_dataObjects[nextIndex]);
         float f = m_transitionKeyframes[i].value;
         // Two keys with equal values give a zero divisor here, and the blend amount becomes
         // infinite or NaN.
-        float num3 = 1f / (m_transitionKeyframes[num2].value - m_transitionKeyframes[i].value);
-        float amount = (m_transitionsCurve.Evaluate(time) - f) * num3;
+        float inverseSpan = 1f / (m_transitionKeyframes[nextIndex].value - m_transitionKeyframes[i].value);
+        float amount = (m_transitionsCurve.Evaluate(time) - f) * inverseSpan;
         m_gameObject.Blend(amount);
         m_currKeyframeIndex = i;
     }
