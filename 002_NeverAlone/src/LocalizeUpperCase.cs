@@ -24,22 +24,22 @@ public class LocalizeUpperCase : MonoBehaviour
 	{
 		this.m_localizationKey = key;
 		this.m_prefix = prefix;
-		UILabel component = base.GetComponent<UILabel>();
-		if (component == null)
+		UILabel label = base.GetComponent<UILabel>();
+		if (label == null)
 		{
 			return;
 		}
 		MIVIRO.Localization localization = Game.Acquire<MIVIRO.Localization>();
-		string str = localization.GetString(this.m_localizationKey);
+		string text = localization.GetString(this.m_localizationKey);
 		if (this.m_uppercase)
 		{
-			str = str.ToUpper();
+			text = text.ToUpper();
 		}
 		if (this.m_platformize)
 		{
-			str = PlatformUtils.PlatformizeString(str, false, forceGamepad);
+			text = PlatformUtils.PlatformizeString(text, false, forceGamepad);
 		}
-		component.text = string.Concat(PlatformUtils.PlatformizeString(this.m_prefix, false, forceGamepad), str);
+		label.text = string.Concat(PlatformUtils.PlatformizeString(this.m_prefix, false, forceGamepad), text);
 	}
 
 	/// <summary>

@@ -35,35 +35,35 @@ namespace NeverAlone.UI
 
         public void Localize()
         {
-            UIManager uIManager = Game.AcquireComponent<UIManager>();
-            if (uIManager)
+            UIManager uiManager = Game.AcquireComponent<UIManager>();
+            if (uiManager)
             {
                 // No FontSettings, or UILarge, uses the UI font. UISmall and Subtitle use the
                 // subtitle font. Ignore keeps the current font.
                 if (m_settings == null || m_settings.m_type == FontSettings.FontType.UILarge)
                 {
-                    m_text.font = uIManager.m_fontTtfUI;
+                    m_text.font = uiManager.m_fontTtfUI;
                 }
                 else
                 {
                     if (m_settings.m_type == FontSettings.FontType.UISmall || m_settings.m_type == FontSettings.FontType.Subtitle)
                     {
-                        m_text.font = uIManager.m_fontTtfSubtitle;
+                        m_text.font = uiManager.m_fontTtfSubtitle;
                     }
                 }
             }
 
             MIVIRO.Localization localization = Game.Acquire<MIVIRO.Localization>();
-            string @string = localization.GetString(m_locId);
+            string translation = localization.GetString(m_locId);
 
             // A missing or empty translation shows the raw id, so untranslated text stays visible.
-            if (string.IsNullOrEmpty(@string))
+            if (string.IsNullOrEmpty(translation))
             {
                 m_text.text = m_locId;
             }
             else
             {
-                m_text.text = @string;
+                m_text.text = translation;
             }
         }
 
