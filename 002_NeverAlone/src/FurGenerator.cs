@@ -85,7 +85,7 @@ public class FurGenerator : SceneObject
 			return; // Nothing to cache in this model.
 		}
 		
-		cache.AddFur((string)key, obj);
+		cache.AddFur(key, obj);
 	}
 	
 	/// <summary>
@@ -115,7 +115,7 @@ public class FurGenerator : SceneObject
 			string layerName = m_furLayerPrefix + "_" + (i+1).ToString();
 			
 			// Search!
-			GameObject obj = cache.FindFur((string)layerName);
+			GameObject obj = cache.FindFur(layerName);
 			
 			if(obj != null) {
 				SkinnedMeshRenderer rend = obj.GetComponent<SkinnedMeshRenderer>();

@@ -384,7 +384,7 @@ public class MenuList : MenuPanelItem
         index %= m_popupList.items.Count;
         if ( index < 0 )
             index += m_popupList.items.Count;
-        m_popupList.value = (string)m_popupList.items[index];
+        m_popupList.value = m_popupList.items[index];
         m_index = index;
         return true;
     }
