@@ -219,9 +219,6 @@ public class InputBindings
 
 			for (int i = 0; i < m_bindings.Count; i ++)
 			{
-				if (i >= bindings.Count)
-					break;
-
 				if (!m_bindings[i].Equals(bindings[i]))
 					return false;
 			}

@@ -178,13 +178,7 @@ namespace MIVIRO.Unity.Utils
 		
 		public static float SineInOut(float curTime, float duration)
 		{
-			if ((curTime = curTime / (duration / 2.0f)) < 1.0f)
-			{
-				return -0.5f * (Mathf.Cos(Mathf.PI * curTime / 2.0f) - 1.0f);
-			}
-			
-			// At the halfway point the cosine equals 0, giving 0.5, which meets the first half.
-			return -0.5f * (Mathf.Cos(Mathf.PI * curTime / 2.0f) - 1.0f);
+			return -0.5f * (Mathf.Cos(Mathf.PI * curTime / duration) - 1.0f);
 		}
 		
 		
