@@ -235,8 +235,8 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         this.m_poppedDialog = this.m_errorStack.Pop();
         if (this.m_errorStack.Count > 0)
         {
-            ErrorDialog errorDialog1 = this.m_errorStack.Peek();
-            errorDialog1.GetComponent<TweenAlpha>().PlayForward();
+            ErrorDialog nextDialog = this.m_errorStack.Peek();
+            nextDialog.GetComponent<TweenAlpha>().PlayForward();
         }
         if (MenuPanel.IsMenuStackInvalid())
         {
@@ -671,22 +671,21 @@ public class ErrorHandler : UnityEngine.MonoBehaviour
         {
             GameObjectSingleton<GamestateManager>.Instance.SetPaused(true, true);
         }
-        UILabel[] uILabelArray = this.m_errorRootNode.GetComponentsInChildren<UILabel>();
-        UILabel[] uILabelArray1 = uILabelArray;
-        for (int i = 0; i < uILabelArray1.Length; i++)
+        UILabel[] labels = this.m_errorRootNode.GetComponentsInChildren<UILabel>();
+        for (int i = 0; i < labels.Length; i++)
         {
-            UILabel uILabel = uILabelArray1[i];
-            UIManager.SetFont(uILabel);
-            LocalizeUpperCase component1 = uILabel.GetComponent<LocalizeUpperCase>();
+            UILabel label = labels[i];
+            UIManager.SetFont(label);
+            LocalizeUpperCase localizer = label.GetComponent<LocalizeUpperCase>();
             // Only the confirm label of defs with m_detectConnectedController follows gamepad
             // presence. All other labels use the non-gamepad form.
-            if (dialog.m_dialogDef.m_detectConnectedController && component1 == dialog.m_confirm)
+            if (dialog.m_dialogDef.m_detectConnectedController && localizer == dialog.m_confirm)
             {
-                PlatformUtils.PlatformLocalize(uILabel, InputSystem.IsGamepadConnected());
+                PlatformUtils.PlatformLocalize(label, InputSystem.IsGamepadConnected());
             }
             else
             {
-                PlatformUtils.PlatformLocalize(uILabel, false);
+                PlatformUtils.PlatformLocalize(label, false);
             }
         }
         // The push happens after setup so the label loop and the fade of the previous top see the
