@@ -21,6 +21,16 @@ namespace NeverAlone.Tests
             return mesh;
         }
 
+        // A seal's skin: one triangle lying flat, facing up.
+        static Mesh Skin()
+        {
+            Mesh skin = new Mesh();
+            skin.vertices = new[] { Vector3.zero, Vector3.right, Vector3.forward };
+            skin.normals = new[] { Vector3.up, Vector3.up, Vector3.up };
+            skin.triangles = new[] { 0, 2, 1 };
+            return skin;
+        }
+
         [Fact]
         public void AMorphGroupDrivesEachOfItsMorphersByItsValue()
         {
@@ -249,11 +259,7 @@ namespace NeverAlone.Tests
                 Engine.Build(() =>
                 {
                     GameObject seal = new GameObject("Seal");
-                    Mesh skin = new Mesh();
-                    skin.vertices = new[] { Vector3.zero, Vector3.right, Vector3.forward };
-                    skin.normals = new[] { Vector3.up, Vector3.up, Vector3.up };
-                    skin.triangles = new[] { 0, 2, 1 };
-                    seal.AddComponent<MeshFilter>().sharedMesh = skin;
+                    seal.AddComponent<MeshFilter>().sharedMesh = Skin();
                     seal.AddComponent<MeshRenderer>();
                     fur = seal.AddComponent<FurGenerator>();
                     fur.layers = 3;
@@ -310,11 +316,7 @@ namespace NeverAlone.Tests
                 Engine.Build(() =>
                 {
                     GameObject seal = new GameObject(name);
-                    Mesh skin = new Mesh();
-                    skin.vertices = new[] { Vector3.zero, Vector3.right, Vector3.forward };
-                    skin.normals = new[] { Vector3.up, Vector3.up, Vector3.up };
-                    skin.triangles = new[] { 0, 2, 1 };
-                    seal.AddComponent<MeshFilter>().sharedMesh = skin;
+                    seal.AddComponent<MeshFilter>().sharedMesh = Skin();
                     seal.AddComponent<MeshRenderer>();
                     FurGenerator fur = seal.AddComponent<FurGenerator>();
                     fur.layers = 3;
