@@ -1057,10 +1057,11 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 		//Saving swimming zone
 		if((triggeringObject != null && girlPlayer == triggeringObject) || ckpt.m_forceSwimming)
 		{
-			CharacterAnimBase girlAnimBase = triggeringObject.GetComponent<CharacterAnimBase>();
+			// A forced swim also holds for a player who did not trigger it, or is not spawned yet.
+			CharacterAnimBase girlAnimBase = (girlPlayer != null) ? girlPlayer.GetComponent<CharacterAnimBase>() : null;
 			
-			m_checkpointedSwimTriggerGirl = girlAnimBase.ActiveSwimTrigger;
-			m_isSwimmingGirl = girlAnimBase.IsSwimming || ckpt.m_forceSwimming;
+			m_checkpointedSwimTriggerGirl = (girlAnimBase != null) ? girlAnimBase.ActiveSwimTrigger : null;
+			m_isSwimmingGirl = ckpt.m_forceSwimming || girlAnimBase.IsSwimming;
 		}
 		else
 		{
@@ -1069,9 +1070,9 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver
 		
 		if((triggeringObject != null && companionPlayer == triggeringObject)|| ckpt.m_forceSwimming)
 		{
-			CharacterAnimBase companionAnimBase = triggeringObject.GetComponent<CharacterAnimBase>();
-			m_checkpointedSwimTriggerFox = companionAnimBase.ActiveSwimTrigger;
-			m_isSwimmingFox = companionAnimBase.IsSwimming || ckpt.m_forceSwimming;
+			CharacterAnimBase companionAnimBase = (companionPlayer != null) ? companionPlayer.GetComponent<CharacterAnimBase>() : null;
+			m_checkpointedSwimTriggerFox = (companionAnimBase != null) ? companionAnimBase.ActiveSwimTrigger : null;
+			m_isSwimmingFox = ckpt.m_forceSwimming || companionAnimBase.IsSwimming;
 		}
 		else
 		{

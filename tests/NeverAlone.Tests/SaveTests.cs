@@ -44,8 +44,8 @@ namespace NeverAlone.Tests
 
         // Launches the scene, then gives the chapter what its level holds: the camera rig, the
         // girl's spawner, two checkpoints and the fade that starts play. Play starts and the
-        // level's girl spawns.
-        internal static Zone Enter(string scene)
+        // level's girl spawns. A swimming level forces the swim at its second checkpoint.
+        internal static Zone Enter(string scene, bool swimming = false)
         {
             Launch(scene);
             Assert.Equal(scene, Application.loadedLevelName);
@@ -71,6 +71,7 @@ namespace NeverAlone.Tests
                     Checkpoint checkpoint = MenuPrefabs.Child(zone.gameObject, "Checkpoint" + index).AddComponent<Checkpoint>();
                     checkpoint.transform.position = new Vector3(10f * index, 0f, 0f);
                     checkpoint.m_index = index;
+                    checkpoint.m_forceSwimming = swimming && index == 2;
                     checkpoint.m_finalizeObjects = new RestoreSupport[0];
                     checkpoint.m_markAsDeleteOnRespawn = new UniqueObject[0];
                     checkpoint.m_updatedCES = new CauseAndEffectSystem[0];
@@ -130,6 +131,14 @@ namespace NeverAlone.Tests
             zone = Enter("Chapter1");
             Assert.Equal(2, Game.Acquire<VariableDatabase>().GetIntValue("Fish.Caught"));
             Assert.Equal(new Vector3(20f, 0f, 0f), PlayerManager.GetPlayer(ActorType.Girl).transform.position);
+
+            // A checkpoint that forces a swim loads with no player to trigger it and spawns her
+            // swimming.
+            Engine.Quit();
+            slm = Start(data);
+            Assert.True(slm.HardLoad(save.m_slot));
+            Enter("Chapter1", true);
+            Assert.True(UnityEngine.Object.FindObjectOfType<PlayerSpawner>().m_spawnSwimming);
         }
 
         [Fact]
