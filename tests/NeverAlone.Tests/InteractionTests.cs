@@ -121,6 +121,14 @@ namespace NeverAlone.Tests
             Assert.False(interaction.IsInteracting());
             Assert.False(activate.enabled);
             Assert.Null(interaction.CurrentInteractiveObject);
+
+            // An explicit locator with only its backward side set serves her facing forward too.
+            near.m_locatorType = InteractionLocatorType.Explicit;
+            near.m_locatorBackward = locator.transform;
+            Press(InputAction.Action.Interact);
+            Boot.Frames(1);
+            Assert.Equal(new[] { near.gameObject, near.gameObject }, activated);
+            Assert.Equal(locator.transform.position, activate.FinalPosition);
         }
 
         [Fact]

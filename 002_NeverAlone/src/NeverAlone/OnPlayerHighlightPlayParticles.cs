@@ -493,10 +493,14 @@ public abstract class PositionedInteractiveBehavior : InteractiveBehavior
                     {
                         otherLocator = trigger.m_locatorForward;
                     }
-                    // When the backward locator is missing the forward one is used in both
-                    // directions.
-                    m_finalPos = m_animCtrl.IsForwardDirection ? trigger.m_locatorForward.position : otherLocator.position;
-                    m_finalRot = m_animCtrl.IsForwardDirection ? trigger.m_locatorForward.rotation : otherLocator.rotation;
+                    Transform forwardLocator = trigger.m_locatorForward;
+                    if( forwardLocator == null )
+                    {
+                        forwardLocator = otherLocator;
+                    }
+                    // When either locator is missing the other one is used in both directions.
+                    m_finalPos = m_animCtrl.IsForwardDirection ? forwardLocator.position : otherLocator.position;
+                    m_finalRot = m_animCtrl.IsForwardDirection ? forwardLocator.rotation : otherLocator.rotation;
                     
                     m_initPos = transform.position;
                     m_initRot = transform.rotation;
