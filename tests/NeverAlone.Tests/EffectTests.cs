@@ -383,6 +383,13 @@ namespace NeverAlone.Tests
                 Assert.True(shown.isPlaying);
                 Vector3 toCamera = (Camera.main.transform.position - fox.transform.position).normalized;
                 Assert.True(Vector3.Distance(fox.transform.position + toCamera * 2f, shown.transform.position) < 0.001f);
+                // A camera closer than that pulls them in front of it, to 1.1 times its near
+                // plane's depth on the same ray.
+                Vector3 close = new Vector3(1f, 1f, -1.5f);
+                Camera.main.transform.position = close;
+                Boot.Frames(1);
+                Vector3 inFront = close + (fox.transform.position - close) * (0.33f / 1.5f);
+                Assert.True(Vector3.Distance(inFront, shown.transform.position) < 0.001f);
                 Assert.Null(girl.GetComponentInChildren<ParticleSystem>());
 
                 // Back from a pause, the active player is shown again.

@@ -46,15 +46,15 @@ public class OnPlayerHighlightPlayParticles : MonoBehaviour
             if( pos.z < z )
             {
                 float angle = Vector3.Angle(Camera.main.transform.forward, boneToCamDir*-1) * Mathf.Deg2Rad;
-                float distance = z;
+                float distance = z - camPos.z;
                 if( angle != 0 )
                 {
                     // Divides by the cosine of the angle between the view direction and the ray,
-                    // so the point's depth along the view axis matches z rather than its
-                    // straight-line distance; at angle 0 the distance is simply z.
-                    distance = z / Mathf.Cos(angle);
+                    // so the point's depth along the view axis matches the near margin rather than
+                    // its straight-line distance; at angle 0 the distance is simply that margin.
+                    distance = (z - camPos.z) / Mathf.Cos(angle);
                 }
-                pos = camPos + (boneToCamDir*distance);
+                pos = camPos - (boneToCamDir*distance);
             }
             m_particles.transform.position = pos;
 
