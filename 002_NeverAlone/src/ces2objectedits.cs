@@ -351,6 +351,9 @@ public abstract class CES2Object
 		obj.m_name += " (copy)";
 		obj.RefreshPrerequisiteLists();
 		obj.RefreshSubscriptionList();
+		// The copy gets its own object mappings, so remapping it leaves the original's alone.
+		obj.m_localToUuidsKeys = new List<string>(m_localToUuidsKeys);
+		obj.m_localToUuidsValues = new List<string>(m_localToUuidsValues);
 		obj.MarqueeSelected = false;
 		this.MarqueeSelected = false;
 		return obj;

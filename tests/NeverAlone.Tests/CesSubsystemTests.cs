@@ -91,9 +91,15 @@ namespace NeverAlone.Tests
             first.SubSystemID = second.SubSystemID = inner.SubSystemID = group.m_cesID;
             third.SubSystemID = inner.m_cesID;
 
+            GameObject rock = new GameObject("Rock"), log = new GameObject("Log");
+            first.ValidateCESMapping("target", rock);
+
             CES2SubSystem copy = (CES2SubSystem)script.System.DuplicateObject(group);
             List<CES2Object> children = new List<CES2Object>();
             script.System.GetObjectsOfSubSystem(copy.m_cesID, ref children);
+            // A copy pointed at another object leaves the original's mapping as it was.
+            Assert.Same(log, children[0].ValidateCESMapping("target", log));
+            Assert.Same(rock, first.ValidateCESMapping("target", (GameObject)null));
             Assert.Equal(3, children.Count);
             Assert.Equal(children, copy.HierarchyList);
             Assert.Equal(3, group.HierarchyList.Count);
