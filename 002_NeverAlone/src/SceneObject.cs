@@ -33,14 +33,15 @@ public class SceneObject : MonoBehaviour
 
 	public static void CopyPositionsAndRotations(GameObject src, GameObject dest)
 	{
+		// A leaf is copied too; only the walk below it stops.
+		dest.transform.position = src.transform.position;
+		dest.transform.rotation = src.transform.rotation;
+
 		if(src.transform.childCount == 0)
 			return;
 	
 		if(dest.transform.childCount == 0)
 			return;	
-	
-		dest.transform.position = src.transform.position;
-		dest.transform.rotation = src.transform.rotation;
 
 		// Children are matched by index. Extra children on either side are ignored, and exceptions
 		// are swallowed per child.

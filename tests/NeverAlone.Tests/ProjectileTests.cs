@@ -80,6 +80,33 @@ namespace NeverAlone.Tests
             }
         }
 
+        [Fact]
+        public void ABolaThatLandsBreaksIntoItsRagdollPosedAsItWas()
+        {
+            Boot.Start();
+            GameObject ground = new GameObject("Ground");
+            ground.AddComponent<BoxCollider>().size = new Vector3(40f, 1f, 4f);
+            ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            GameObject girl = new GameObject("Nuna");
+            girl.transform.position = new Vector3(0f, 1f, 0f);
+            BolaAttack attack = girl.AddComponent<BolaAttack>();
+            attack.m_bolaPrefab = BolaPrefab();
+            MenuPrefabs.Child(attack.m_bolaPrefab, "Weight").transform.localPosition = new Vector3(0.2f, 0f, 0f);
+            GameObject ragdoll = Engine.CreatePrefab("BolaRagdoll");
+            MenuPrefabs.Child(ragdoll, "Weight");
+            attack.m_bolaPrefab.GetComponent<BolaProjectile>().m_bolaRagdollPrefab = ragdoll;
+            attack.AimDirection = new Vector3(1f, -1f, 0f);
+            PlayerManager.RegisterPlayer(ActorType.Girl, girl);
+            Boot.Frames(1);
+
+            attack.Fire();
+            Boot.Frames(20);
+            Assert.Null(Object.FindObjectOfType<BolaProjectile>());
+            // The weight, a leaf, keeps its place beside the bola's centre.
+            Transform broken = GameObject.Find("BolaRagdoll(Clone)").transform;
+            Assert.InRange(Vector3.Distance(broken.position, broken.Find("Weight").position), 0.19f, 0.21f);
+        }
+
         static Projectile Spear(GameObject prefab, Vector3 at, Vector3 velocity)
         {
             GameObject spear = (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
