@@ -72,13 +72,14 @@ public class CES2ActionTaskGameplayHintImg : CESActionTask
 
         m_timer = new Timer();
 
+        // Fetched first, because DoWork and DoUpdate read the settings even when no UI manager
+        // is here yet; DoWork acquires that one itself.
+        m_settings = Game.Acquire<GameSettingsService>();
+
         UIManager ui = Game.AcquireComponent<UIManager>();
-        // An early return leaves m_settings null, and DoWork and DoUpdate read m_settings without
-        // checking it.
         if (ui == null)
             return;
 
-        m_settings = Game.Acquire<GameSettingsService>();
         if (m_settings == null)
             return;
     }
