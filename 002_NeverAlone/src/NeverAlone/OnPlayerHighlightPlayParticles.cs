@@ -52,7 +52,7 @@ public class OnPlayerHighlightPlayParticles : MonoBehaviour
                     // Divides by the cosine of the angle between the view direction and the ray,
                     // so the point's depth along the view axis matches the near margin rather than
                     // its straight-line distance; at angle 0 the distance is simply that margin.
-                    distance = (z - camPos.z) / Mathf.Cos(angle);
+                    distance = distance / Mathf.Cos(angle);
                 }
                 pos = camPos - (boneToCamDir*distance);
             }
